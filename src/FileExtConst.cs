@@ -1,0 +1,14 @@
+/// <summary>
+/// 文件扩展名
+/// </summary>
+public class FileExtConst
+{
+    /// <summary>
+    /// PNG
+    /// </summary>
+    public const string PNG = ".PNG";
+    /// <summary>
+    /// JPG
+    /// </summary>
+    public const string JPG = ".JPG";
+}

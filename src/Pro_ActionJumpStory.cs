@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Pro_ActionJumpStory : Pro_BaseAction
+{
+	public InputField m_targetId;
+	public Toggle m_return;
+	[HideInInspector]
+	public SE_actionJumpStory m_data;
+
+	List<SE_BaseAction> m_allItems;
+	int m_lastIndex;
+
+	public override void SetData (SE_BaseAction actionData)
+	{
+		base.SetData (actionData);
+		m_data = actionData as SE_actionJumpStory;
+		m_targetId.text = "" + m_data.targetUUID;
+		m_return.isOn = m_data.finishReturn;
+	}
+
+	public void OnSaveClicked ()
+	{
+		// int.Parse throws on empty or non-numeric input, and then nothing is saved.
+		m_data.targetUUID = int.Parse (m_targetId.text);
+		m_data.finishReturn = m_return.isOn;
+		SaveFinished ();
+	}
+
+	public void OnReturn ()
+	{
+		// The toggle writes straight into the data without waiting for Save.
+		m_data.finishReturn = m_return.isOn;
+	}
+}
