@@ -26,9 +26,10 @@ public class AcQueue : AcAction
         get { return m_actions.Count; }
     }
 
-    public void addAction(AcAction action)
+    public AcQueue addAction(AcAction action)
     {
         m_actions.Add(action);
+        return this;
     }
 
     public override void recover()

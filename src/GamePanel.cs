@@ -78,7 +78,7 @@ public class GamePanel : RTBase
         if (m_bwaitStart && m_data != null)
         {
             m_bwaitStart = false;
-            m_showPanel.StartReview(m_data);
+            m_showPanel.StartReview(m_data, 0);
         }
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using AC;
 
 /// <summary>
 /// Property panel for an image object: a still picture, or a folder of numbered frames when the

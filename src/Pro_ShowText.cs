@@ -60,7 +60,7 @@ public class Pro_ShowText : Pro_BaseAction
 				bool cantEffect = true;
 				for (int i = 0; i < m_data.m_effects.Count; ++i)
 				{
-					AC.AcAction act = m_data.m_effects[i].createUIEffect();
+					AcAction act = m_data.m_effects[i].createUIEffect();
 					if (act != null)
 					{
 						item.UB.runAction(act);
@@ -79,11 +79,11 @@ public class Pro_ShowText : Pro_BaseAction
 				}
 				if (cantEffect)
 				{
-					AC.AcQueue acs = new AC.AcQueue(); 
+					AcQueue acs = new AcQueue(); 
 					// The text is reset half a second after the longest effect ends; with max 1.5
 					// s, at 2.0 s.
-					acs.addAction(new AC.AcDelayTime(maxTime + 0.5f));
-					acs.addAction(new AC.AcCallFuncOAction((_obj) =>
+					acs.addAction(new AcDelayTime(maxTime + 0.5f));
+					acs.addAction(new AcCallFuncOAction((_obj) =>
 					{
 						if (m_showPanel != null)
 						{

@@ -146,7 +146,7 @@ public class StoryActionShowPanel : RTBase
     }
 
     [HideInInspector]
-    public SE_Config.e_model Model = SE_Config.e_model.normal;
+    public SE_Config.e_model Model = SE_Config.e_model.edit;
     UIBaseItem UB;
 
     public bool isReview
@@ -837,7 +837,7 @@ public class StoryActionShowPanel : RTBase
                 {
                     m_prame.addGangShao(item);
                 }
-                else if (data.m_itemState == SE_Config.itemState.state_normal)
+                else if (data.m_itemState == SE_Config.itemState.state_enable)
                 {
                     m_prame.addNormalSelections(item);
                 }
@@ -2430,7 +2430,7 @@ public class StoryActionShowPanel : RTBase
                 }
             }
         }
-        else if (action.m_removeType == SE_Config.RemoveType.remove_target)
+        else if (action.m_removeType == SE_Config.RemoveType.remove_select)
         {
             for (int i = 0; i < action.m_targets.Count; i++)
             {

@@ -666,7 +666,7 @@ public class SE_ImageInfo
     }
     public bool colliderEnable()
     {
-        return (m_itemState == SE_Config.itemState.state_normal 
+        return (m_itemState == SE_Config.itemState.state_enable 
             || m_itemState == SE_Config.itemState.state_info || m_itemState == SE_Config.itemState.state_refuse)
             && !haveObstacleRelation();
     }

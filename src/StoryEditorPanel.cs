@@ -75,7 +75,7 @@ public class StoryEditorPanel : MonoBehaviour
         // Hiding the editor ends any running preview, so it never plays behind another screen.
         if (s_storyShowPanel != null)
         {
-            s_storyShowPanel.StopReview();
+            s_storyShowPanel.StopReview(false);
         }
     }
 
@@ -156,7 +156,7 @@ public class StoryEditorPanel : MonoBehaviour
         m_StoryData = data;
         m_storyID.text = "ID:" + storyId;
         // Stops any preview of the previous story before the new one is loaded.
-        s_storyShowPanel.StopReview();
+        s_storyShowPanel.StopReview(false);
 
         m_propertyPanel.Init();
         m_ActionListPanel.Init();
@@ -217,7 +217,7 @@ public class StoryEditorPanel : MonoBehaviour
 
     public void StopView()
     {
-        s_storyShowPanel.StopReview();
+        s_storyShowPanel.StopReview(false);
     }
 
     public void OnDesc()

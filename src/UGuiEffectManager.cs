@@ -266,9 +266,9 @@ public class UGuiEffectManager : MonoBehaviour
       DestroyObject(data.EffectObject);
       data.EffectObject = null;
     }
-    // Only the Ugui_Sprite type spawns an object; other types still run ShowAction.
+    // Only the Effect type spawns an object; other types still run ShowAction.
     Transform t = null;
-    if (data.m_type == UUEffectData.EffectType.Ugui_Sprite)
+    if (data.m_type == UUEffectData.EffectType.Effect)
     {
       if (data.EffectPfb != null)
       {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Pelmevo.DataManager;
 using System;
 
 /// <summary>
@@ -56,7 +55,7 @@ public class as_buttonItem : as_baseItem
         }
         m_text.color = m_data.m_fontColor.color();
         m_text.fontSize = m_data.m_fontSize;
-        m_text.alignment = m_data.m_fontAl;
+        m_text.alignment = (TextAnchor)m_data.m_fontAl;
         m_text.font = FontInstance.Instance.GetFont(m_data.m_font);
         m_text.text = m_data.m_text.Replace("\\n", "\n");
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Pelmevo.DataManager;
 using System;
 
 /// <summary>
@@ -107,6 +106,18 @@ public class as_ddTextItem : as_baseItem
             _getPos(i, out pos);
             m_items[i].RT.anchoredPosition = pos;
         }
+    }
+
+    /// <summary>
+    /// Top-left of line object i (anchored at RT's top-left, so y runs negative): lines are
+    /// m_fontSize high and placed by m_fontAl as a TextAnchor (column al % 3, row al / 3), using the
+    /// line's used width and the current line count.
+    /// </summary>
+    private void _getPos(int i, out Vector2 pos)
+    {
+        int al = m_data.m_fontAl;
+        pos = new Vector2((RT.rect.width - m_itemsWidth[i]) * (al % 3) / 2f,
+                          -i * m_data.m_fontSize - (RT.rect.height - m_items.Count * m_data.m_fontSize) * (al / 3) / 2f);
     }
 
     ddtext createDDtext()

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Pelmevo.DataManager;
 
 /// <summary>
 /// Four-edge frame around the player's area that can fade out.

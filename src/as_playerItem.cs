@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Pelmevo.DataManager;
 
 /// <summary>
 /// Player sprite with an optional frame animation; the collider size comes from the data.

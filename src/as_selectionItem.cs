@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Pelmevo.DataManager;
 using System;
 
 /// <summary>
@@ -45,7 +44,7 @@ public class as_selectionItem : as_baseItem
         }
         m_text.color = m_Data.m_fontColor.color();
         m_text.fontSize = m_Data.m_fontSize;
-        m_text.alignment = m_Data.m_fontAl;
+        m_text.alignment = (TextAnchor)m_Data.m_fontAl;
         m_text.font = FontInstance.Instance.GetFont(m_Data.m_font);
         m_text.text = m_Data.m_text.Replace("\\n", "\n");
     }

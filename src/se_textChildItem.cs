@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ui.story;
 
 public class se_textChildItem : se_baseChildItem
 {

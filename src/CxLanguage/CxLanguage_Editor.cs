@@ -49,7 +49,7 @@ namespace CxLanguage
 
         #region 切换语言
 
-        CxConfig.ELangs m_ltype = CxConfig.ELangs.CHS;
+        CxConfig.ELangs m_ltype = CxConfig.ELangs.zh;
 
         public CxConfig.ELangs LangType
         {
@@ -83,9 +83,9 @@ namespace CxLanguage
             //取下一个种类的文本库
             int index = (int)m_ltype;
             index++;
-            // Wraps around: stepping past the last language goes back to CHS.
-            if (index >= (int)CxConfig.ELangs.CNT)
-                index = (int)CxConfig.ELangs.CHS; 
+            // Wraps around: stepping past the last language goes back to zh.
+            if (index >= (int)CxConfig.ELangs.max)
+                index = (int)CxConfig.ELangs.zh; 
             LangType = (CxConfig.ELangs)index;
         }
         
