@@ -193,6 +193,7 @@ namespace UnityEngine
                 s_methods[(type, method)] = m;
             }
             if (m == null) return;
+            if (Environment.GetEnvironmentVariable("TRACE_CALLS") != null) Debug.Log("call " + type.Name + "." + method);
             // As in Unity, a script's exception is logged and the frame goes on.
             try { m.Invoke(target, null); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }

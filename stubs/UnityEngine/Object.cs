@@ -64,33 +64,44 @@ namespace UnityEngine
             return copy;
         }
 
-        // Copies the serialized state of one component onto its clone, pointing references inside the
-        // cloned hierarchy at the clones.
+        // Copies the serialized fields of one component onto its clone, as Unity does, pointing
+        // references inside the cloned hierarchy at the clones; other fields keep their initial values.
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
             for (Type t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.Name == "m_gameObject" || f.IsInitOnly) continue;
+                    if (!IsSerialized(f)) continue;
                     object v = f.GetValue(from);
                     if (v is Object o && map.TryGetValue(o, out Object mapped)) v = mapped;
-                    else if (v is System.Collections.IList list && !(v is Array) && f.FieldType.IsGenericType)
+                    else if (v is System.Collections.IList list)
                     {
-                        var copy = (System.Collections.IList)Activator.CreateInstance(f.FieldType);
-                        foreach (object e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
-                        v = copy;
-                    }
-                    else if (v is Array arr)
-                    {
-                        Array copy = (Array)arr.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                            if (copy.GetValue(i) is Object eo && map.TryGetValue(eo, out Object m)) copy.SetValue(m, i);
+                        var copy = v is Array a ? (System.Collections.IList)Array.CreateInstance(f.FieldType.GetElementType(), a.Length)
+                                                : (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+                        for (int i = 0; i < list.Count; i++)
+                        {
+                            object e = list[i] is Object eo && map.TryGetValue(eo, out Object m) ? m : list[i];
+                            if (copy.IsFixedSize) copy[i] = e; else copy.Add(e);
+                        }
                         v = copy;
                     }
                     f.SetValue(to, v);
                 }
             }
+        }
+
+        internal static bool IsSerialized(FieldInfo f)
+        {
+            if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) return false;
+            return IsSerializable(f.FieldType);
+        }
+        static bool IsSerializable(Type t)
+        {
+            if (t.IsArray) return IsSerializable(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || (t.IsValueType && t.Namespace == typeof(Object).Namespace) || (t.IsSerializable && !t.IsGenericType && t.IsClass && !typeof(Delegate).IsAssignableFrom(t));
         }
     }
 

@@ -25,9 +25,14 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+        // Each line is stamped with the frame time.
+        public static void Log(object message) { Write("", message); }
+        public static void LogWarning(object message) { Write("Warning: ", message); }
+        public static void LogError(object message) { Write("Error: ", message); }
+        static void Write(string kind, object message)
+        {
+            Console.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "[{0,6:0.00}] {1}{2}", Time.time, kind, message));
+        }
     }
 
     public enum KeyCode { None, A, S, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, LeftAlt }

@@ -36,6 +36,7 @@ namespace UnityEngine.UI
             m_fadeTime = 0;
             m_fadeLength = duration;
             if (duration <= 0) Apply(1);
+            else Debug.Log(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}: fade to alpha {1:0.##} over {2:0.##} s", name, m_fadeTo.a, duration));
         }
         void Apply(float t)
         {
