@@ -40,7 +40,8 @@ public static class GameHost
 
     /// <summary>
     /// Fields, as Script.field, and the scripts of what they hold: for a pfb_* field its prefab, for
-    /// another field the child object, beside the field's own type.
+    /// an array or list one child per script, for another field the child object, beside the field's
+    /// own type.
     /// </summary>
     public static readonly Dictionary<string, Type[]> FieldScripts = new Dictionary<string, Type[]>
     {
@@ -48,6 +49,10 @@ public static class GameHost
         { "SplashScene.m_text", new[] { typeof(Text) } },
         { "PanelManager.pfb_layerRoot", new[] { typeof(LayerRoot), typeof(Canvas) } },
         { "LayerRoot.pfb_panelRoot", new[] { typeof(Canvas) } },
+        { "UGuiEffectManager.pfb_camera", new[] { typeof(Camera) } },
+        { "UGuiEffectManager.pfb_effect", new[] { typeof(UGuiEffect) } },
+        { "UGuiEffectManager.pfb_uueffectItem", new[] { typeof(UUEffectShowItem), typeof(RawImage) } },
+        { "HttpWaitPanel.m_points", new[] { typeof(RectTransform), typeof(RectTransform), typeof(RectTransform) } },
         { "StartPanel.pfb_session", new[] { typeof(SessionSelectItem), typeof(CxUILang), typeof(Text) } },
     };
 
@@ -65,7 +70,7 @@ public static class GameHost
         Engine.Reset();
         s_fieldPrefabs.Clear();
         Engine.SetFolders(dataPath, persistentDataPath);
-        Engine.PrefabSource = path => Prefabs.TryGetValue(path, out Type[] scripts) ? BuildPrefab(path, scripts) : null;
+        Engine.PrefabSource = path => Prefabs.TryGetValue(path, out Type[] scripts) ? BuildPrefab(System.IO.Path.GetFileName(path), scripts) : null;
         Engine.SceneSource = OpenScene;
     }
 
@@ -109,13 +114,22 @@ public static class GameHost
                 if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
                 object value = f.GetValue(c);
                 if (value == null && f.FieldType == typeof(string)) f.SetValue(c, "");
-                else if (value == null && f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-                else if (value == null && typeof(IList).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                else if (value == null && f.FieldType.IsArray) f.SetValue(c, value = Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (value == null && typeof(IList).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, value = Activator.CreateInstance(f.FieldType));
                 if (f.IsDefined(typeof(HideInInspector), true) || (value is UnityEngine.Object o && o != null)) continue;
                 string key = t.Name + "." + f.Name;
                 if (AssetFields.TryGetValue(key, out string path)) f.SetValue(c, Resources.Load(path, f.FieldType));
                 else if (f.Name.StartsWith("pfb_")) f.SetValue(c, FieldPrefab(key));
                 else if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(f.Name, Scripts(key), go, chain));
+                else if (value is IList list && FieldScripts.TryGetValue(key, out Type[] elements))
+                {
+                    if (list.IsFixedSize) f.SetValue(c, list = Array.CreateInstance(f.FieldType.GetElementType(), elements.Length));
+                    for (int i = 0; i < elements.Length; i++)
+                    {
+                        Component e = Child(f.Name + i, new[] { elements[i] }, go, chain).GetComponent(elements[i]);
+                        if (list.IsFixedSize) list[i] = e; else list.Add(e);
+                    }
+                }
                 else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
                     f.SetValue(c, Owner(f.FieldType, chain) ?? Child(f.Name, Scripts(key, f.FieldType), go, chain).GetComponent(f.FieldType));
             }
@@ -162,6 +176,22 @@ public static class GameHost
     {
         if (scene != null) UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
         Frames(seconds, dt);
+    }
+
+    /// <summary>The objects of the scene, as a tree down to the given depth.</summary>
+    public static string Tree(int depth)
+    {
+        var sb = new System.Text.StringBuilder();
+        foreach (GameObject go in Engine.Roots()) Tree(go.transform, depth, "", sb);
+        return sb.ToString();
+    }
+
+    static void Tree(Transform t, int depth, string indent, System.Text.StringBuilder sb)
+    {
+        if (!t.gameObject.activeSelf || depth == 0) return;
+        var scripts = t.GetComponents<MonoBehaviour>().Select(m => m.GetType().Name);
+        sb.AppendLine(indent + t.name + (scripts.Any() ? " [" + string.Join(", ", scripts) + "]" : ""));
+        foreach (Transform child in t) Tree(child, depth - 1, indent + "  ", sb);
     }
 
     public static void Frames(float seconds, float dt = 1 / 30f)

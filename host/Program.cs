@@ -12,6 +12,8 @@ public static class Program
         string root = FindRoot(AppContext.BaseDirectory);
         GameHost.Install(Path.Combine(root, "src"), Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "StoryPlayer"));
         GameHost.Run(scene, seconds);
+        Console.WriteLine("The scene after " + seconds + " s:");
+        Console.Write(GameHost.Tree(5));
         return 0;
     }
 

@@ -53,7 +53,12 @@ namespace UnityEngine
         public bool isPlaying { get { return m_playing; } }
         public float time { get { return m_time; } set { m_time = value; } }
 
-        public void Play() { m_time = 0; m_playing = clip != null; }
+        public void Play()
+        {
+            m_time = 0;
+            m_playing = clip != null;
+            if (m_playing) Debug.Log(name + ": plays " + clip.name + (loop ? " in a loop" : ""));
+        }
         public void Stop() { m_playing = false; m_time = 0; }
         public void Pause() { m_playing = false; }
 

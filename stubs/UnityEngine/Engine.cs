@@ -52,6 +52,12 @@ namespace UnityEngine
             Time.frameCount = 0;
         }
 
+        /// <summary>The root objects of the scene.</summary>
+        public static List<GameObject> Roots()
+        {
+            return s_objects.FindAll(go => !go.m_destroyed && !go.m_isAsset && go.transform.parent == null);
+        }
+
         /// <summary>Runs one frame that lasts dt seconds.</summary>
         public static void Step(float dt)
         {
@@ -193,7 +199,6 @@ namespace UnityEngine
                 s_methods[(type, method)] = m;
             }
             if (m == null) return;
-            if (Environment.GetEnvironmentVariable("TRACE_CALLS") != null) Debug.Log("call " + type.Name + "." + method);
             // As in Unity, a script's exception is logged and the frame goes on.
             try { m.Invoke(target, null); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }

@@ -36,7 +36,6 @@ namespace UnityEngine
         void Attach(Component c)
         {
             c.m_gameObject = this;
-            c.name = name;
             m_components.Add(c);
         }
 
@@ -47,7 +46,6 @@ namespace UnityEngine
             {
                 var rt = new RectTransform();
                 rt.m_gameObject = this;
-                rt.name = name;
                 transform.ReplaceWith(rt);
                 m_components[0] = rt;
                 return rt;

@@ -11,7 +11,8 @@ namespace UnityEngine
         static int s_nextId = 1;
         readonly int m_id = s_nextId++;
         internal bool m_destroyed;
-        public string name { get; set; } = "";
+        string m_name = "";
+        public virtual string name { get { return m_name; } set { m_name = value; } }
 
         public int GetInstanceID() { return m_id; }
 
