@@ -30,6 +30,7 @@ public class StartTests
         TestGame.Frames(4.1f);    // the text does the same, then the start scene opens
         Assert.Equal(SceneManager.SceneName.StartScene, SceneManager.s_currentScene);
         Assert.True(splash == null);
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -47,5 +48,6 @@ public class StartTests
         Assert.Equal("layer_sceneUI", PanelManager.Instance.GetPanel(StartPanel.panelName).transform.parent.parent.name);
         Assert.Equal(GameConfig.s_debug, PanelManager.Instance.IsPanelShow(DebugPanel.panelName));
         Assert.True(SoundManager.Instance.IsBgSoundPlaying());
+        TestGame.AssertNoErrors();
     }
 }

@@ -16,9 +16,16 @@ public static class TestGame
 
     public static string DataPath { get { return Application.dataPath; } }
 
+    static StringWriter s_log;
+    /// <summary>What the game and the engine printed since Open.</summary>
+    public static string Log { get { return s_log.ToString(); } }
+    /// <summary>Fails when a script's exception or an error was logged since Open.</summary>
+    public static void AssertNoErrors() { Assert.DoesNotContain("Error: ", Log); }
+
     /// <summary>A fresh player: no objects, the game's static state as at a first start.</summary>
     public static void Open()
     {
+        Console.SetOut(s_log = new StringWriter());
         string root = Path.Combine(Path.GetTempPath(), "storyplayer-tests", Guid.NewGuid().ToString("N"));
         Copy(Path.Combine(Src, "Resources"), Path.Combine(root, "Resources"));
         Copy(Path.Combine(Src, "CxLanguage", "Resources"), Path.Combine(root, "CxLanguage", "Resources"));
