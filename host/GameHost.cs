@@ -54,6 +54,8 @@ public static class GameHost
         { "UGuiEffectManager.pfb_uueffectItem", new[] { typeof(UUEffectShowItem), typeof(RawImage) } },
         { "HttpWaitPanel.m_points", new[] { typeof(RectTransform), typeof(RectTransform), typeof(RectTransform) } },
         { "StartPanel.pfb_session", new[] { typeof(SessionSelectItem), typeof(CxUILang), typeof(Text) } },
+        { "GamePanel.pfb_storyShowPanel", new[] { typeof(StoryActionShowPanel) } },
+        { "DebugPanel.btn_debug", new[] { typeof(FpsDisplay) } },
     };
 
     /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>
