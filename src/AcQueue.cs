@@ -34,6 +34,7 @@ public class AcQueue : AcAction
 
     public override void recover()
     {
+        base.recover();
         foreach (var v in m_actions)
         {
             v.recover();
