@@ -188,11 +188,11 @@ namespace CxLanguage
                 {
                     if (i == (int)l)
                     {
-                        m_pubDates[i].Add(index, value);
+                        m_priDates[i].Add(index, value);
                     }
                     else
                     {
-                        m_pubDates[i].Add(index, string.Empty);
+                        m_priDates[i].Add(index, string.Empty);
                     }
                     
                 }
