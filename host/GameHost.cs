@@ -54,12 +54,86 @@ public static class GameHost
         { "UGuiEffectManager.pfb_uueffectItem", new[] { typeof(UUEffectShowItem), typeof(RawImage) } },
         { "HttpWaitPanel.m_points", new[] { typeof(RectTransform), typeof(RectTransform), typeof(RectTransform) } },
         { "StartPanel.pfb_session", new[] { typeof(SessionSelectItem), typeof(CxUILang), typeof(Text) } },
+        { "StoryEditor.pfb_effectEditor", new[] { typeof(SE_StoryEffectEdit) } },
+        { "StoryEditor.pfb_selectionsPanel", new[] { typeof(se_selectionsPanel) } },
+        { "StoryEditor.pfb_playerinfoPanel", new[] { typeof(se_playerInfoPanel) } },
+        { "StoryEditor.pfb_relationEditPanel", new[] { typeof(se_relationEditPanel) } },
+        { "StoryEditor.pfb_loopTitlePanel", new[] { typeof(se_loopTitlePanel) } },
+        { "StoryEditor.pfb_finishTimePanel", new[] { typeof(se_finishTimePanel) } },
+        { "StoryEditorPanel.pfb_storyShowPanel", new[] { typeof(StoryActionShowPanel) } },
+        { "StoryActionShowPanel.pfb_imageItem", new[] { typeof(as_imageItem) } },
+        { "StoryActionShowPanel.pfb_textItem", new[] { typeof(as_textItem) } },
+        { "StoryActionShowPanel.pfb_comItem", new[] { typeof(as_comItem) } },
+        { "StoryActionShowPanel.pfb_selectionItem", new[] { typeof(as_selectionItem) } },
+        { "StoryActionShowPanel.pfb_loopTitle", new[] { typeof(as_loopTitleItem) } },
+        { "StoryActionShowPanel.pfb_player", new[] { typeof(as_playerItem) } },
+        { "StoryActionShowPanel.pfb_playerArea", new[] { typeof(as_playerArea) } },
+        { "as_baseItem.pfb_bound", new[] { typeof(as_bound) } },
+        { "SE_PropertyPanel.m_proPanels", new[] { typeof(Pro_PlayVoice), typeof(Pro_ShowText), typeof(Pro_ShowImage), typeof(Pro_MutipleAnswer) } },
+        { "SE_ActionListPanel.pfb_item", new[] { typeof(SE_ActionListItem) } },
+        { "SE_ChildObjectPanel.pfb_imageItem", new[] { typeof(se_imageChildItem) } },
+        { "SE_ChildObjectPanel.pfb_textItem", new[] { typeof(se_textChildItem) } },
+        { "SE_ChildObjectPanel.pfb_comitem", new[] { typeof(se_comChildItem) } },
+        { "SE_StoryEffectEdit.pfb_effectItem", new[] { typeof(se_effectItem) } },
+        { "SE_StoryEffectEdit.m_proPanels", new[] { typeof(se_baseEffectPanel), typeof(se_moveToEffectPanel), typeof(se_rotateToEffectPanel), typeof(se_scaleToEffectPanel), typeof(se_fadeToEffectPanel), typeof(se_colorToEffectPanel), typeof(se_delayEffectPanel), typeof(se_baseEffectPanel), typeof(se_audioEffectPanel), typeof(se_layerEffectPanel) } },
+        { "se_selectionsPanel.pfb_selectionItem", new[] { typeof(se_selectionItem), typeof(Image) } },
+        { "se_relationEditPanel.pfb_relationAlpha", new[] { typeof(se_relationAlphaItem) } },
+        { "se_relationEditPanel.pfb_relationDistance", new[] { typeof(se_relationDistanceItem) } },
+        { "se_finishTimePanel.m_toggle", new[] { typeof(Toggle), typeof(Toggle), typeof(Toggle) } },
+        { "StoryExtralPanel.pfb_shoucang", new[] { typeof(extral_shoucang) } },
+        { "StoryExtralPanel.m_altogs", Enumerable.Repeat(typeof(Toggle), 9).ToArray() },
+        { "SE_ImageSelectPanel.pfb_imageItem", new[] { typeof(ImageSelectItem) } },
+        { "SE_VoiceSelectPanel.pfb_item", new[] { typeof(audio_select_item) } },
+        { "StoryShouCangPanel.pfb_item", new[] { typeof(StoryShouCangItem) } },
+        { "bar_shoucangList.pfb_item", new[] { typeof(StoryShouCangItem) } },
+    };
+
+    /// <summary>
+    /// Values the inspector gives what a field holds, as Script.field (Script.field[i] for element i
+    /// of an array or list) -> member and value pairs; the member "name" names the object, and null
+    /// leaves the field empty.
+    /// </summary>
+    public static readonly Dictionary<string, object[]> FieldValues = new Dictionary<string, object[]>
+    {
+        { "as_bound.m_parent", null },
+        { "extral_shoucang.m_parent", null },
+        { "SE_PropertyPanel.m_proPanels[0]", new object[] { "m_type", SE_Config.ActionType.play_voice } },
+        { "SE_PropertyPanel.m_proPanels[1]", new object[] { "m_type", SE_Config.ActionType.show_text } },
+        { "SE_PropertyPanel.m_proPanels[2]", new object[] { "m_type", SE_Config.ActionType.show_image } },
+        { "SE_PropertyPanel.m_proPanels[3]", new object[] { "m_type", SE_Config.ActionType.mutiple_answer } },
+        { "StoryExtralPanel.m_posX", new object[] { "isInt", true, "min", -2000f, "max", 2000f } },
+        { "StoryExtralPanel.m_posY", new object[] { "isInt", true, "min", -2000f, "max", 2000f } },
+        { "StoryExtralPanel.m_width", new object[] { "isInt", true, "min", 0f, "max", 2000f } },
+        { "StoryExtralPanel.m_height", new object[] { "isInt", true, "min", 0f, "max", 2000f } },
+        { "StoryExtralPanel.m_rotateZ", new object[] { "isInt", true, "min", -360f, "max", 360f } },
+        { "StoryExtralPanel.m_scaleX", new object[] { "min", -10f, "max", 10f } },
+        { "StoryExtralPanel.m_scaleY", new object[] { "min", -10f, "max", 10f } },
+        { "StoryExtralPanel.m_fontSize", new object[] { "isInt", true, "min", 1f, "max", 200f } },
+        { "StoryExtralPanel.m_altogs[0]", new object[] { "name", "0_0" } },
+        { "StoryExtralPanel.m_altogs[1]", new object[] { "name", "0_1" } },
+        { "StoryExtralPanel.m_altogs[2]", new object[] { "name", "0_2" } },
+        { "StoryExtralPanel.m_altogs[3]", new object[] { "name", "1_0" } },
+        { "StoryExtralPanel.m_altogs[4]", new object[] { "name", "1_1" } },
+        { "StoryExtralPanel.m_altogs[5]", new object[] { "name", "1_2" } },
+        { "StoryExtralPanel.m_altogs[6]", new object[] { "name", "2_0" } },
+        { "StoryExtralPanel.m_altogs[7]", new object[] { "name", "2_1" } },
+        { "StoryExtralPanel.m_altogs[8]", new object[] { "name", "2_2" } },
+        { "ColorSelectPanel.v_r", new object[] { "isInt", true, "max", 255f } },
+        { "ColorSelectPanel.v_g", new object[] { "isInt", true, "max", 255f } },
+        { "ColorSelectPanel.v_b", new object[] { "isInt", true, "max", 255f } },
+        { "ColorSelectPanel.v_a", new object[] { "isInt", true, "max", 255f } },
     };
 
     /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>
     public static readonly Dictionary<string, string> AssetFields = new Dictionary<string, string>
     {
         { "StartScene.m_bg", "Game/sounds/bg" },
+    };
+
+    /// <summary>Asset list fields, as Script.field, and the Resources paths of the assets they hold.</summary>
+    public static readonly Dictionary<string, string[]> AssetLists = new Dictionary<string, string[]>
+    {
+        { "FontInstance.fontList", new[] { "Fonts/sans", "Fonts/serif" } },
     };
 
     static readonly Dictionary<string, GameObject> s_fieldPrefabs = new Dictionary<string, GameObject>();
@@ -116,23 +190,42 @@ public static class GameHost
                 if (value == null && f.FieldType == typeof(string)) f.SetValue(c, "");
                 else if (value == null && f.FieldType.IsArray) f.SetValue(c, value = Array.CreateInstance(f.FieldType.GetElementType(), 0));
                 else if (value == null && typeof(IList).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, value = Activator.CreateInstance(f.FieldType));
-                if (f.IsDefined(typeof(HideInInspector), true) || (value is UnityEngine.Object o && o != null)) continue;
                 string key = t.Name + "." + f.Name;
+                if (f.IsDefined(typeof(HideInInspector), true) || (value is UnityEngine.Object o && o != null)) continue;
+                if (FieldValues.TryGetValue(key, out object[] given) && given == null) continue;
                 if (AssetFields.TryGetValue(key, out string path)) f.SetValue(c, Resources.Load(path, f.FieldType));
+                else if (value is IList assets && AssetLists.TryGetValue(key, out string[] paths))
+                    foreach (string p in paths) assets.Add(Resources.Load(p, f.FieldType.GetGenericArguments()[0]));
                 else if (f.Name.StartsWith("pfb_")) f.SetValue(c, FieldPrefab(key));
-                else if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(f.Name, Scripts(key), go, chain));
+                else if (f.FieldType == typeof(GameObject)) f.SetValue(c, Values(key, Child(f.Name, Scripts(key), go, chain)));
                 else if (value is IList list && FieldScripts.TryGetValue(key, out Type[] elements))
                 {
                     if (list.IsFixedSize) f.SetValue(c, list = Array.CreateInstance(f.FieldType.GetElementType(), elements.Length));
                     for (int i = 0; i < elements.Length; i++)
                     {
-                        Component e = Child(f.Name + i, new[] { elements[i] }, go, chain).GetComponent(elements[i]);
+                        Component e = Values(key + "[" + i + "]", Child(f.Name + i, new[] { elements[i] }, go, chain)).GetComponent(elements[i]);
                         if (list.IsFixedSize) list[i] = e; else list.Add(e);
                     }
                 }
                 else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                    f.SetValue(c, Owner(f.FieldType, chain) ?? Child(f.Name, Scripts(key, f.FieldType), go, chain).GetComponent(f.FieldType));
+                    f.SetValue(c, Owner(f.FieldType, chain) ?? Values(key, Child(f.Name, Scripts(key, f.FieldType), go, chain)).GetComponent(f.FieldType));
             }
+    }
+
+    static GameObject Values(string key, GameObject go)
+    {
+        if (!FieldValues.TryGetValue(key, out object[] values) || values == null) return go;
+        for (int i = 0; i < values.Length; i += 2)
+        {
+            string member = (string)values[i];
+            if (member == "name") { go.name = (string)values[i + 1]; continue; }
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                FieldInfo f = c.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null) f.SetValue(c, values[i + 1]);
+            }
+        }
+        return go;
     }
 
     static Type[] Scripts(string key, params Type[] own)
