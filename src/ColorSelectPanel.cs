@@ -230,11 +230,12 @@ public class ColorSelectPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// The callback is stored only after SetMaxColor runs, so setting up the panel does not call
-    /// the new callback or an old one.
+    /// The old callback is dropped first and the new one stored only after SetMaxColor runs, so
+    /// setting up the panel calls neither.
     /// </summary>
     public void SetData(Color c, Action<Color> func = null)
     {
+        m_func = null;
         SetMaxColor(c);
         m_colorPanel.SetPointPos(Vector2.one);
         m_func = func;

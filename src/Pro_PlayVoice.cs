@@ -48,7 +48,8 @@ public class Pro_PlayVoice : Pro_BaseAction
             }
             m_data.loop = loops;
         }
-        m_data.voice = m_voice.text;
+        // The label's prompt, shown while no sound is chosen, is no sound name.
+        m_data.voice = m_voice.text == "选择音效" || m_voice.text == "请选择音效" ? string.Empty : m_voice.text;
         SaveFinished();
     }
 
@@ -90,8 +91,7 @@ public class Pro_PlayVoice : Pro_BaseAction
         }
         StoryEditor.Instance.GetVoice(m_voice.text, (v) =>
           {
-              // An empty result shows a prompt; OnSave would then store that prompt text as the
-              // voice.
+              // An empty result shows a prompt.
               m_voice.text = v.Length > 0 ? v : "请选择音效";
           });
     }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class EditorPartsTests
@@ -85,11 +86,150 @@ public class EditorPartsTests
         TestGame.AssertNoErrors();
     }
 
+    static PointerEventData At(float x, float y) { return new PointerEventData(null) { position = new Vector2(x, y) }; }
+
+    static string Persistent(string file) { return Path.Combine(Application.persistentDataPath, file); }
+
     [Fact]
-    public void Explore()
+    public void LayoutPresetsAreSavedToTheFilePickedAndDeleted()
     {
-        var image = new SE_actionShowImage { uuid = 1001 };
-        var panel = Edit(image);
-        File.WriteAllText("/tmp/i9log.txt", TestGame.Log + GameHost.Tree(7));
+        var editor = Edit(new SE_actionShowImage { uuid = 1001 });
+        StoryExtralPanel ext = editor.m_extralPanel;
+        var item = GameObject.Find("image_1001").GetComponent<as_imageItem>();
+        Type(ext.m_posX, "200");
+        Type(ext.m_fontSize, "50");
+        ext.OnAddShouCangClicked();
+        TestGame.Frames(0.1f);
+        Assert.True(File.Exists(Persistent("extral_sc.byte")));
+        var preset = Assert.Single(ext.m_shoucangList.GetComponentsInChildren<extral_shoucang>());
+        Assert.Equal("200 0", preset.m_text.text);
+
+        Type(ext.m_posX, "-30");
+        Type(ext.m_fontSize, "20");
+        preset.OnClick();
+        Assert.Equal(200, item.RT.anchoredPosition.x);
+        Assert.Equal(50, item.m_text.fontSize);
+
+        preset.OnDelete();
+        TestGame.Frames(0.1f);
+        Assert.Empty(ext.m_shoucangList.GetComponentsInChildren<extral_shoucang>());
+        StoryEditor.Instance.InitExtralShouCang();
+        Assert.Empty(StoryEditor.Instance.m_ExtralShouCang);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void ImagePickerListsImagesAndFrameFoldersAndHandsBackTheChoice()
+    {
+        Edit(new SE_actionShowImage { uuid = 1001 });
+        var pro = TestGame.Find<Pro_ShowImage>();
+        pro.OnImageClicked();
+        SE_ImageSelectPanel picker = StoryEditor.Instance._imageSelectPanel;
+        Assert.True(picker.gameObject.activeSelf);
+        var items = picker.m_list.GetComponentsInChildren<ImageSelectItem>();
+        Assert.Equal(new[] { "sample", "ani_sample" }, System.Array.ConvertAll(items, i => i.m_text.text));
+        Assert.Equal(0.5f, items[0].m_image.rectTransform.localScale.y);
+        TestGame.Frames(0.4f);    // a frame folder plays its frames
+        Assert.Equal("2", items[1].m_image.texture.name);
+
+        items[1].OnClicked();
+        var image = (SE_actionShowImage)StoryEditor.Instance.EditData.ActionList[0];
+        Assert.Equal("ani_sample", image.m_path);
+        Assert.False(picker.gameObject.activeSelf);
+        Assert.NotNull(pro.m_image.texture);
+
+        pro.OnImageClicked();
+        picker.None();
+        Assert.Equal("", image.m_path);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void VoicePickerListsSoundsPlaysOneAndTheActionSavesTheChoice()
+    {
+        Edit(new SE_actionVoicePlay { loop = 1 });
+        var pro = TestGame.Find<Pro_PlayVoice>();
+        var voice = (SE_actionVoicePlay)StoryEditor.Instance.EditData.ActionList[0];
+        pro.OnSave();    // no sound chosen: the prompt on the label is no sound name
+        Assert.Equal("", voice.voice);
+
+        pro.OnSelectVoice();
+        SE_VoiceSelectPanel picker = StoryEditor.Instance._voiceSelectPanel;
+        var rows = picker.m_list.GetComponentsInChildren<audio_select_item>();
+        Assert.Equal(new[] { "none", "click" }, System.Array.ConvertAll(rows, r => r.desc.text));
+        rows[1].OnPlayClicked();
+        Assert.Equal("click", picker.m_audioSource.clip.name);
+        rows[1].OnClicked();
+        picker.OnSureClicked();
+        Assert.False(picker.gameObject.activeSelf);
+        pro.OnSave();
+        Assert.Equal("click", voice.voice);
+
+        pro.OnSelectVoice();
+        TestGame.Frames(0.05f);
+        picker.m_list.GetComponentsInChildren<audio_select_item>()[0].OnClicked();
+        picker.OnSureClicked();
+        pro.OnSave();
+        Assert.Equal("", voice.voice);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void ColorPickerSendsEachChangeCancelSendsTheOldColourAndANewRequesterLeavesTheLastAlone()
+    {
+        var editor = Edit(new SE_actionShowImage { uuid = 1001 });
+        StoryExtralPanel ext = editor.m_extralPanel;
+        var text = GameObject.Find("image_1001").GetComponent<as_imageItem>().m_text;
+        ColorSelectPanel picker = StoryEditor.Instance._colorSelectPanel;
+        ext.OnColorClicked();
+        picker.m_colorBar.OnPointerDown(At(0, 25));     // three quarters up the hue bar
+        Assert.Equal(new Color(0.5f, 0, 1, 1).ToString(), text.color.ToString());
+        picker.m_colorPanel.OnPointerDown(At(0, 0));    // the middle of the square
+        Assert.Equal(new Color(0.375f, 0.25f, 0.5f, 1).ToString(), text.color.ToString());
+        Type(picker.v_a, "51");
+        Assert.Equal(0.2f, text.color.a, 3);
+        picker.OnCancelClicked();
+        Assert.Equal(Color.black, text.color);
+        Assert.False(picker.gameObject.activeSelf);
+
+        ext.OnColorClicked();
+        Type(picker.v_g, "255");
+        picker.OnOkClicked();
+        var effects = TestGame.Find<Pro_ShowImage>().m_effectPanel;
+        effects.m_effectType.value = (int)storyBaseEffect.EffectType.colorTo;
+        effects.OnAddEffectClicked();
+        TestGame.Find<se_colorToEffectPanel>().OnColorImageClicked();
+        Assert.Equal(Color.green, text.color);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void InputTipsAndMessagePanelsAnswerTheirCallers()
+    {
+        Edit(new SE_actionShowImage { uuid = 1001 });
+        var answers = new List<string>();
+        StoryEditor.Instance.GetInput("name", s => answers.Add(s));
+        SE_InputPanel input = StoryEditor.Instance._inputPanel;
+        Assert.Equal("name", input.m_title.text);
+        input.OnOkClicked();
+        StoryEditor.Instance.GetInput("name", s => answers.Add(s));
+        input.OnCancelClicked();
+        Assert.Equal(new[] { "未命名" }, answers);
+        Assert.False(input.gameObject.activeSelf);
+
+        StoryEditor.Instance.ShowMessage("sure?", b => answers.Add(b.ToString()), true);
+        Assert.True(StoryEditor.Instance._messagePanel.gameObject.activeSelf);
+        StoryEditor.Instance._messagePanel.OnCancelClicked();
+        var tips = Object.Instantiate(GameHost.BuildPrefab("SE_TipsPanel", new[] { typeof(SE_TipsPanel) })).GetComponent<SE_TipsPanel>();
+        tips.Init("title", "note", b => answers.Add(b.ToString()), false);
+        tips.OnSureClicked();
+        Assert.Equal(new[] { "未命名", "False", "True" }, answers);
+        Assert.False(tips.gameObject.activeSelf);
+
+        StoryEditor.Instance.ShowPopMsg("saved");
+        Assert.True(StoryEditor.Instance.m_popText.gameObject.activeSelf);
+        TestGame.Frames(3.1f);
+        Assert.False(StoryEditor.Instance.m_popText.gameObject.activeSelf);
+        TestGame.AssertNoErrors();
     }
 }

@@ -25,6 +25,8 @@ namespace UnityEngine
         {
             Application.dataPath = dataPath;
             Application.persistentDataPath = persistentDataPath;
+            // As in Unity, the persistent data folder is there from the start.
+            System.IO.Directory.CreateDirectory(persistentDataPath);
             PlayerPrefs.Reload();
         }
 
