@@ -232,4 +232,65 @@ public class EditorPartsTests
         Assert.False(StoryEditor.Instance.m_popText.gameObject.activeSelf);
         TestGame.AssertNoErrors();
     }
+
+    [Fact]
+    public void ChildObjectsAreAddedPlacedEditedNestedAndDeleted()
+    {
+        var editor = Edit(new SE_actionShowImage { uuid = 1001 });
+        var image = (SE_actionShowImage)StoryEditor.Instance.EditData.ActionList[0];
+        TestGame.Find<Pro_ShowImage>().OnEditChildObject();
+        SE_ChildObjectPanel panel = editor.m_childObjectPanel;
+        Assert.True(panel.gameObject.activeSelf);
+        Assert.False(editor.m_extralPanel.gameObject.activeSelf);
+        for (int type = 0; type < 3; type++)
+        {
+            panel.m_drop.value = type;
+            panel.OnAddClicked();
+        }
+        TestGame.Frames(0.1f);
+        Assert.Equal(new[] { base_child_data.E_Type.image, base_child_data.E_Type.text, base_child_data.E_Type.com }, image.m_childObjects.ConvertAll(c => c.m_type));
+        var main = GameObject.Find("image_1001").GetComponent<as_imageItem>();
+        var textData = (text_child_data)image.m_childObjects[1];
+        var textItem = panel.m_list.GetComponentInChildren<se_textChildItem>();
+        textItem.m_text.text = "caption";
+        textItem.OnTextChange();
+        var shown = GameObject.Find("child_" + textData.uuid).GetComponent<as_textItem>();
+        Assert.Equal("caption", shown.m_text.text);
+
+        textItem.OnItemSelected();    // its frame shows, the layout panel takes it
+        Assert.True(shown.m_bound.gameObject.activeSelf);
+        Assert.False(main.m_bound.gameObject.activeSelf);
+        StoryExtralPanel ext = editor.m_extralPanel;
+        Type(ext.m_posX, "30");
+        Type(ext.m_fontSize, "44");
+        ext.OnSaveClicked();    // kept as the place from the parent's top left corner
+        Assert.Equal(80, textData.pos.x);
+        Assert.Equal(44, textData.fontSize);
+        Assert.Equal(30, GameObject.Find("child_" + textData.uuid).transform.localPosition.x);
+
+        var imageItem = panel.m_list.GetComponentInChildren<se_imageChildItem>();
+        imageItem.OnSelectImageClicked();
+        StoryEditor.Instance._imageSelectPanel.m_list.GetComponentInChildren<ImageSelectItem>().OnClicked();
+        Assert.Equal("sample", ((image_child_data)image.m_childObjects[0]).path);
+        Assert.NotNull(GameObject.Find("child_" + image.m_childObjects[0].uuid).GetComponent<as_imageItem>().GetComponentInChildren<RawImage>().texture);
+
+        panel.m_list.GetComponentInChildren<se_comChildItem>().OnEditChildren();    // into the container
+        panel.m_drop.value = 0;
+        panel.OnAddClicked();
+        Assert.Single(((com_child_data)image.m_childObjects[2]).datas);
+        panel.OnReturnClicked();
+        TestGame.Frames(0.1f);
+        Assert.Equal("1个物件", panel.m_list.GetComponentInChildren<se_comChildItem>().objectCount.text);
+
+        panel.m_list.GetComponentInChildren<se_imageChildItem>().OnDelete();
+        StoryEditor.Instance._messagePanel.OnCancelClicked();
+        Assert.Equal(3, image.m_childObjects.Count);
+        panel.m_list.GetComponentInChildren<se_imageChildItem>().OnDelete();
+        StoryEditor.Instance._messagePanel.OnSureClicked();
+        Assert.Equal(2, image.m_childObjects.Count);
+        panel.OnReturnClicked();
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.Equal("2个子组件", TestGame.Find<Pro_ShowImage>().m_childCount.text);
+        TestGame.AssertNoErrors();
+    }
 }
