@@ -43,7 +43,7 @@ public class se_baseChildItem : RTBase {
             {
                 m_parent.OnDelete(this);
             }
-        });
+        }, true);
     }
 
     void Update()

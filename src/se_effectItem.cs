@@ -46,7 +46,7 @@ public class se_effectItem : MonoBehaviour
             {
                 deleteFunc(this);
             }
-        });
+        }, true);
 
     }
 

@@ -283,6 +283,7 @@ public class EditorPartsTests
         Assert.Equal("1个物件", panel.m_list.GetComponentInChildren<se_comChildItem>().objectCount.text);
 
         panel.m_list.GetComponentInChildren<se_imageChildItem>().OnDelete();
+        Assert.True(StoryEditor.Instance._messagePanel.transform.Find("m_cancelBtn").gameObject.activeSelf);
         StoryEditor.Instance._messagePanel.OnCancelClicked();
         Assert.Equal(3, image.m_childObjects.Count);
         panel.m_list.GetComponentInChildren<se_imageChildItem>().OnDelete();
@@ -291,6 +292,116 @@ public class EditorPartsTests
         panel.OnReturnClicked();
         Assert.False(panel.gameObject.activeSelf);
         Assert.Equal("2个子组件", TestGame.Find<Pro_ShowImage>().m_childCount.text);
+        TestGame.AssertNoErrors();
+    }
+
+    static T AddEffect<T>(SE_StoryEffectEdit edit, storyBaseEffect.EffectType type) where T : se_baseEffectPanel
+    {
+        edit.m_effectType.value = (int)type;
+        edit.OnAddEffectClicked();
+        Assert.True(edit.m_proPanels[(int)type].gameObject.activeSelf);
+        return (T)edit.m_proPanels[(int)type];
+    }
+
+    [Fact]
+    public void EachEffectPanelFillsAndSavesItsEffect()
+    {
+        Edit(new SE_actionShowImage { uuid = 1001 });
+        var edit = TestGame.Find<Pro_ShowImage>().m_effectPanel;
+        var effects = ((SE_actionShowImage)StoryEditor.Instance.EditData.ActionList[0]).m_effects;
+        edit.OnAddEffectClicked();    // no type chosen
+        Assert.Equal("请选择效果类型", StoryEditor.Instance.m_popText.text);
+
+        var move = AddEffect<se_moveToEffectPanel>(edit, storyBaseEffect.EffectType.moveTo);
+        move.timeText.text = "1"; move.xText.text = "100"; move.yText.text = "-50";
+        move.OnOkClicked();
+        var rotate = AddEffect<se_rotateToEffectPanel>(edit, storyBaseEffect.EffectType.rotateTo);
+        rotate.timeText.text = "2"; rotate.zText.text = "90";
+        rotate.OnOkClicked();
+        var scale = AddEffect<se_scaleToEffectPanel>(edit, storyBaseEffect.EffectType.scaleTo);
+        scale.xText.text = "2"; scale.yText.text = "3"; scale.zText.text = "1";
+        scale.OnOkClicked();
+        var fade = AddEffect<se_fadeToEffectPanel>(edit, storyBaseEffect.EffectType.fadeTo);
+        fade.aText.text = "51";
+        fade.OnOkClicked();
+        var color = AddEffect<se_colorToEffectPanel>(edit, storyBaseEffect.EffectType.colorTo);
+        color.OnColorImageClicked();
+        Type(StoryEditor.Instance._colorSelectPanel.v_r, "0");
+        StoryEditor.Instance._colorSelectPanel.OnOkClicked();
+        color.OnOkClicked();
+        var delay = AddEffect<se_delayEffectPanel>(edit, storyBaseEffect.EffectType.delay);
+        delay.timeText.text = "0.5";
+        delay.OnOkClicked();
+        var audio = AddEffect<se_audioEffectPanel>(edit, storyBaseEffect.EffectType.audio);
+        audio.OnVoiceClicked();
+        var voices = StoryEditor.Instance._voiceSelectPanel;
+        voices.m_list.GetComponentsInChildren<audio_select_item>()[1].OnClicked();
+        voices.OnSureClicked();
+        audio.m_loopText.text = "2";
+        audio.OnOkClicked();
+        var layer = AddEffect<se_layerEffectPanel>(edit, storyBaseEffect.EffectType.layer);
+        layer.m_drop.value = (int)AcChangeLayer.EMoveType.MoveDown;
+        layer.OnSave();
+
+        var m = (storyMoveToEffect)effects[0];
+        Assert.Equal(new[] { 1.0, 100, -50 }, new[] { m.time, m.x, m.y });
+        Assert.Equal(new[] { 2.0, 90 }, new[] { ((storyRotateToEffect)effects[1]).time, ((storyRotateToEffect)effects[1]).z });
+        Assert.Equal(new[] { 2.0, 3 }, new[] { ((storyScaleToEffect)effects[2]).x, ((storyScaleToEffect)effects[2]).y });
+        Assert.Equal(0.2, ((storyFadeToEffect)effects[3]).a, 3);
+        Assert.Equal(0, ((storyColorToEffect)effects[4]).color.r);
+        Assert.Equal(0.5, ((storyDelayEffect)effects[5]).time);
+        Assert.Equal("click", ((storyAudioEffect)effects[6]).name);
+        Assert.Equal(2, ((storyAudioEffect)effects[6]).loop);
+        Assert.Equal(AcChangeLayer.EMoveType.MoveDown, ((storyLayerEffect)effects[7]).m_moveType);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void EffectListRowsQueuesAndPreviewWork()
+    {
+        Edit(new SE_actionShowImage { uuid = 1001 });
+        var edit = TestGame.Find<Pro_ShowImage>().m_effectPanel;
+        var effects = ((SE_actionShowImage)StoryEditor.Instance.EditData.ActionList[0]).m_effects;
+        var move = AddEffect<se_moveToEffectPanel>(edit, storyBaseEffect.EffectType.moveTo);
+        move.timeText.text = "1"; move.xText.text = "100";
+        move.OnOkClicked();
+        edit.m_effectType.value = (int)storyBaseEffect.EffectType.queue;
+        edit.OnAddEffectClicked();    // a queue opens its own list
+        Assert.True(edit.m_returnParentBtn.activeSelf);
+        AddEffect<se_delayEffectPanel>(edit, storyBaseEffect.EffectType.delay);
+        Assert.Single(((storyQueueEffect)effects[1]).m_effectList);
+        edit.OnReturnParentListClicked();
+        TestGame.Frames(0.1f);
+        Assert.False(edit.m_returnParentBtn.activeSelf);
+
+        var rows = edit.m_list.GetComponentsInChildren<se_effectItem>();
+        rows[1].OnUpClick();
+        Assert.Equal(storyBaseEffect.EffectType.queue, effects[0].m_type);
+        TestGame.Frames(0.1f);
+        rows = edit.m_list.GetComponentsInChildren<se_effectItem>();
+        rows[1].loop.text = "";
+        rows[1].OnUseLoopClicked();
+        Assert.Equal("填写正确的执行次数", StoryEditor.Instance.m_popText.text);
+        rows[1].loop.text = "3";
+        rows[1].OnUseLoopClicked();
+        Assert.Equal(3, effects[1].m_repeat);
+        rows[0].OnDeleteClicked();
+        Assert.True(StoryEditor.Instance._messagePanel.transform.Find("m_cancelBtn").gameObject.activeSelf);
+        StoryEditor.Instance._messagePanel.OnCancelClicked();
+        Assert.Equal(2, effects.Count);
+        rows[0].OnDeleteClicked();
+        StoryEditor.Instance._messagePanel.OnSureClicked();
+        Assert.Equal(storyBaseEffect.EffectType.moveTo, Assert.Single(effects).m_type);
+
+        effects[0].m_repeat = 1;
+        var item = GameObject.Find("image_1001").GetComponent<as_imageItem>();
+        edit.OnEffectReview();
+        TestGame.Frames(0.5f);
+        Assert.InRange(item.RT.anchoredPosition.x, 30, 70);
+        TestGame.Frames(0.6f);
+        Assert.Equal(100, item.RT.anchoredPosition.x, 1);
+        TestGame.Frames(0.5f);    // put back half a second after the end
+        Assert.Equal(0, item.RT.anchoredPosition.x);
         TestGame.AssertNoErrors();
     }
 }
