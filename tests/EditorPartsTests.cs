@@ -404,4 +404,161 @@ public class EditorPartsTests
         Assert.Equal(0, item.RT.anchoredPosition.x);
         TestGame.AssertNoErrors();
     }
+
+    static SE_actionMutipleAnswer EditChoices()
+    {
+        var action = new SE_actionMutipleAnswer();
+        action.m_title.uuid = 900;
+        Edit(action);
+        return (SE_actionMutipleAnswer)StoryEditor.Instance.EditData.ActionList[0];
+    }
+
+    [Fact]
+    public void ChoicesAreAddedWrittenPlacedMovedAndDeleted()
+    {
+        var action = EditChoices();
+        var pro = TestGame.Find<Pro_MutipleAnswer>();
+        var lists = pro.GetComponentsInChildren<se_selectionsPanel>();
+        lists[0].OnAddClick();
+        lists[0].OnAddClick();
+        TestGame.Frames(0.1f);
+        var rows = lists[0].m_list.GetComponentsInChildren<se_selectionItem>();
+        rows[1].m_text.text = "B";
+        rows[1].OnTextChanged();
+        int uuid = action.m_items[1].uuid;
+        var shown = GameObject.Find("selection_" + uuid).GetComponent<as_selectionItem>();
+        Assert.Equal("B", shown.m_text.text);
+        Assert.True(shown.m_bound.gameObject.activeSelf);
+        StoryExtralPanel ext = StoryEditor.Instance._storyEditorPanel.m_extralPanel;
+        Type(ext.m_posX, "60");
+        ext.OnSaveClicked();
+        Assert.Equal(60, action.m_items[1].m_pos.x);
+        rows[1].OnMoveClicked(true);
+        Assert.Equal(uuid, action.m_items[0].uuid);
+
+        lists[1].OnAddClick();    // a distractor with the info state
+        var wrong = lists[1].m_list.GetComponentInChildren<se_selectionItem>();
+        wrong.m_state.value = (int)SE_Config.itemState.state_info;
+        wrong.OnStateChanged();
+        Assert.True(wrong.m_pop.activeSelf);
+        wrong.m_popText.text = "look";
+        wrong.m_text.text = "C";
+        wrong.OnImageClicked();
+        StoryEditor.Instance._imageSelectPanel.m_list.GetComponentInChildren<ImageSelectItem>().OnClicked();
+        pro.OnSave();
+        var info = action.m_errorItems[0];
+        Assert.Equal(new[] { "C", "look", "sample" }, new[] { info.m_text, info.m_info, info.m_path });
+        Assert.Equal(SE_Config.itemState.state_info, info.m_itemState);
+
+        wrong.OnEditEffect();
+        Assert.True(wrong.GetComponentInChildren<SE_StoryEffectEdit>().gameObject.activeSelf);
+        wrong.OnEditActions();
+        Assert.True(TestGame.Find<SE_ActionListPanel>().btn_return.activeSelf);
+
+        wrong.OnDeleteClicked();
+        StoryEditor.Instance._messagePanel.OnCancelClicked();
+        Assert.Single(action.m_errorItems);
+        wrong.OnDeleteClicked();
+        StoryEditor.Instance._messagePanel.OnSureClicked();
+        TestGame.Frames(0.1f);
+        Assert.Empty(action.m_errorItems);
+        Assert.Null(GameObject.Find("selection_" + info.uuid));
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void RelationsOfAChoiceAreAddedSavedAndRefused()
+    {
+        var action = EditChoices();
+        var pro = TestGame.Find<Pro_MutipleAnswer>();
+        var list = pro.GetComponentsInChildren<se_selectionsPanel>()[0];
+        list.OnAddClick();
+        var row = list.m_list.GetComponentInChildren<se_selectionItem>();
+        row.OnEditRelations();
+        var panel = row.GetComponentInChildren<se_relationEditPanel>();
+        Assert.True(panel.gameObject.activeSelf);
+        foreach (int type in new[] { 1, 1, 2, 0 })
+        {
+            panel.m_relationType.value = type;
+            panel.OnAddClicked();
+        }
+        Assert.Equal("这种关联方式已经存在", StoryEditor.Instance.m_popText.text);
+        var relations = action.m_items[0].m_relations;
+        Assert.Equal(new[] { SE_Config.RelationType.relation_alpha, SE_Config.RelationType.relation_distance }, relations.ConvertAll(r => r.relationType));
+        Assert.Equal("2个关联主角的效果", row.m_relationTitle.text);
+        TestGame.Frames(0.1f);
+
+        var alpha = panel.GetComponentInChildren<se_relationAlphaItem>();
+        var distance = panel.GetComponentInChildren<se_relationDistanceItem>();
+        alpha.m_maxDistance.text = "200"; alpha.m_minDistance.text = "50"; alpha.m_minAlpha.value = 0.25f;
+        distance.m_distance.text = "80"; distance.m_toggle.isOn = true;
+        pro.OnSave();
+        var a = (SE_relationAlpha)relations[0];
+        var d = (SE_relationDistance)relations[1];
+        Assert.Equal(new[] { 200f, 50, 0.25f }, new[] { a.m_maxDis, a.m_minDis, a.m_minAlpha });
+        Assert.Equal(80, d.m_minDis);
+        Assert.True(d.m_bObstacle);
+
+        alpha.m_maxDistance.text = "10";    // under the minimum
+        distance.m_distance.text = "";
+        pro.OnSave();
+        Assert.Equal("200", alpha.m_maxDistance.text);
+        Assert.Equal(200, a.m_maxDis);
+        Assert.Equal("80", distance.m_distance.text);
+        Assert.Equal("绑定最小距离不能为空", StoryEditor.Instance.m_popText.text);
+        alpha.m_minDistance.text = "";
+        pro.OnSave();
+        Assert.Equal("透明绑定,信息不能为空", StoryEditor.Instance.m_popText.text);
+
+        alpha.OnDeleteClicked();
+        Assert.Equal(SE_Config.RelationType.relation_distance, Assert.Single(relations).relationType);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void PlayerLoopTitleAndFinishTimePanelsWriteTheAction()
+    {
+        var action = EditChoices();
+        var pro = TestGame.Find<Pro_MutipleAnswer>();
+        StoryExtralPanel ext = StoryEditor.Instance._storyEditorPanel.m_extralPanel;
+        var player = pro.GetComponentInChildren<se_playerInfoPanel>();
+        player.m_areaL.text = "100";    // the player at (0, 0) would be outside
+        player.OnAreaChanged();
+        Assert.Equal("主角初始坐标不在限定的区域内", StoryEditor.Instance.m_popText.text);
+        Assert.Equal("-500", player.m_areaL.text);
+        player.m_areaL.text = "-300"; player.m_areaT.text = "300";
+        player.OnAreaChanged();
+        Assert.Equal(-300, action.m_player.m_areaLT.x);
+        player.m_moveSpeed.text = "5";
+        player.m_areaMove.isOn = true;
+        pro.OnSave();
+        Assert.Equal(5, action.m_player.m_moveSpeed);
+        Assert.True(action.m_player.m_areaMove);
+        player.OnClicked();
+        Assert.True(GameObject.Find("playerItem").GetComponent<as_playerItem>().m_bound.gameObject.activeSelf);
+        Type(ext.m_posY, "-40");
+        ext.OnSaveClicked();
+        Assert.Equal(-40, action.m_player.m_pos.y);
+
+        var title = pro.GetComponentInChildren<se_loopTitlePanel>();
+        title.OnImageClicked();
+        StoryEditor.Instance._imageSelectPanel.m_list.GetComponentsInChildren<ImageSelectItem>()[1].OnClicked();
+        Assert.Equal("ani_sample", action.m_title.m_path);
+        Assert.NotNull(GameObject.Find("looptitle_900"));
+        Type(ext.m_posX, "-70");
+        ext.OnSaveClicked();
+        Assert.Equal(-70, action.m_title.m_pos.x);
+
+        var finish = pro.GetComponentInChildren<se_finishTimePanel>();
+        for (int i = 0; i < 3; i++) finish.m_toggle[i].isOn = i == (int)SE_Config.FinishType.failed;
+        finish.OnToggleChanged();
+        finish.input_time.text = "30";
+        finish.OnTimeChange();
+        Assert.Equal(SE_Config.FinishType.failed, action.m_finishTime.m_type);
+        Assert.Equal(30, action.m_finishTime.m_time);
+        finish.input_time.text = "";
+        finish.OnTimeChange();
+        Assert.Equal(0, action.m_finishTime.m_time);
+        TestGame.AssertNoErrors();
+    }
 }
