@@ -561,4 +561,82 @@ public class EditorPartsTests
         Assert.Equal(0, action.m_finishTime.m_time);
         TestGame.AssertNoErrors();
     }
+
+    [Fact]
+    public void ActionFavouritesAreAddedPickedInsertedAndDeleted()
+    {
+        Edit(new SE_actionShowText { uuid = 1001, desc = "greet", m_text = "hello" }, new SE_actionDelay());
+        var list = TestGame.Find<SE_ActionListPanel>();
+        var bar = Object.Instantiate(GameHost.BuildPrefab("bar_shoucangList", new[] { typeof(bar_shoucangList) })).GetComponent<bar_shoucangList>();
+        list.OnShouCangClicked();
+        Assert.True(File.Exists(Persistent("sc.byte")));
+        TestGame.Frames(0.1f);
+        var quick = Assert.Single(bar.m_list.GetComponentsInChildren<StoryShouCangItem>());
+        Assert.Equal("1", quick.m_text.text);
+
+        quick.OnClicked();    // inserted after the selected action
+        var actions = StoryEditor.Instance.EditData.ActionList;
+        Assert.Equal(3, actions.Count);
+        Assert.Equal(SE_Config.ActionType.show_text, actions[1].actionType);
+        Assert.NotEqual(actions[0].actionUUID, actions[1].actionUUID);
+
+        list.m_descInput.text = "";
+        list.OnAddShouCangClicked();
+        Assert.Equal("请输入动作描述", StoryEditor.Instance._messagePanel.GetComponentInChildren<Text>().text);
+        list.m_descInput.text = "again";
+        list.OnAddShouCangClicked();
+        StoryShouCangPanel panel = StoryEditor.Instance._storyShouCangPanel;
+        Assert.True(panel.gameObject.activeSelf);
+        panel.OnAddClicked();    // nothing picked
+        Assert.Equal("先选择对象", StoryEditor.Instance._messagePanel.GetComponentInChildren<Text>().text);
+        var row = Assert.Single(panel.m_list.GetComponentsInChildren<StoryShouCangItem>());
+        Assert.Equal("1:显示文字    greet", row.m_text.text);
+        row.OnClicked();
+        panel.OnAddClicked();
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.Equal("again", actions[3].desc);
+        Assert.Equal("hello", ((SE_actionShowText)actions[3]).m_text);
+
+        StoryEditor.Instance.GetActionShouCang(a => { });
+        TestGame.Frames(0.1f);
+        panel.m_list.GetComponentInChildren<StoryShouCangItem>().OnClicked();
+        panel.OnDelClicked();
+        TestGame.Frames(0.1f);
+        Assert.Empty(panel.m_list.GetComponentsInChildren<StoryShouCangItem>());
+        Assert.Empty(bar.m_list.GetComponentsInChildren<StoryShouCangItem>());
+        StoryEditor.Instance.InitActionShouCang();
+        Assert.Empty(StoryEditor.Instance.m_ActionShouCang);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void EffectFavouritesAreNamedSavedAndAddedToAnotherList()
+    {
+        Edit(new SE_actionShowImage { uuid = 1001 });
+        var edit = TestGame.Find<Pro_ShowImage>().m_effectPanel;
+        var move = AddEffect<se_moveToEffectPanel>(edit, storyBaseEffect.EffectType.moveTo);
+        move.xText.text = "77";
+        move.OnOkClicked();
+        edit.m_list.GetComponentInChildren<se_effectItem>().OnShouCangClicked();
+        StoryEditor.Instance._inputPanel.m_input.text = "slide";
+        StoryEditor.Instance._inputPanel.OnOkClicked();
+        Assert.True(File.Exists(Persistent("effect_sc.byte")));
+
+        edit.m_effectType.value = 10;    // the favourites entry
+        edit.OnAddEffectClicked();
+        StoryShouCangPanel panel = StoryEditor.Instance._storyShouCangPanel;
+        var row = Assert.Single(panel.m_list.GetComponentsInChildren<StoryShouCangItem>());
+        Assert.Equal("1:(slide)移动到目标位置", row.m_text.text);
+        row.OnClicked();
+        panel.OnAddClicked();
+        var effects = ((SE_actionShowImage)StoryEditor.Instance.EditData.ActionList[0]).m_effects;
+        Assert.Equal(2, effects.Count);
+        Assert.Equal(77, ((storyMoveToEffect)effects[1]).x);
+        Assert.NotSame(effects[0], effects[1]);
+
+        edit.OnAddEffectClicked();
+        panel.OnCancelClicked();
+        Assert.Equal(2, effects.Count);
+        TestGame.AssertNoErrors();
+    }
 }
