@@ -54,6 +54,7 @@ public static class GameHost
         { "UGuiEffectManager.pfb_uueffectItem", new[] { typeof(UUEffectShowItem), typeof(RawImage) } },
         { "HttpWaitPanel.m_points", new[] { typeof(RectTransform), typeof(RectTransform), typeof(RectTransform) } },
         { "StartPanel.pfb_session", new[] { typeof(SessionSelectItem), typeof(CxUILang), typeof(Text) } },
+        { "MessagePanel.pfb_label", new[] { typeof(Com_sysmsg_label), typeof(Image), typeof(UIImage) } },
     };
 
     /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>

@@ -56,11 +56,11 @@ public class MessagePanel : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		// The countdown runs on while no message waits, so a message queued after an idle spell
+		// shows at once.
+		m_msgWaitTime -= Time.deltaTime;
 		if(m_messages.Count > 0)
 		{
-			// The countdown only runs while messages are waiting, so a message queued after an
-			// idle spell shows at once.
-			m_msgWaitTime -= Time.deltaTime;
 			if(m_msgWaitTime < 0)
 			{
 				PopOneMessage();
