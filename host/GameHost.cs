@@ -36,6 +36,7 @@ public static class GameHost
         { "Panels/GamePanel", new[] { typeof(GamePanel) } },
         { "Panels/GameUI", new[] { typeof(GameUI) } },
         { "Panels/NoticePanel", new[] { typeof(NoticePanel) } },
+        { "Effect/glow", new Type[0] },
     };
 
     /// <summary>
@@ -49,7 +50,7 @@ public static class GameHost
         { "SplashScene.m_text", new[] { typeof(Text) } },
         { "PanelManager.pfb_layerRoot", new[] { typeof(LayerRoot), typeof(Canvas) } },
         { "LayerRoot.pfb_panelRoot", new[] { typeof(Canvas) } },
-        { "UGuiEffectManager.pfb_camera", new[] { typeof(Camera) } },
+        { "UGuiEffectManager.pfb_camera", new[] { typeof(Camera), typeof(UGuiEffectCamera) } },
         { "UGuiEffectManager.pfb_effect", new[] { typeof(UGuiEffect) } },
         { "UGuiEffectManager.pfb_uueffectItem", new[] { typeof(UUEffectShowItem), typeof(RawImage) } },
         { "HttpWaitPanel.m_points", new[] { typeof(RectTransform), typeof(RectTransform), typeof(RectTransform) } },

@@ -343,12 +343,11 @@ public class UUEffect
     }
 
     /// <summary>
-    /// Sets the back reference on the component of the manager's item prefab itself and does not
-    /// instantiate it.
+    /// Instantiates the manager's item prefab and sets the back reference on the new item.
     /// </summary>
     public UUEffectShowItem CreateShowItem()
     {
-        GameObject pfb = UGuiEffectManager.Instance.pfb_uueffectItem;
+        GameObject pfb = UnityEngine.Object.Instantiate(UGuiEffectManager.Instance.pfb_uueffectItem);
         UUEffectShowItem item = pfb.GetComponent<UUEffectShowItem>();
         item.m_uueffect = this;
         m_items.Add(item);
@@ -379,15 +378,14 @@ public class UUEffect
     }
 
     /// <summary>
-    /// Rendering stops only when no item has stopped. An item that stops itself is still counted at
-    /// this point, since its IsShow is already false when it calls in.
+    /// Rendering stops once no item shows any more; the item that calls in has already stopped.
     /// </summary>
     public void ShowItemStop(UUEffectShowItem item)
     {
         int stopCount = 0;
         for (int i = 0; i < m_items.Count; ++i)
         {
-            if (m_items[i] != null && !m_items[i].IsShow)
+            if (m_items[i] != null && m_items[i].IsShow)
             {
                 stopCount++;
             }

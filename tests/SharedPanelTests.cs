@@ -214,4 +214,187 @@ public class SharedPanelTests
         Assert.False(cloud.gameObject.activeSelf);
         TestGame.AssertNoErrors();
     }
+
+    static AudioSource[] Sources() { return SoundManager.Instance.GetComponents<AudioSource>(); }
+
+    [Fact]
+    public void SoundManagerPlaysSwitchesAndStopsTheBackgroundTrack()
+    {
+        TestGame.Open();
+        SoundManager sound = SoundManager.Instance;
+        sound.PlayBGSound("bg");
+        AudioSource bg = Sources()[0];
+        Assert.True(sound.IsBgSoundPlaying());
+        Assert.True(bg.loop);
+        TestGame.Frames(2.5f);    // a 2 s track loops
+        Assert.True(sound.IsBgSoundPlaying());
+        float at = bg.time;
+        sound.PlayBGSound("bg");    // the same track goes on
+        Assert.Equal(at, bg.time);
+        sound.PlayBGSound(Resources.Load<AudioClip>("Game/sounds/click"), "click");
+        Assert.Equal("click", bg.clip.name);
+        Assert.Equal(0, bg.time);
+        sound.StopBgSound();
+        Assert.False(sound.IsBgSoundPlaying());
+        TestGame.Frames(0.1f);
+        Assert.False(bg.isPlaying);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void SoundManagerPlaysEffectsFromItsPoolAndTellsWhenEachEnds()
+    {
+        TestGame.Open();
+        SoundManager sound = SoundManager.Instance;
+        var finished = new List<int>();
+        EventHandler<int> onFinish = finished.Add;
+        EventDispatcher.AddListener(EventName.EV_VoiceFinish, onFinish);
+        int a = sound.LoadAndPlay("click");
+        int b = sound.LoadAndPlay("click", 3);
+        Assert.Equal(a + 1, b);
+        Assert.Equal(4, Sources().Length);    // background, voice and two effects
+        TestGame.Frames(0.6f);    // a 0.5 s clip
+        Assert.Equal(new[] { a }, finished);
+        int c = sound.LoadAndPlay("click");
+        Assert.Equal(4, Sources().Length);    // the idle source is taken again
+        TestGame.Frames(1.0f);
+        Assert.Equal(new[] { a, c, b }, finished);    // b played three times
+        Assert.Equal(-1, sound.LoadAndPlay("none"));
+        EventDispatcher.RemoveListener(EventName.EV_VoiceFinish, onFinish);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void SoundManagerSingleModeVoiceMuteAndStopAll()
+    {
+        TestGame.Open();
+        SoundManager sound = SoundManager.Instance;
+        var finished = new List<int>();
+        EventHandler<int> onFinish = finished.Add;
+        EventDispatcher.AddListener(EventName.EV_VoiceFinish, onFinish);
+        sound.PlayBGSound("bg");
+        int a = sound.LoadAndPlay("click", -1);
+        int single = sound.LoadAndPlay("click", 1, true);    // stops the others
+        Assert.Equal(new[] { a }, finished);
+        Assert.Equal(-1, sound.LoadAndPlay("click"));
+        TestGame.Frames(0.6f);
+        Assert.Equal(new[] { a, single }, finished);
+        Assert.NotEqual(-1, sound.LoadAndPlay("click"));    // single mode is over
+
+        int voice = SoundManager.SSpVoice("click");
+        Assert.True(Sources()[1].isPlaying);
+        Assert.Equal(-1, sound.SpVoice("none"));
+        sound.IsCloseAllSound = true;
+        Assert.False(sound.IsBgSoundPlaying());
+        Assert.True(Sources()[1].isPlaying);    // the voice goes on
+        Assert.Equal(-1, sound.LoadAndPlay("click"));
+        sound.PlayBGSound(Resources.Load<AudioClip>("Game/sounds/click"), "click");
+        Assert.False(sound.IsBgSoundPlaying());
+        sound.IsCloseAllSound = false;
+        Assert.True(sound.IsBgSoundPlaying());
+        Assert.Equal("click", Sources()[0].clip.name);
+
+        sound.LoadAndPlay("click");
+        sound.StopAll();
+        Assert.DoesNotContain(Sources(), s => s.isPlaying);
+        Assert.DoesNotContain(voice, finished);
+        EventDispatcher.RemoveListener(EventName.EV_VoiceFinish, onFinish);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void AcAudioPlaysItsClipAsAnEffectAndEndsAtOnce()
+    {
+        TestGame.Open();
+        UIImage item = Make<UIImage>();
+        item.runAction(new AcAudio(Resources.Load<AudioClip>("Game/sounds/click"), 1));
+        Assert.Contains(Sources(), s => s.isPlaying && s.clip.name == "click");
+        TestGame.Frames(0.1f);
+        Assert.False(item.runningAction());
+        TestGame.AssertNoErrors();
+    }
+
+    static Camera[] Cameras() { return UGuiEffectManager.Instance.GetComponentsInChildren<Camera>(); }
+
+    [Fact]
+    public void PanelManagersEffectShowsEffectsThroughItsOwnCameraAndLetsThemGo()
+    {
+        TestGame.Open();
+        UGuiEffect effect = PanelManager.Instance.ComEffect;
+        Assert.Equal(1.25f, effect.CameraSize);    // half the 100 high panel over 40
+        UGuiEffectData data = effect.AddEffectNode("glow");
+        data.setEffectPosOffect(new Vector3(1, 2, 0));
+        int shown = 0, emptied = 0;
+        effect.OnEffectShow = () => shown++;
+        effect.OnEffectEmpty = e => emptied++;
+        effect.StartShow();
+        Assert.Equal(1, shown);
+        Assert.Same(effect.RenderTarget, effect.GetComponent<RawImage>().texture);
+        Assert.Equal(100, effect.RenderTarget.width);
+        Camera cam = Assert.Single(Cameras());
+        Assert.Same(cam, effect.EffectCamera);
+        Assert.Equal(1.25f, cam.orthographicSize);
+        Assert.Same(cam.transform, data.EffectObject.transform.parent);
+        Assert.Equal(new Vector3(1, 2, 0), data.EffectObject.transform.localPosition);
+
+        GameObject shownObject = data.EffectObject;
+        effect.SetEffectShow(false, data.EffectIndex);
+        TestGame.Frames(0.1f);
+        Assert.True(shownObject == null);
+        effect.SetEffectShow(true);
+        Assert.NotNull(data.EffectObject);
+
+        data.SetAutioRemove(true, 0.2f);
+        TestGame.Frames(0.3f);
+        Assert.Null(effect.GeteffectData(data.EffectIndex));
+        Assert.Equal(1, emptied);
+        effect.gameObject.SetActive(false);    // stops showing: the camera goes
+        TestGame.Frames(0.1f);
+        Assert.Empty(Cameras());
+        Assert.Null(effect.EffectCamera);
+
+        var parent = new GameObject("parent", typeof(RectTransform)).GetComponent<RectTransform>();
+        UGuiEffect made = UGuiEffectManager.Instance.Create("glow", parent, new Vector2(5, 6), new Vector2(64, 32));
+        TestGame.Frames(0.1f);
+        Assert.True(made.IsShow);
+        Assert.Equal(64, made.RenderTarget.width);
+        Assert.Equal(32, made.RenderTarget.height);
+        Assert.Same(made.EffectCamera.transform, made.GeteffectData(0).EffectObject.transform.parent);
+        Assert.Null(UGuiEffectManager.Instance.Create("none"));
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void UUEffectIsSharedByIdShownByItsItemsHiddenAndReleasedWithThem()
+    {
+        TestGame.Open();
+        UUEffect effect = UUEffect.Create("hero");
+        Assert.Same(effect, UUEffect.Create("hero"));
+        UUEffectData data = effect.AddEffectNode("glow");
+        UUEffectShowItem one = effect.CreateShowItem(), two = effect.CreateShowItem();
+        Assert.NotSame(one, two);
+        TestGame.Frames(0.1f);
+        Assert.True(effect.IsShow);
+        Assert.Equal(60, effect.RenderTarget.width);
+        Assert.Same(effect.RenderTarget, one.GetComponent<RawImage>().texture);
+        Assert.Same(effect.EffectCamera.transform, data.EffectObject.transform.parent);
+
+        one.gameObject.SetActive(false);
+        Assert.True(effect.IsShow);    // the other item still shows it
+        two.gameObject.SetActive(false);
+        TestGame.Frames(0.1f);
+        Assert.False(effect.IsShow);
+        Assert.Null(data.EffectObject);
+        two.gameObject.SetActive(true);
+        Assert.True(effect.IsShow);
+        Assert.NotNull(data.EffectObject);
+
+        UnityEngine.Object.Destroy(one.gameObject);
+        UnityEngine.Object.Destroy(two.gameObject);
+        TestGame.Frames(0.1f);
+        Assert.False(effect.IsShow);
+        Assert.Empty(Cameras());
+        Assert.NotSame(effect, UUEffect.Create("hero"));
+        TestGame.AssertNoErrors();
+    }
 }
