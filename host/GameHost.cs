@@ -58,10 +58,11 @@ public static class GameHost
         { "MessagePanel.pfb_label", new[] { typeof(Com_sysmsg_label), typeof(Image), typeof(UIImage) } },
     };
 
-    /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>
+    /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold (for a list, its one asset).</summary>
     public static readonly Dictionary<string, string> AssetFields = new Dictionary<string, string>
     {
         { "StartScene.m_bg", "Game/sounds/bg" },
+        { "FontInstance.fontList", "Fonts/default" },
     };
 
     static readonly Dictionary<string, GameObject> s_fieldPrefabs = new Dictionary<string, GameObject>();
@@ -120,7 +121,11 @@ public static class GameHost
                 else if (value == null && typeof(IList).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, value = Activator.CreateInstance(f.FieldType));
                 if (f.IsDefined(typeof(HideInInspector), true) || (value is UnityEngine.Object o && o != null)) continue;
                 string key = t.Name + "." + f.Name;
-                if (AssetFields.TryGetValue(key, out string path)) f.SetValue(c, Resources.Load(path, f.FieldType));
+                if (AssetFields.TryGetValue(key, out string path))
+                {
+                    if (value is IList assets) assets.Add(Resources.Load(path, f.FieldType.GetGenericArguments()[0]));
+                    else f.SetValue(c, Resources.Load(path, f.FieldType));
+                }
                 else if (f.Name.StartsWith("pfb_")) f.SetValue(c, FieldPrefab(key));
                 else if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(f.Name, Scripts(key), go, chain));
                 else if (value is IList list && FieldScripts.TryGetValue(key, out Type[] elements))

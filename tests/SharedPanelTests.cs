@@ -105,28 +105,31 @@ public class SharedPanelTests
         TestGame.AssertNoErrors();
     }
 
+    static RectTransform Child(Component c, string name) { return (RectTransform)c.transform.Find(name); }
+
     [Fact]
     public void ComTipPanelShowsItsTextsPlacesItsButtonsAndAnswers()
     {
         TestGame.Open();
+        var pfb = Resources.Load<GameObject>("CoreSource/ComTipPanel").GetComponent<ComTipPanel>();
+        Child(pfb, "m_okBtn").anchoredPosition = new Vector2(30, -40);
+        Child(pfb, "m_cancelBtn").anchoredPosition = new Vector2(120, -40);
         var answers = new List<bool>();
-        ComTipPanel tip = ComTipPanel.Show("Title", "Note", answers.Add, true);
-        var texts = tip.GetComponentsInChildren<Text>();
-        Assert.Equal("Title", texts[0].text);
-        Assert.Equal("Note", texts[1].text);
-        var buttons = tip.GetComponentsInChildren<RectTransform>(true);
-        RectTransform ok = Array.Find(buttons, r => r.name == "m_okBtn"), cancel = Array.Find(buttons, r => r.name == "m_cancelBtn");
-        cancel.anchoredPosition = new Vector2(120, 0);
-        tip = ComTipPanel.Show("", "Sure?", answers.Add, true);
-        ok = Array.Find(tip.GetComponentsInChildren<RectTransform>(true), r => r.name == "m_okBtn");
-        cancel = Array.Find(tip.GetComponentsInChildren<RectTransform>(true), r => r.name == "m_cancelBtn");
-        Assert.True(cancel.gameObject.activeSelf);
+        ComTipPanel tip = ComTipPanel.Show("Title", "Sure?", answers.Add, true);
+        Assert.Equal("Title", Child(tip, "m_title").GetComponent<Text>().text);
+        Assert.Equal("Sure?", Child(tip, "m_note").GetComponent<Text>().text);
+        Assert.True(Child(tip, "m_cancelBtn").gameObject.activeSelf);
+        Assert.Equal(new Vector2(-120, -40), Child(tip, "m_okBtn").anchoredPosition);
         tip.OnCancelClicked();
         Assert.False(PanelManager.Instance.IsPanelShow("ComTipPanel"));
-        tip = ComTipPanel.Show("", "Ok only", answers.Add);
-        Assert.False(Array.Find(tip.GetComponentsInChildren<RectTransform>(true), r => r.name == "m_cancelBtn").gameObject.activeSelf);
-        Assert.Equal(0, Array.Find(tip.GetComponentsInChildren<RectTransform>(true), r => r.name == "m_okBtn").anchoredPosition.x);
+
+        tip = ComTipPanel.Show("Title", "Sure?", answers.Add, true);
+        tip.Init("", "Ok only", answers.Add, false, false, 0);    // no title: the one shown stays
+        Assert.Equal("Title", Child(tip, "m_title").GetComponent<Text>().text);
+        Assert.False(Child(tip, "m_cancelBtn").gameObject.activeSelf);
+        Assert.Equal(new Vector2(0, -40), Child(tip, "m_okBtn").anchoredPosition);
         tip.OnSureClicked();
+        Assert.False(PanelManager.Instance.IsPanelShow("ComTipPanel"));
         Assert.Equal(new[] { false, true }, answers);
         TestGame.AssertNoErrors();
     }

@@ -27,7 +27,8 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object o) { return o is Object u ? this == u : o == null && IsNull(this); }
         public override int GetHashCode() { return m_id; }
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
+        // A destroyed object prints as "null", as in Unity.
+        public override string ToString() { return m_destroyed ? "null" : name + " (" + GetType().Name + ")"; }
 
         // Takes effect at the end of the frame, as in Unity.
         public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.QueueDestroy(obj); }
