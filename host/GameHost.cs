@@ -36,6 +36,7 @@ public static class GameHost
         { "Panels/GamePanel", new[] { typeof(GamePanel) } },
         { "Panels/GameUI", new[] { typeof(GameUI) } },
         { "Panels/NoticePanel", new[] { typeof(NoticePanel) } },
+        { "Effect/glow", new Type[0] },
     };
 
     /// <summary>
@@ -49,7 +50,7 @@ public static class GameHost
         { "SplashScene.m_text", new[] { typeof(Text) } },
         { "PanelManager.pfb_layerRoot", new[] { typeof(LayerRoot), typeof(Canvas) } },
         { "LayerRoot.pfb_panelRoot", new[] { typeof(Canvas) } },
-        { "UGuiEffectManager.pfb_camera", new[] { typeof(Camera) } },
+        { "UGuiEffectManager.pfb_camera", new[] { typeof(Camera), typeof(UGuiEffectCamera) } },
         { "UGuiEffectManager.pfb_effect", new[] { typeof(UGuiEffect) } },
         { "UGuiEffectManager.pfb_uueffectItem", new[] { typeof(UUEffectShowItem), typeof(RawImage) } },
         { "HttpWaitPanel.m_points", new[] { typeof(RectTransform), typeof(RectTransform), typeof(RectTransform) } },
@@ -124,6 +125,7 @@ public static class GameHost
         { "ColorSelectPanel.v_g", new object[] { "isInt", true, "max", 255f } },
         { "ColorSelectPanel.v_b", new object[] { "isInt", true, "max", 255f } },
         { "ColorSelectPanel.v_a", new object[] { "isInt", true, "max", 255f } },
+        { "MessagePanel.pfb_label", new[] { typeof(Com_sysmsg_label), typeof(Image), typeof(UIImage) } },
     };
 
     /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>
