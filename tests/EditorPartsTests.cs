@@ -156,14 +156,14 @@ public class EditorPartsTests
         pro.OnSelectVoice();
         SE_VoiceSelectPanel picker = StoryEditor.Instance._voiceSelectPanel;
         var rows = picker.m_list.GetComponentsInChildren<audio_select_item>();
-        Assert.Equal(new[] { "none", "click" }, System.Array.ConvertAll(rows, r => r.desc.text));
+        Assert.Equal(new[] { "none", "voice" }, System.Array.ConvertAll(rows, r => r.desc.text));
         rows[1].OnPlayClicked();
-        Assert.Equal("click", picker.m_audioSource.clip.name);
+        Assert.Equal("voice", picker.m_audioSource.clip.name);
         rows[1].OnClicked();
         picker.OnSureClicked();
         Assert.False(picker.gameObject.activeSelf);
         pro.OnSave();
-        Assert.Equal("click", voice.voice);
+        Assert.Equal("voice", voice.voice);
 
         pro.OnSelectVoice();
         TestGame.Frames(0.05f);
@@ -350,7 +350,7 @@ public class EditorPartsTests
         Assert.Equal(0.2, ((storyFadeToEffect)effects[3]).a, 3);
         Assert.Equal(0, ((storyColorToEffect)effects[4]).color.r);
         Assert.Equal(0.5, ((storyDelayEffect)effects[5]).time);
-        Assert.Equal("click", ((storyAudioEffect)effects[6]).name);
+        Assert.Equal("voice", ((storyAudioEffect)effects[6]).name);
         Assert.Equal(2, ((storyAudioEffect)effects[6]).loop);
         Assert.Equal(AcChangeLayer.EMoveType.MoveDown, ((storyLayerEffect)effects[7]).m_moveType);
         TestGame.AssertNoErrors();
