@@ -54,6 +54,82 @@ public static class GameHost
         { "UGuiEffectManager.pfb_uueffectItem", new[] { typeof(UUEffectShowItem), typeof(RawImage) } },
         { "HttpWaitPanel.m_points", new[] { typeof(RectTransform), typeof(RectTransform), typeof(RectTransform) } },
         { "StartPanel.pfb_session", new[] { typeof(SessionSelectItem), typeof(CxUILang), typeof(Text) } },
+        // The story editor: its panels' prefabs, the property panel of each action type, the stage.
+        { "StoryEditor.pfb_effectEditor", new[] { typeof(SE_StoryEffectEdit) } },
+        { "StoryEditor.pfb_selectionsPanel", new[] { typeof(se_selectionsPanel) } },
+        { "StoryEditor.pfb_playerinfoPanel", new[] { typeof(se_playerInfoPanel) } },
+        { "StoryEditor.pfb_relationEditPanel", new[] { typeof(se_relationEditPanel) } },
+        { "StoryEditor.pfb_loopTitlePanel", new[] { typeof(se_loopTitlePanel) } },
+        { "StoryEditor.pfb_finishTimePanel", new[] { typeof(se_finishTimePanel) } },
+        { "StorySelectPanel.pfb_storyItem", new[] { typeof(StoryItem) } },
+        { "StoryEditorPanel.pfb_storyShowPanel", new[] { typeof(StoryActionShowPanel) } },
+        { "SE_ActionListPanel.pfb_item", new[] { typeof(SE_ActionListItem) } },
+        { "SE_PropertyPanel.m_proPanels", new[] { typeof(Pro_CombinAction), typeof(Pro_PlayVoice), typeof(Pro_DelayAction),
+            typeof(Pro_ShowText), typeof(Pro_ShowImage), typeof(Pro_ShowDDText), typeof(Pro_ObjectAni), typeof(Pro_ObjectDel),
+            typeof(Pro_ActionJump), typeof(Pro_ConnectText), typeof(Pro_SingleAnswer), typeof(Pro_MutipleAnswer),
+            typeof(Pro_shakeScreen), typeof(Pro_fadeInOut), typeof(Pro_SingleSelect), typeof(Pro_LoadPrefabs),
+            typeof(Pro_CreateTitle), typeof(Pro_ChangeTitle), typeof(Pro_HideTitle), typeof(Pro_ActionJumpStory) } },
+        { "Pro_ShowDDText.pfb_item", new[] { typeof(se_ddTextItem) } },
+        { "Pro_ObjectDel.pfb_item", new[] { typeof(se_removeItem) } },
+        { "StoryExtralPanel.pfb_shoucang", new[] { typeof(extral_shoucang) } },
+        { "SE_ChildObjectPanel.pfb_comitem", new[] { typeof(se_comChildItem) } },
+        { "SE_ChildObjectPanel.pfb_imageItem", new[] { typeof(se_imageChildItem) } },
+        { "SE_ChildObjectPanel.pfb_textItem", new[] { typeof(se_textChildItem) } },
+        { "SE_VoiceSelectPanel.pfb_item", new[] { typeof(audio_select_item) } },
+        { "SE_ImageSelectPanel.pfb_imageItem", new[] { typeof(ImageSelectItem) } },
+        { "StoryShouCangPanel.pfb_item", new[] { typeof(StoryShouCangItem) } },
+        { "bar_shoucangList.pfb_item", new[] { typeof(StoryShouCangItem) } },
+        { "SE_StoryEffectEdit.pfb_effectItem", new[] { typeof(se_effectItem) } },
+        { "se_selectionsPanel.pfb_selectionItem", new[] { typeof(se_selectionItem), typeof(Image) } },
+        { "se_relationEditPanel.pfb_relationAlpha", new[] { typeof(se_relationAlphaItem) } },
+        { "se_relationEditPanel.pfb_relationDistance", new[] { typeof(se_relationDistanceItem) } },
+        { "StoryActionShowPanel.pfb_textItem", new[] { typeof(as_textItem) } },
+        { "StoryActionShowPanel.pfb_imageItem", new[] { typeof(as_imageItem) } },
+        { "StoryActionShowPanel.pfb_comItem", new[] { typeof(as_comItem) } },
+        { "StoryActionShowPanel.pfb_ddTextItem", new[] { typeof(as_ddTextItem) } },
+        { "StoryActionShowPanel.pfb_selectionItem", new[] { typeof(as_selectionItem) } },
+        { "StoryActionShowPanel.pfb_loopTitle", new[] { typeof(as_loopTitleItem) } },
+        { "StoryActionShowPanel.pfb_player", new[] { typeof(as_playerItem) } },
+        { "StoryActionShowPanel.pfb_playerArea", new[] { typeof(as_playerArea) } },
+        { "StoryActionShowPanel.pfb_buttonItem", new[] { typeof(as_buttonItem) } },
+        { "StoryActionShowPanel.pfb_warning", new[] { typeof(UIBaseItem) } },
+        { "as_baseItem.pfb_bound", new[] { typeof(as_bound) } },
+        { "as_ddTextItem.pfb_ddtext", new[] { typeof(ddtext), typeof(ContentSizeFitter) } },
+        { "StoryExtralPanel.m_altogs", new[] { typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle),
+            typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle) } },
+        { "se_finishTimePanel.m_toggle", new[] { typeof(Toggle), typeof(Toggle), typeof(Toggle) } },
+    };
+
+    /// <summary>
+    /// Values of serialized fields that are not objects, as Script.field with the script's own type,
+    /// set on the prefab before Awake as Unity's prefab files hold them (null: a reference left empty).
+    /// </summary>
+    public static readonly Dictionary<string, object> FieldValues = new Dictionary<string, object>
+    {
+        { "Pro_CombinAction.m_type", SE_Config.ActionType.combin_actions },
+        { "Pro_PlayVoice.m_type", SE_Config.ActionType.play_voice },
+        { "Pro_DelayAction.m_type", SE_Config.ActionType.play_delay },
+        { "Pro_ShowText.m_type", SE_Config.ActionType.show_text },
+        { "Pro_ShowImage.m_type", SE_Config.ActionType.show_image },
+        { "Pro_ShowDDText.m_type", SE_Config.ActionType.show_ddText },
+        { "Pro_ObjectAni.m_type", SE_Config.ActionType.object_ani },
+        { "Pro_ObjectDel.m_type", SE_Config.ActionType.object_del },
+        { "Pro_ActionJump.m_type", SE_Config.ActionType.jump_action },
+        { "Pro_ConnectText.m_type", SE_Config.ActionType.connect_text },
+        { "Pro_SingleAnswer.m_type", SE_Config.ActionType.single_answer },
+        { "Pro_MutipleAnswer.m_type", SE_Config.ActionType.mutiple_answer },
+        { "Pro_shakeScreen.m_type", SE_Config.ActionType.shake_screen },
+        { "Pro_fadeInOut.m_type", SE_Config.ActionType.fade_inout },
+        { "Pro_SingleSelect.m_type", SE_Config.ActionType.single_select },
+        { "Pro_LoadPrefabs.m_type", SE_Config.ActionType.load_prefab },
+        { "Pro_CreateTitle.m_type", SE_Config.ActionType.create_title },
+        { "Pro_ChangeTitle.m_type", SE_Config.ActionType.change_title },
+        { "Pro_HideTitle.m_type", SE_Config.ActionType.hide_title },
+        { "Pro_ActionJumpStory.m_type", SE_Config.ActionType.jump_story },
+        { "FontInstance.fontList", new List<Font> { new Font { name = "Arial" } } },   // Unity's built-in font
+        { "as_bound.m_parent", null },          // each set by the script that makes the object
+        { "extral_shoucang.m_parent", null },
+        { "se_ddTextItem.m_parent", null },
     };
 
     /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>
@@ -112,6 +188,7 @@ public static class GameHost
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                if (FieldValues.TryGetValue(c.GetType().Name + "." + f.Name, out object set)) { f.SetValue(c, set); continue; }
                 object value = f.GetValue(c);
                 if (value == null && f.FieldType == typeof(string)) f.SetValue(c, "");
                 else if (value == null && f.FieldType.IsArray) f.SetValue(c, value = Array.CreateInstance(f.FieldType.GetElementType(), 0));
@@ -190,7 +267,8 @@ public static class GameHost
     {
         if (!t.gameObject.activeSelf || depth == 0) return;
         var scripts = t.GetComponents<MonoBehaviour>().Select(m => m.GetType().Name);
-        sb.AppendLine(indent + t.name + (scripts.Any() ? " [" + string.Join(", ", scripts) + "]" : ""));
+        Text label = t.GetComponent<Text>();
+        sb.AppendLine(indent + t.name + (scripts.Any() ? " [" + string.Join(", ", scripts) + "]" : "") + (label != null && label.text.Length > 0 ? " \"" + label.text + "\"" : ""));
         foreach (Transform child in t) Tree(child, depth - 1, indent + "  ", sb);
     }
 
