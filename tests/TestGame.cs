@@ -32,6 +32,7 @@ public static class TestGame
         GameHost.Install(root, Path.Combine(root, "persistent"));
         SceneManager.s_currentScene = SceneManager.SceneName.none;
         SetStatic(typeof(PlayerData), "_data", null);
+        as_baseItem.useBound = false;   // the editor turns on its items' frames
     }
 
     /// <summary>Opens a scene as the player does and runs frames for the given time.</summary>
