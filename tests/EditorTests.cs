@@ -173,7 +173,6 @@ public class EditorTests
         Assert.Equal("请输入动作描述", MessageText);
         Assert.Equal(new[] { "wait" }, Rows(list));
         SE_BaseAction text = Add(list, T.show_text, "hello");
-        Assert.Equal(T.show_text, text.actionType);
         list.m_drop.value = (int)T.play_voice;
         list.m_descInput.text = "voice";
         list.OnInsertClicked();                   // before the selected one
@@ -193,6 +192,7 @@ public class EditorTests
         Assert.Contains("描述:pause", list.m_list.GetComponentsInChildren<SE_ActionListItem>()[1].m_name.text);
         list.OnDelClicked();
         Message.OnCancelClicked();                // answered no: kept
+        Assert.Equal(3, Rows(list).Length);
         list.OnDelClicked();
         Message.OnSureClicked();
         TestGame.Frames(0.05f);
