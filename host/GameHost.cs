@@ -57,6 +57,7 @@ public static class GameHost
         { "StartPanel.pfb_session", new[] { typeof(SessionSelectItem), typeof(CxUILang), typeof(Text) } },
         { "GamePanel.pfb_storyShowPanel", new[] { typeof(StoryActionShowPanel) } },
         { "DebugPanel.btn_debug", new[] { typeof(FpsDisplay) } },
+        // The story editor: its panels' prefabs, the property panel of each action type, the stage.
         { "StoryEditor.pfb_effectEditor", new[] { typeof(SE_StoryEffectEdit) } },
         { "StoryEditor.pfb_selectionsPanel", new[] { typeof(se_selectionsPanel) } },
         { "StoryEditor.pfb_playerinfoPanel", new[] { typeof(se_playerInfoPanel) } },
@@ -67,43 +68,49 @@ public static class GameHost
         { "StoryActionShowPanel.pfb_imageItem", new[] { typeof(as_imageItem) } },
         { "StoryActionShowPanel.pfb_textItem", new[] { typeof(as_textItem) } },
         { "StoryActionShowPanel.pfb_comItem", new[] { typeof(as_comItem) } },
+        { "StorySelectPanel.pfb_storyItem", new[] { typeof(StoryItem) } },
+        { "SE_ActionListPanel.pfb_item", new[] { typeof(SE_ActionListItem) } },
+        { "SE_PropertyPanel.m_proPanels", new[] { typeof(Pro_CombinAction), typeof(Pro_PlayVoice), typeof(Pro_DelayAction),
+            typeof(Pro_ShowText), typeof(Pro_ShowImage), typeof(Pro_ShowDDText), typeof(Pro_ObjectAni), typeof(Pro_ObjectDel),
+            typeof(Pro_ActionJump), typeof(Pro_ConnectText), typeof(Pro_SingleAnswer), typeof(Pro_MutipleAnswer),
+            typeof(Pro_shakeScreen), typeof(Pro_fadeInOut), typeof(Pro_SingleSelect), typeof(Pro_LoadPrefabs),
+            typeof(Pro_CreateTitle), typeof(Pro_ChangeTitle), typeof(Pro_HideTitle), typeof(Pro_ActionJumpStory) } },
+        { "Pro_ShowDDText.pfb_item", new[] { typeof(se_ddTextItem) } },
+        { "Pro_ObjectDel.pfb_item", new[] { typeof(se_removeItem) } },
+        { "StoryExtralPanel.pfb_shoucang", new[] { typeof(extral_shoucang) } },
+        { "SE_ChildObjectPanel.pfb_comitem", new[] { typeof(se_comChildItem) } },
+        { "SE_ChildObjectPanel.pfb_imageItem", new[] { typeof(se_imageChildItem) } },
+        { "SE_ChildObjectPanel.pfb_textItem", new[] { typeof(se_textChildItem) } },
+        { "SE_VoiceSelectPanel.pfb_item", new[] { typeof(audio_select_item) } },
+        { "SE_ImageSelectPanel.pfb_imageItem", new[] { typeof(ImageSelectItem) } },
+        { "StoryShouCangPanel.pfb_item", new[] { typeof(StoryShouCangItem) } },
+        { "bar_shoucangList.pfb_item", new[] { typeof(StoryShouCangItem) } },
+        { "SE_StoryEffectEdit.pfb_effectItem", new[] { typeof(se_effectItem) } },
+        { "se_selectionsPanel.pfb_selectionItem", new[] { typeof(se_selectionItem), typeof(Image) } },
+        { "se_relationEditPanel.pfb_relationAlpha", new[] { typeof(se_relationAlphaItem) } },
+        { "se_relationEditPanel.pfb_relationDistance", new[] { typeof(se_relationDistanceItem) } },
+        { "StoryActionShowPanel.pfb_ddTextItem", new[] { typeof(as_ddTextItem) } },
         { "StoryActionShowPanel.pfb_selectionItem", new[] { typeof(as_selectionItem) } },
         { "StoryActionShowPanel.pfb_loopTitle", new[] { typeof(as_loopTitleItem) } },
         { "StoryActionShowPanel.pfb_player", new[] { typeof(as_playerItem) } },
         { "StoryActionShowPanel.pfb_playerArea", new[] { typeof(as_playerArea) } },
         { "as_baseItem.pfb_bound", new[] { typeof(as_bound) } },
-        { "SE_PropertyPanel.m_proPanels", new[] { typeof(Pro_PlayVoice), typeof(Pro_ShowText), typeof(Pro_ShowImage), typeof(Pro_MutipleAnswer) } },
-        { "SE_ActionListPanel.pfb_item", new[] { typeof(SE_ActionListItem) } },
-        { "SE_ChildObjectPanel.pfb_imageItem", new[] { typeof(se_imageChildItem) } },
-        { "SE_ChildObjectPanel.pfb_textItem", new[] { typeof(se_textChildItem) } },
-        { "SE_ChildObjectPanel.pfb_comitem", new[] { typeof(se_comChildItem) } },
-        { "SE_StoryEffectEdit.pfb_effectItem", new[] { typeof(se_effectItem) } },
         { "SE_StoryEffectEdit.m_proPanels", new[] { typeof(se_baseEffectPanel), typeof(se_moveToEffectPanel), typeof(se_rotateToEffectPanel), typeof(se_scaleToEffectPanel), typeof(se_fadeToEffectPanel), typeof(se_colorToEffectPanel), typeof(se_delayEffectPanel), typeof(se_baseEffectPanel), typeof(se_audioEffectPanel), typeof(se_layerEffectPanel) } },
-        { "se_selectionsPanel.pfb_selectionItem", new[] { typeof(se_selectionItem), typeof(Image) } },
-        { "se_relationEditPanel.pfb_relationAlpha", new[] { typeof(se_relationAlphaItem) } },
-        { "se_relationEditPanel.pfb_relationDistance", new[] { typeof(se_relationDistanceItem) } },
+        { "MessagePanel.pfb_label", new[] { typeof(Com_sysmsg_label), typeof(Image), typeof(UIImage) } },
+        { "StoryActionShowPanel.pfb_buttonItem", new[] { typeof(as_buttonItem) } },
+        { "StoryActionShowPanel.pfb_warning", new[] { typeof(UIBaseItem) } },
+        { "as_ddTextItem.pfb_ddtext", new[] { typeof(ddtext), typeof(ContentSizeFitter) } },
+        { "StoryExtralPanel.m_altogs", new[] { typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle),
+            typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle) } },
         { "se_finishTimePanel.m_toggle", new[] { typeof(Toggle), typeof(Toggle), typeof(Toggle) } },
-        { "StoryExtralPanel.pfb_shoucang", new[] { typeof(extral_shoucang) } },
-        { "StoryExtralPanel.m_altogs", Enumerable.Repeat(typeof(Toggle), 9).ToArray() },
-        { "SE_ImageSelectPanel.pfb_imageItem", new[] { typeof(ImageSelectItem) } },
-        { "SE_VoiceSelectPanel.pfb_item", new[] { typeof(audio_select_item) } },
-        { "StoryShouCangPanel.pfb_item", new[] { typeof(StoryShouCangItem) } },
-        { "bar_shoucangList.pfb_item", new[] { typeof(StoryShouCangItem) } },
     };
 
     /// <summary>
-    /// Values the inspector gives what a field holds, as Script.field (Script.field[i] for element i
-    /// of an array or list) -> member and value pairs; the member "name" names the object, and null
-    /// leaves the field empty.
+    /// What the inspector sets on the object a field holds, as Script.field (Script.field[i] for element
+    /// i of an array or list) -> member and value pairs; the member "name" names the object.
     /// </summary>
-    public static readonly Dictionary<string, object[]> FieldValues = new Dictionary<string, object[]>
+    public static readonly Dictionary<string, object[]> HeldValues = new Dictionary<string, object[]>
     {
-        { "as_bound.m_parent", null },
-        { "extral_shoucang.m_parent", null },
-        { "SE_PropertyPanel.m_proPanels[0]", new object[] { "m_type", SE_Config.ActionType.play_voice } },
-        { "SE_PropertyPanel.m_proPanels[1]", new object[] { "m_type", SE_Config.ActionType.show_text } },
-        { "SE_PropertyPanel.m_proPanels[2]", new object[] { "m_type", SE_Config.ActionType.show_image } },
-        { "SE_PropertyPanel.m_proPanels[3]", new object[] { "m_type", SE_Config.ActionType.mutiple_answer } },
         { "StoryExtralPanel.m_posX", new object[] { "isInt", true, "min", -2000f, "max", 2000f } },
         { "StoryExtralPanel.m_posY", new object[] { "isInt", true, "min", -2000f, "max", 2000f } },
         { "StoryExtralPanel.m_width", new object[] { "isInt", true, "min", 0f, "max", 2000f } },
@@ -125,7 +132,37 @@ public static class GameHost
         { "ColorSelectPanel.v_g", new object[] { "isInt", true, "max", 255f } },
         { "ColorSelectPanel.v_b", new object[] { "isInt", true, "max", 255f } },
         { "ColorSelectPanel.v_a", new object[] { "isInt", true, "max", 255f } },
-        { "MessagePanel.pfb_label", new[] { typeof(Com_sysmsg_label), typeof(Image), typeof(UIImage) } },
+    };
+
+    /// <summary>
+    /// Values of serialized fields that are not objects, as Script.field with the script's own type,
+    /// set on the prefab before Awake as Unity's prefab files hold them (null: a reference left empty).
+    /// </summary>
+    public static readonly Dictionary<string, object> FieldValues = new Dictionary<string, object>
+    {
+        { "Pro_CombinAction.m_type", SE_Config.ActionType.combin_actions },
+        { "Pro_PlayVoice.m_type", SE_Config.ActionType.play_voice },
+        { "Pro_DelayAction.m_type", SE_Config.ActionType.play_delay },
+        { "Pro_ShowText.m_type", SE_Config.ActionType.show_text },
+        { "Pro_ShowImage.m_type", SE_Config.ActionType.show_image },
+        { "Pro_ShowDDText.m_type", SE_Config.ActionType.show_ddText },
+        { "Pro_ObjectAni.m_type", SE_Config.ActionType.object_ani },
+        { "Pro_ObjectDel.m_type", SE_Config.ActionType.object_del },
+        { "Pro_ActionJump.m_type", SE_Config.ActionType.jump_action },
+        { "Pro_ConnectText.m_type", SE_Config.ActionType.connect_text },
+        { "Pro_SingleAnswer.m_type", SE_Config.ActionType.single_answer },
+        { "Pro_MutipleAnswer.m_type", SE_Config.ActionType.mutiple_answer },
+        { "Pro_shakeScreen.m_type", SE_Config.ActionType.shake_screen },
+        { "Pro_fadeInOut.m_type", SE_Config.ActionType.fade_inout },
+        { "Pro_SingleSelect.m_type", SE_Config.ActionType.single_select },
+        { "Pro_LoadPrefabs.m_type", SE_Config.ActionType.load_prefab },
+        { "Pro_CreateTitle.m_type", SE_Config.ActionType.create_title },
+        { "Pro_ChangeTitle.m_type", SE_Config.ActionType.change_title },
+        { "Pro_HideTitle.m_type", SE_Config.ActionType.hide_title },
+        { "Pro_ActionJumpStory.m_type", SE_Config.ActionType.jump_story },
+        { "as_bound.m_parent", null },          // each set by the script that makes the object
+        { "extral_shoucang.m_parent", null },
+        { "se_ddTextItem.m_parent", null },
     };
 
     /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>
@@ -190,13 +227,13 @@ public static class GameHost
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                if (FieldValues.TryGetValue(c.GetType().Name + "." + f.Name, out object set)) { f.SetValue(c, set); continue; }
                 object value = f.GetValue(c);
                 if (value == null && f.FieldType == typeof(string)) f.SetValue(c, "");
                 else if (value == null && f.FieldType.IsArray) f.SetValue(c, value = Array.CreateInstance(f.FieldType.GetElementType(), 0));
                 else if (value == null && typeof(IList).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, value = Activator.CreateInstance(f.FieldType));
                 string key = t.Name + "." + f.Name;
                 if (f.IsDefined(typeof(HideInInspector), true) || (value is UnityEngine.Object o && o != null)) continue;
-                if (FieldValues.TryGetValue(key, out object[] given) && given == null) continue;
                 if (AssetFields.TryGetValue(key, out string path)) f.SetValue(c, Resources.Load(path, f.FieldType));
                 else if (value is IList assets && AssetLists.TryGetValue(key, out string[] paths))
                     foreach (string p in paths) assets.Add(Resources.Load(p, f.FieldType.GetGenericArguments()[0]));
@@ -218,7 +255,7 @@ public static class GameHost
 
     static GameObject Values(string key, GameObject go)
     {
-        if (!FieldValues.TryGetValue(key, out object[] values) || values == null) return go;
+        if (!HeldValues.TryGetValue(key, out object[] values)) return go;
         for (int i = 0; i < values.Length; i += 2)
         {
             string member = (string)values[i];
@@ -287,7 +324,8 @@ public static class GameHost
     {
         if (!t.gameObject.activeSelf || depth == 0) return;
         var scripts = t.GetComponents<MonoBehaviour>().Select(m => m.GetType().Name);
-        sb.AppendLine(indent + t.name + (scripts.Any() ? " [" + string.Join(", ", scripts) + "]" : ""));
+        Text label = t.GetComponent<Text>();
+        sb.AppendLine(indent + t.name + (scripts.Any() ? " [" + string.Join(", ", scripts) + "]" : "") + (label != null && label.text.Length > 0 ? " \"" + label.text + "\"" : ""));
         foreach (Transform child in t) Tree(child, depth - 1, indent + "  ", sb);
     }
 

@@ -11,6 +11,8 @@ public class EditorPartsTests
     static StoryEditorPanel Edit(params SE_BaseAction[] actions)
     {
         TestGame.Open();
+        foreach (string f in Directory.GetFiles(Path.Combine(TestGame.DataPath, "Resources/Game/image"), "*.png"))
+            if (Path.GetFileName(f) != "sample.png") File.Delete(f);    // the sample pictures alone
         TestGame.Run("StoryEditor", 0.1f);
         var story = new StoryData { m_desc = "parts" };
         foreach (var a in actions)
