@@ -47,6 +47,7 @@ namespace UnityEngine
             s_invokes.Clear();
             s_toDestroy.Clear();
             s_pendingScene = null;
+            Contacts2D.Reset();
             Resources.s_loaded.Clear();
             Time.time = 0;
             Time.frameCount = 0;
@@ -67,6 +68,7 @@ namespace UnityEngine
             List<MonoBehaviour> scripts = Running();
             foreach (MonoBehaviour b in scripts)
                 if (!b.m_started && Runs(b)) { b.m_started = true; Call(b, "Start"); }
+            Contacts2D.Step();
             foreach (MonoBehaviour b in scripts) if (b.m_started && Runs(b)) Call(b, "Update");
             foreach (Invocation i in s_invokes.ToArray())
             {

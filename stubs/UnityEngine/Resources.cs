@@ -14,6 +14,7 @@ namespace UnityEngine
         static readonly string[] s_text = { ".txt", ".bytes", ".csv", ".json", ".xml", ".byte" };
         static readonly string[] s_images = { ".png", ".jpg", ".jpeg" };
         static readonly string[] s_sounds = { ".wav", ".mp3", ".ogg" };
+        static readonly string[] s_fonts = { ".ttf", ".otf" };
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -34,6 +35,7 @@ namespace UnityEngine
             Object asset;
             if (Array.IndexOf(s_images, ext) >= 0) asset = Texture2D.FromFile(file);
             else if (Array.IndexOf(s_sounds, ext) >= 0) asset = AudioClip.FromFile(file);
+            else if (Array.IndexOf(s_fonts, ext) >= 0) asset = new Font();
             else asset = new TextAsset(File.ReadAllBytes(file));
             asset.name = Path.GetFileNameWithoutExtension(file);
             return type.IsInstanceOfType(asset) ? asset : null;
@@ -43,7 +45,7 @@ namespace UnityEngine
         {
             string[] exts = type == typeof(TextAsset) ? s_text
                 : typeof(Texture).IsAssignableFrom(type) ? s_images
-                : type == typeof(AudioClip) ? s_sounds : null;
+                : type == typeof(AudioClip) ? s_sounds : type == typeof(Font) ? s_fonts : null;
             if (!Directory.Exists(Application.dataPath)) return null;
             foreach (string dir in Directory.GetDirectories(Application.dataPath, "Resources", SearchOption.AllDirectories))
             {
