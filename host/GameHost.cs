@@ -57,6 +57,7 @@ public static class GameHost
         { "GamePanel.pfb_storyShowPanel", new[] { typeof(StoryActionShowPanel) } },
         { "StoryActionShowPanel.pfb_selectionItem", new[] { typeof(as_selectionItem), typeof(BoxCollider2D) } },
         { "StoryActionShowPanel.pfb_loopTitle", new[] { typeof(as_loopTitleItem) } },
+        { "as_loopTitleItem.m_text", new[] { typeof(ContentSizeFitter) } },
         { "StoryActionShowPanel.pfb_player", new[] { typeof(as_playerItem), typeof(BoxCollider2D) } },
         { "StoryActionShowPanel.pfb_playerArea", new[] { typeof(as_playerArea) } },
         { "StoryActionShowPanel.pfb_buttonItem", new[] { typeof(as_buttonItem) } },

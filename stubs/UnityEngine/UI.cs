@@ -147,7 +147,16 @@ namespace UnityEngine.UI
         public float matchWidthOrHeight { get; set; }
     }
 
-    public class ContentSizeFitter : Behaviour { }
+    // Fits the width of its object to the preferred width of the text on it, after LateUpdate, as
+    // Unity's layout does before the frame is drawn.
+    public class ContentSizeFitter : Behaviour
+    {
+        internal override void Tick(float dt)
+        {
+            Text text = GetComponent<Text>();
+            if (enabled && text != null && transform is RectTransform rt) rt.sizeDelta = new Vector2(text.preferredWidth, rt.sizeDelta.y);
+        }
+    }
 
     public static class LayoutRebuilder
     {
