@@ -59,7 +59,7 @@ public class CxMath2D
             rp2 = p;
             return 0;
         }
-        // Signed distance of p from the line, times sqrt(len2).
+        // Signed distance of p from the line, divided by sqrt(len2).
         double d = (a * (double)p.x + b * (double)p.y + c) / len2;
         double fx = p.x - a * d;
         double fy = p.y - b * d;

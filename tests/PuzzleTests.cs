@@ -39,7 +39,6 @@ public class PuzzleTests
     static string Playing()
     {
         string log = TestGame.Log;
-        File.WriteAllText("/tmp/p6.log", log);
         int at = log.LastIndexOf("Action Start==>desc:") + 20;
         return log.Substring(at, log.IndexOf("   type:", at) - at);
     }
@@ -83,7 +82,7 @@ public class PuzzleTests
     [Fact]
     public void ConnectTextTakesTheRightItemsInOrder()
     {
-        StoryActionShowPanel panel = Play(Connect(), new SE_actionDelay { desc = "after", delayTime = 100 });
+        StoryActionShowPanel panel = Play(Connect());
         Assert.NotNull(panel.m_player);
         Walk(panel, 1, 0, 1);      // 30 frames of 5 units: onto A at 200
         TestGame.Frames(0.1f);
@@ -197,6 +196,7 @@ public class PuzzleTests
         StoryActionShowPanel panel = Play(action);
         Assert.Equal(new Vector2(100, 50), panel.m_player.RT.anchoredPosition);
         Assert.Equal(new Vector2(60, 60), panel.m_player.m_collider.size);
+        Assert.Equal("player", panel.m_player.m_image.texture.name);
         Assert.Equal(new Vector2(0, 50), panel.m_playerArea.RT.anchoredPosition);
         Assert.Equal(new Vector2(600, 400), panel.m_playerArea.RT.sizeDelta);
 
@@ -395,5 +395,39 @@ public class PuzzleTests
         TestGame.Frames(2.5f);     // past 100 + 240 to the left it starts again at 0
         Assert.InRange(text.anchoredPosition.x, -100, 0);
         TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void GeometryTheRulesRestOn()
+    {
+        // A closed 5-point box, as the items give it: x -30..30, y 120..180.
+        Vector2[] box = { new Vector2(-30, 180), new Vector2(-30, 120), new Vector2(30, 120), new Vector2(30, 180), new Vector2(-30, 180) };
+        Assert.Equal(0, CxMath2D.insidepolygon(box, new Vector2(0, 150)));
+        Assert.Equal(1, CxMath2D.insidepolygon(box, new Vector2(30, 150)));
+        Assert.Equal(1, CxMath2D.insidepolygon(box, new Vector2(-30, 120)));
+        Assert.Equal(2, CxMath2D.insidepolygon(box, new Vector2(-60, 120)));   // in line with an edge
+        Assert.Equal(2, CxMath2D.insidepolygon(box, new Vector2(0, 181)));
+
+        Assert.True(CxMath2D.intersect(new Vector2(0, 0), new Vector2(0, 300), box));      // across
+        Assert.True(CxMath2D.intersect(new Vector2(-10, 130), new Vector2(10, 170), box)); // inside
+        Assert.True(CxMath2D.intersect(new Vector2(60, 90), new Vector2(0, 150), box));    // into it
+        Assert.True(CxMath2D.intersect(new Vector2(0, 90), new Vector2(60, 150), box));    // grazing a corner
+        Assert.False(CxMath2D.intersect(new Vector2(40, 0), new Vector2(40, 300), box));
+
+        Assert.Equal(40, CxMath2D.ptopointset(box, new Vector2(0, 80), out Vector2 near), 4);
+        Assert.Equal(new Vector2(0, 120), near);
+        Assert.Equal(50, CxMath2D.ptopointset(box, new Vector2(60, 80), out near), 4);
+        Assert.Equal(new Vector2(30, 120), near);
+        Assert.Equal(10, CxMath2D.ptopointset(box, new Vector2(20, 150), out near), 4);  // from inside
+
+        Vector2 p1 = Vector2.zero, p2 = Vector2.zero;
+        var line = new CxMath2D.LINE(new CxMath2D.LINESEG(Vector2.zero, new Vector2(300, 400)));
+        Assert.Equal(2, CxMath2D.clpoint(Vector2.zero, 144, line.a, line.b, line.c, ref p1, ref p2));
+        Assert.Equal(new[] { -86.4f, 86.4f }, new[] { p1.x, p2.x }.OrderBy(v => v).Select(v => (float)System.Math.Round(v, 3)));
+
+        Vector2[] wall = { new Vector2(0, 0), new Vector2(0, 10), new Vector2(10, 10), new Vector2(10, 0) };
+        Assert.Equal(0, CxMath2D.polygonRelation(box, new[] { new Vector2(-1, 150), new Vector2(1, 150), new Vector2(0, 151) }));
+        Assert.Equal(2, CxMath2D.polygonRelation(box, new[] { new Vector2(20, 110), new Vector2(40, 110), new Vector2(40, 130) }));
+        Assert.Equal(3, CxMath2D.polygonRelation(box, wall));
     }
 }
