@@ -14,6 +14,7 @@ public class PuzzleTests
     static StoryActionShowPanel Play(params SE_BaseAction[] actions)
     {
         TestGame.Open();
+        as_baseItem.useBound = false;   // as at a start of the game: only the editor turns it on
         CxLanguage.CxLanguage.Instance.LoadUILangs();
         var story = new StoryData { m_desc = "puzzle" };
         story.ActionList.AddRange(actions);
