@@ -90,19 +90,20 @@ public static class GameHost
         { "se_relationEditPanel.pfb_relationAlpha", new[] { typeof(se_relationAlphaItem) } },
         { "se_relationEditPanel.pfb_relationDistance", new[] { typeof(se_relationDistanceItem) } },
         { "StoryActionShowPanel.pfb_ddTextItem", new[] { typeof(as_ddTextItem) } },
-        { "StoryActionShowPanel.pfb_selectionItem", new[] { typeof(as_selectionItem) } },
-        { "StoryActionShowPanel.pfb_loopTitle", new[] { typeof(as_loopTitleItem) } },
-        { "StoryActionShowPanel.pfb_player", new[] { typeof(as_playerItem) } },
-        { "StoryActionShowPanel.pfb_playerArea", new[] { typeof(as_playerArea) } },
         { "as_baseItem.pfb_bound", new[] { typeof(as_bound) } },
         { "SE_StoryEffectEdit.m_proPanels", new[] { typeof(se_baseEffectPanel), typeof(se_moveToEffectPanel), typeof(se_rotateToEffectPanel), typeof(se_scaleToEffectPanel), typeof(se_fadeToEffectPanel), typeof(se_colorToEffectPanel), typeof(se_delayEffectPanel), typeof(se_baseEffectPanel), typeof(se_audioEffectPanel), typeof(se_layerEffectPanel) } },
         { "MessagePanel.pfb_label", new[] { typeof(Com_sysmsg_label), typeof(Image), typeof(UIImage) } },
-        { "StoryActionShowPanel.pfb_buttonItem", new[] { typeof(as_buttonItem) } },
-        { "StoryActionShowPanel.pfb_warning", new[] { typeof(UIBaseItem) } },
         { "as_ddTextItem.pfb_ddtext", new[] { typeof(ddtext), typeof(ContentSizeFitter) } },
         { "StoryExtralPanel.m_altogs", new[] { typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle),
             typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle) } },
         { "se_finishTimePanel.m_toggle", new[] { typeof(Toggle), typeof(Toggle), typeof(Toggle) } },
+        { "StoryActionShowPanel.pfb_selectionItem", new[] { typeof(as_selectionItem), typeof(BoxCollider2D) } },
+        { "StoryActionShowPanel.pfb_loopTitle", new[] { typeof(as_loopTitleItem) } },
+        { "as_loopTitleItem.m_text", new[] { typeof(ContentSizeFitter) } },
+        { "StoryActionShowPanel.pfb_player", new[] { typeof(as_playerItem), typeof(BoxCollider2D) } },
+        { "StoryActionShowPanel.pfb_playerArea", new[] { typeof(as_playerArea) } },
+        { "StoryActionShowPanel.pfb_buttonItem", new[] { typeof(as_buttonItem) } },
+        { "StoryActionShowPanel.pfb_warning", new[] { typeof(UIBaseItem), typeof(Image) } },
     };
 
     /// <summary>
@@ -163,20 +164,12 @@ public static class GameHost
         { "as_bound.m_parent", null },          // each set by the script that makes the object
         { "extral_shoucang.m_parent", null },
         { "se_ddTextItem.m_parent", null },
-        { "StoryActionShowPanel.pfb_selectionItem", new[] { typeof(as_selectionItem), typeof(BoxCollider2D) } },
-        { "StoryActionShowPanel.pfb_loopTitle", new[] { typeof(as_loopTitleItem) } },
-        { "as_loopTitleItem.m_text", new[] { typeof(ContentSizeFitter) } },
-        { "StoryActionShowPanel.pfb_player", new[] { typeof(as_playerItem), typeof(BoxCollider2D) } },
-        { "StoryActionShowPanel.pfb_playerArea", new[] { typeof(as_playerArea) } },
-        { "StoryActionShowPanel.pfb_buttonItem", new[] { typeof(as_buttonItem) } },
-        { "StoryActionShowPanel.pfb_warning", new[] { typeof(UIBaseItem), typeof(Image) } },
     };
 
     /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>
     public static readonly Dictionary<string, string> AssetFields = new Dictionary<string, string>
     {
         { "StartScene.m_bg", "Game/sounds/bg" },
-        { "FontInstance.fontList", "CoreSource/font" },
     };
 
     /// <summary>Asset list fields, as Script.field, and the Resources paths of the assets they hold.</summary>
@@ -245,8 +238,6 @@ public static class GameHost
                 if (AssetFields.TryGetValue(key, out string path)) f.SetValue(c, Resources.Load(path, f.FieldType));
                 else if (value is IList assets && AssetLists.TryGetValue(key, out string[] paths))
                     foreach (string p in paths) assets.Add(Resources.Load(p, f.FieldType.GetGenericArguments()[0]));
-                if (AssetFields.TryGetValue(key, out string path) && value is IList assets) assets.Add(Resources.Load(path, f.FieldType.GetGenericArguments()[0]));
-                else if (AssetFields.TryGetValue(key, out path)) f.SetValue(c, Resources.Load(path, f.FieldType));
                 else if (f.Name.StartsWith("pfb_")) f.SetValue(c, FieldPrefab(key));
                 else if (f.FieldType == typeof(GameObject)) f.SetValue(c, Values(key, Child(f.Name, Scripts(key), go, chain)));
                 else if (value is IList list && FieldScripts.TryGetValue(key, out Type[] elements))
