@@ -36,6 +36,7 @@ public static class GameHost
         { "Panels/GamePanel", new[] { typeof(GamePanel) } },
         { "Panels/GameUI", new[] { typeof(GameUI) } },
         { "Panels/NoticePanel", new[] { typeof(NoticePanel) } },
+        { "Game/prefabs/CamFunc", new[] { typeof(CamFunc) } },
     };
 
     /// <summary>
@@ -54,12 +55,28 @@ public static class GameHost
         { "UGuiEffectManager.pfb_uueffectItem", new[] { typeof(UUEffectShowItem), typeof(RawImage) } },
         { "HttpWaitPanel.m_points", new[] { typeof(RectTransform), typeof(RectTransform), typeof(RectTransform) } },
         { "StartPanel.pfb_session", new[] { typeof(SessionSelectItem), typeof(CxUILang), typeof(Text) } },
+        { "GamePanel.pfb_storyShowPanel", new[] { typeof(StoryActionShowPanel) } },
+        { "StoryActionShowPanel.m_FadeImage", new[] { typeof(Image) } },
+        { "StoryActionShowPanel.pfb_textItem", new[] { typeof(as_textItem) } },
+        { "StoryActionShowPanel.pfb_imageItem", new[] { typeof(as_imageItem) } },
+        { "StoryActionShowPanel.pfb_comItem", new[] { typeof(as_comItem) } },
+        { "StoryActionShowPanel.pfb_ddTextItem", new[] { typeof(as_ddTextItem) } },
+        { "StoryActionShowPanel.pfb_selectionItem", new[] { typeof(as_selectionItem) } },
+        { "StoryActionShowPanel.pfb_loopTitle", new[] { typeof(as_loopTitleItem) } },
+        { "StoryActionShowPanel.pfb_player", new[] { typeof(as_playerItem) } },
+        { "StoryActionShowPanel.pfb_playerArea", new[] { typeof(as_playerArea) } },
+        { "StoryActionShowPanel.pfb_buttonItem", new[] { typeof(as_buttonItem) } },
+        { "StoryActionShowPanel.pfb_warning", new[] { typeof(UIBaseItem), typeof(Image) } },
+        { "as_ddTextItem.m_flashItem", new[] { typeof(Image) } },
+        { "as_ddTextItem.pfb_ddtext", new[] { typeof(ddtext), typeof(Text), typeof(ContentSizeFitter) } },
+        { "CamFunc.pfb_item", new[] { typeof(CamFuncItem) } },
     };
 
     /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>
     public static readonly Dictionary<string, string> AssetFields = new Dictionary<string, string>
     {
         { "StartScene.m_bg", "Game/sounds/bg" },
+        { "FontInstance.fontList", "Game/font/font" },
     };
 
     static readonly Dictionary<string, GameObject> s_fieldPrefabs = new Dictionary<string, GameObject>();
@@ -118,7 +135,11 @@ public static class GameHost
                 else if (value == null && typeof(IList).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) f.SetValue(c, value = Activator.CreateInstance(f.FieldType));
                 if (f.IsDefined(typeof(HideInInspector), true) || (value is UnityEngine.Object o && o != null)) continue;
                 string key = t.Name + "." + f.Name;
-                if (AssetFields.TryGetValue(key, out string path)) f.SetValue(c, Resources.Load(path, f.FieldType));
+                if (AssetFields.TryGetValue(key, out string path))
+                {
+                    if (value is IList assets) assets.Add(Resources.Load(path, f.FieldType.GetGenericArguments()[0]));   // a list holds the one asset
+                    else f.SetValue(c, Resources.Load(path, f.FieldType));
+                }
                 else if (f.Name.StartsWith("pfb_")) f.SetValue(c, FieldPrefab(key));
                 else if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(f.Name, Scripts(key), go, chain));
                 else if (value is IList list && FieldScripts.TryGetValue(key, out Type[] elements))

@@ -1948,6 +1948,8 @@ public class StoryActionShowPanel : RTBase
     }
 
     private List<StoryData> m_storyList = new List<StoryData>();
+    // For each story under the top one, the step after its jump with `finishReturn`.
+    private List<int> m_returnIndexs = new List<int>();
 
     List<SE_BaseAction> m_ActionsList = new List<SE_BaseAction>();
 
@@ -2062,12 +2064,16 @@ public class StoryActionShowPanel : RTBase
             if (m_storyList.Count > 0)
             {
                 // Ending a story pops it. A jump with `finishReturn` keeps the current story
-                // underneath, so it restarts once the jumped-to story ends. For example, with
+                // underneath, so it goes on once the jumped-to story ends. For example, with
                 // stack [A] and A jumping to B with `finishReturn`, the stack becomes [A,B], B
-                // plays, and A restarts afterwards.
+                // plays, and A goes on from the step after the jump.
                 if (nextStory == null || !finishReturn)
                 {
                     m_storyList.RemoveAt(m_storyList.Count - 1);
+                }
+                else
+                {
+                    m_returnIndexs.Add(m_ActionIndex + 1);
                 }
             }
             if (nextStory != null)
@@ -2080,12 +2086,15 @@ public class StoryActionShowPanel : RTBase
                 // depth stays the same.
                 StoryData item = m_storyList[m_storyList.Count - 1];
                 m_storyList.RemoveAt(m_storyList.Count - 1);
-                StartReview(item, -1);
+                int index = nextStory == null && m_returnIndexs.Count > 0 ? m_returnIndexs[m_returnIndexs.Count - 1] : -1;
+                if (index > 0) m_returnIndexs.RemoveAt(m_returnIndexs.Count - 1);
+                StartReview(item, index);
                 return;
             }
         }
         // With nothing left to continue, the stack is cleared and review mode has fully ended.
         m_storyList.Clear();
+        m_returnIndexs.Clear();
         EventDispatcher.Broadcast(EventName.EV_SEStopReview);
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Resources and the assets it loads. Every folder named Resources
-// under Application.dataPath is searched; text files give a TextAsset, images and sounds give blank
-// placeholders whose size or length is read from the file, and prefabs come from the host.
+// under Application.dataPath is searched; text files give a TextAsset, images, sounds and fonts give
+// blank placeholders (the size or length of images and sounds read from the file), and prefabs come
+// from the host.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,7 @@ namespace UnityEngine
         static readonly string[] s_text = { ".txt", ".bytes", ".csv", ".json", ".xml", ".byte" };
         static readonly string[] s_images = { ".png", ".jpg", ".jpeg" };
         static readonly string[] s_sounds = { ".wav", ".mp3", ".ogg" };
+        static readonly string[] s_fonts = { ".ttf", ".otf" };
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -34,6 +36,7 @@ namespace UnityEngine
             Object asset;
             if (Array.IndexOf(s_images, ext) >= 0) asset = Texture2D.FromFile(file);
             else if (Array.IndexOf(s_sounds, ext) >= 0) asset = AudioClip.FromFile(file);
+            else if (Array.IndexOf(s_fonts, ext) >= 0) asset = new Font();
             else asset = new TextAsset(File.ReadAllBytes(file));
             asset.name = Path.GetFileNameWithoutExtension(file);
             return type.IsInstanceOfType(asset) ? asset : null;
@@ -43,7 +46,7 @@ namespace UnityEngine
         {
             string[] exts = type == typeof(TextAsset) ? s_text
                 : typeof(Texture).IsAssignableFrom(type) ? s_images
-                : type == typeof(AudioClip) ? s_sounds : null;
+                : type == typeof(AudioClip) ? s_sounds : type == typeof(Font) ? s_fonts : null;
             if (!Directory.Exists(Application.dataPath)) return null;
             foreach (string dir in Directory.GetDirectories(Application.dataPath, "Resources", SearchOption.AllDirectories))
             {
