@@ -36,12 +36,9 @@ public class GameUI : RTBase
         m_fast.gameObject.SetActive(b);
     }
 
-    /// <summary>
-    /// The return type is StartPanel even though the prefab path and name are GameUI.
-    /// </summary>
-    public static StartPanel Show()
+    public static GameUI Show()
     {
-        return PanelManager.Instance.ShowPanel_PFBPath<StartPanel>("Panels/GameUI", PanelConfig.E_PanelLayer.layer_sceneUI, panelName);
+        return PanelManager.Instance.ShowPanel_PFBPath<GameUI>("Panels/GameUI", PanelConfig.E_PanelLayer.layer_sceneUI, panelName);
     }
     public static void Hide()
     {

@@ -14,6 +14,8 @@ public class StartScene : MonoBehaviour {
             return;
         }
         SceneManager.s_currentScene = SceneManager.SceneName.StartScene;
+        // Removes the game's panels, so a story left by going home does not play on under the menu.
+        PanelManager.Instance.RemoveAllPanel(PanelConfig.E_PanelLayer.layer_count);
     }
 	void Start () {
         // Game data is initialized before the panel, so the panel sees tables ready when it reads

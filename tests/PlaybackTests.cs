@@ -64,7 +64,6 @@ public class PlaybackTests
         Assert.Equal(SceneManager.SceneName.GameScene, SceneManager.s_currentScene);
         Assert.Equal("layer_gameUI", PanelManager.Instance.GetPanel(GamePanel.panelName).transform.parent.parent.name);
         Assert.Equal("layer_sceneUI", PanelManager.Instance.GetPanel(GameUI.panelName).transform.parent.parent.name);
-        Assert.NotNull(PanelManager.Instance.GetPanel<GameUI>(GameUI.panelName));
         Assert.True(panel.isReview);
         var text = Item<as_textItem>(panel, "text_1001");
         Assert.Equal("Hello", text.m_text.text);
@@ -76,6 +75,7 @@ public class PlaybackTests
         Assert.False(GameConfig.s_bTestGame);
         Assert.Equal(SceneManager.SceneName.StartScene, SceneManager.s_currentScene);
         Assert.True(PanelManager.Instance.IsPanelShow(StartPanel.panelName));
+        Assert.False(PanelManager.Instance.IsPanelShow(GameUI.panelName));
         TestGame.AssertNoErrors();
     }
 
@@ -91,6 +91,7 @@ public class PlaybackTests
         GameManager.Instance.StartStory();
         TestGame.Frames(0.1f);
         var panel = TestGame.Find<StoryActionShowPanel>();
+        Assert.False(PanelManager.Instance.IsPanelShow(StartPanel.panelName));
         Assert.Equal("10001", Item<as_textItem>(panel, "text_1001").m_text.text);
 
         TestGame.Frames(0.6f);    // the next story of the chapter, in the same panel
@@ -156,8 +157,9 @@ public class PlaybackTests
     [Fact]
     public void GameUIAsksBeforeGoingHomeAndSavesTheFastTextSettingThatATapThenUses()
     {
-        var panel = Play(DDText("abc", "de"), Text(1001, "next"));
-        var ui = TestGame.Find<GameUI>();
+        var panel = Play(DDText("abc", "de"), Text(1001, "next"), Delay(5));
+        GameUI ui = GameUI.Show();
+        Assert.Same(TestGame.Find<GameUI>(), ui);
         ui.OnHomeClicked();
         Assert.True(ui.SurePanel.activeSelf);
         ui.Home_Exit();
@@ -175,9 +177,11 @@ public class PlaybackTests
         panel.m_touchPanel.OnPointerClick(null);
         Assert.NotNull(Item<as_textItem>(panel, "text_1001"));
 
-        ui.Home_Home();
+        ui.Home_Home();    // the start scene, and the story does not play on under its menu
         TestGame.Frames(0.1f);
         Assert.Equal(SceneManager.SceneName.StartScene, SceneManager.s_currentScene);
+        Assert.True(panel == null);
+        Assert.False(PanelManager.Instance.IsPanelShow(GamePanel.panelName));
         TestGame.AssertNoErrors();
     }
 
@@ -339,18 +343,91 @@ public class PlaybackTests
     }
 
     [Fact]
+    public void ShakeMovesTheStageForItsTimeAndFadesCoverItWithBlack()
+    {
+        var panel = Play(new SE_actionShakeScreen { m_shakeTime = 0.2f, m_shakeX = 8, m_shakeY = 5 }, Text(1001, "after shake"),
+            new SE_actionFadeInOut { m_fadeType = SE_Config.EFadeType.fadeIn, m_fadeTime = 1 }, Delay(0.3),
+            new SE_actionFadeInOut { m_fadeType = SE_Config.EFadeType.fadeOut, m_fadeTime = 0.5f }, Delay(1));
+        TestGame.Frames(0.1f);
+        Vector2 at = panel.m_rootContainer.anchoredPosition;
+        Assert.Equal(8, Mathf.Abs(at.x), 1);
+        Assert.Equal(5, Mathf.Abs(at.y), 1);
+        Assert.Null(Item<as_textItem>(panel, "text_1001"));
+        TestGame.Frames(0.3f);    // jolts of 0.05 s for 0.2 s
+        Assert.NotNull(Item<as_textItem>(panel, "text_1001"));
+        Assert.Equal(Vector2.zero, panel.m_rootContainer.anchoredPosition);
+        Image black = panel.m_FadeImage.GetComponent<Image>();
+        Assert.True(black.gameObject.activeSelf);
+        Assert.InRange(black.crossFadeAlpha, 0.6f, 0.95f);    // fading in from black over 1 s
+        TestGame.Frames(0.9f);    // faded in: the cover hides
+        Assert.False(black.gameObject.activeSelf);
+        TestGame.Frames(0.5f);    // fading out to black over 0.5 s
+        Assert.InRange(black.crossFadeAlpha, 0.2f, 0.8f);
+        TestGame.Frames(0.4f);
+        Assert.Equal(1, black.crossFadeAlpha, 2);
+        Assert.True(black.gameObject.activeSelf);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void TitleIsCreatedTypedChangedAndHidden()
+    {
+        var title = new SE_actionTitle();
+        title.m_title.m_text = "Title";
+        title.m_speeker.m_text = "Ann";
+        title.m_headIcon.path = "head";
+        var panel = Play(title, Delay(0.5), new SE_actionChangeTitle { m_text = "New" }, Delay(0.5), new SE_actionHideTitle(), Delay(1));
+        as_titleItem item = panel.m_titleItem;
+        Assert.True(item.gameObject.activeSelf);
+        Assert.Equal("Ann", item.m_speeker.m_text.text);
+        Assert.Equal(new Vector2(-414, 840), item.m_head.RT.anchoredPosition);
+        Assert.False(item.m_inerImage.gameObject.activeSelf);
+        TestGame.Frames(0.12f);    // 0.05 s a character
+        Assert.Equal("Ti", item.m_title.m_text.text);
+        TestGame.Frames(0.5f);
+        Assert.Equal("New", item.m_title.m_text.text);
+        TestGame.Frames(0.5f);
+        Assert.False(item.gameObject.activeSelf);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void LoadPrefabStartsTheCamFuncGameWithItsParametersAndGoesOnWhenItIsWon()
+    {
+        var panel = Play(new SE_actionLoadPrefab { m_pfbName = "CamFunc.prefab", m_params = "2|150|1|300|1.5|10" }, Text(1001, "won"), Delay(1));
+        var game = panel.m_backContainer.GetComponentInChildren<CamFunc>();
+        Assert.Equal("2|150|1|300|1.5|10", GameManager.Instance.GamePfbPrames);
+        Assert.Equal(new[] { 150, 300 }, game.m_times);
+        Assert.Equal(new[] { 1f, 1.5f }, game.m_timeScale);
+        Assert.Equal(10, game.m_timeDis);
+        Assert.False(panel.m_touchPanel.gameObject.activeSelf);
+        Assert.True(game.m_startPanel.activeSelf);
+
+        game.StartGame();
+        var items = game.m_itemsContainer.GetComponentsInChildren<CamFuncItem>();
+        Assert.Equal("01:50", items[0].txt_target.text);
+        TestGame.Frames(1.5f);    // the first clock at 1.50 at its speed, the second at 3.00 at its own
+        items[0].OnClicked();
+        TestGame.Frames(0.5f);
+        items[1].OnClicked();
+        Assert.True(game.m_winPanel.activeSelf);
+        Assert.Null(Item<as_textItem>(panel, "text_1001"));
+        game.OnWinOk();
+        Assert.NotNull(Item<as_textItem>(panel, "text_1001"));
+        TestGame.Frames(1.1f);    // the story's end takes the prefab away
+        Assert.True(game == null);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
     public void Explore()
     {
-        TestGame.Open();
-        foreach (string id in new[] { "10001", "10002", "20001", "30001" }) Save(id, Text(1001, id), Delay(2), new SE_actionVoicePlay { voice = "bg", loop = 1 });
-        SceneManager.s_currentScene = SceneManager.SceneName.SplashScene;
-        TestGame.Run("StartScene", 0.1f);
-        GameManager.Instance.SetSessionByIndex(0);
-        GameManager.Instance.SetStoryByIndex(0);
-        GameManager.Instance.StartStory();
-        TestGame.Frames(0.5f);
-        TestGame.Find<GameUI>().Home_Home();
-        TestGame.Frames(5f);
-        File.WriteAllText("/tmp/x/log.txt", TestGame.Log + "\n" + PlayerPrefs.GetString("_player_data") + GameHost.Tree(8));
+        var panel = Play(new SE_actionShakeScreen { m_shakeTime = 0.2f, m_shakeX = 8, m_shakeY = 5 }, Text(1001, "after shake"),
+            new SE_actionFadeInOut { m_fadeType = SE_Config.EFadeType.fadeIn, m_fadeTime = 1 },
+            new SE_actionFadeInOut { m_fadeType = SE_Config.EFadeType.fadeOut, m_fadeTime = 0.5f }, Delay(1));
+        Image black = panel.m_FadeImage.GetComponent<Image>();
+        var sb = new System.Text.StringBuilder();
+        for (int k = 0; k < 60; k++) { TestGame.Frames(1/30f); sb.AppendLine(Time.time + " " + panel.m_rootContainer.anchoredPosition + " " + black.gameObject.activeSelf + " " + black.crossFadeAlpha); }
+        File.WriteAllText("/tmp/x/log.txt", TestGame.Log + "\n" + sb);
     }
 }
