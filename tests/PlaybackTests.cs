@@ -406,28 +406,30 @@ public class PlaybackTests
         game.StartGame();
         var items = game.m_itemsContainer.GetComponentsInChildren<CamFuncItem>();
         Assert.Equal("01:50", items[0].txt_target.text);
-        TestGame.Frames(1.5f);    // the first clock at 1.50 at its speed, the second at 3.00 at its own
+        TestGame.Frames(1.5f);    // the first clock reaches 1.50 in 1.5 s, the second, 1.5 times as fast, 3.00 in 2 s
         items[0].OnClicked();
         TestGame.Frames(0.5f);
         items[1].OnClicked();
         Assert.True(game.m_winPanel.activeSelf);
         Assert.Null(Item<as_textItem>(panel, "text_1001"));
+        GameObject prefab = game.gameObject;
         game.OnWinOk();
         Assert.NotNull(Item<as_textItem>(panel, "text_1001"));
-        TestGame.Frames(1.1f);    // the story's end takes the prefab away
-        Assert.True(game == null);
+        TestGame.Frames(0.5f);
+        Assert.False(prefab == null);
+        TestGame.Frames(0.6f);    // the story's end takes the prefab away
+        Assert.True(prefab == null);
         TestGame.AssertNoErrors();
     }
 
     [Fact]
-    public void Explore()
+    public void StepsWhoseTargetIsMissingAreSkippedAndTheStoryGoesOn()
     {
-        var panel = Play(new SE_actionShakeScreen { m_shakeTime = 0.2f, m_shakeX = 8, m_shakeY = 5 }, Text(1001, "after shake"),
-            new SE_actionFadeInOut { m_fadeType = SE_Config.EFadeType.fadeIn, m_fadeTime = 1 },
-            new SE_actionFadeInOut { m_fadeType = SE_Config.EFadeType.fadeOut, m_fadeTime = 0.5f }, Delay(1));
-        Image black = panel.m_FadeImage.GetComponent<Image>();
-        var sb = new System.Text.StringBuilder();
-        for (int k = 0; k < 60; k++) { TestGame.Frames(1/30f); sb.AppendLine(Time.time + " " + panel.m_rootContainer.anchoredPosition + " " + black.gameObject.activeSelf + " " + black.crossFadeAlpha); }
-        File.WriteAllText("/tmp/x/log.txt", TestGame.Log + "\n" + sb);
+        var panel = Play(new SE_actionObjectAni { uuid = 1999, waitEnd = true }, new SE_actionJump { targetUUID = 99 }, Text(1001, ""),
+            new SE_actionJumpStory { targetUUID = 90999, finishReturn = true }, new SE_actionLoadPrefab { m_pfbName = "none.prefab" },
+            Text(1002, "reached"), Delay(1));
+        Assert.Equal(new[] { "text_1002" }, Names(panel));
+        Assert.Contains("Error: ====>SE_actionJumpStory failed,story load failed:90999", TestGame.Log);
+        Assert.Contains("Error: load prefab failed:none.prefab", TestGame.Log);
     }
 }
