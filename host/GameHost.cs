@@ -37,6 +37,7 @@ public static class GameHost
         { "Panels/GameUI", new[] { typeof(GameUI) } },
         { "Panels/NoticePanel", new[] { typeof(NoticePanel) } },
         { "Effect/glow", new Type[0] },
+        { "Game/prefabs/CamFunc", new[] { typeof(CamFunc) } },
     };
 
     /// <summary>
@@ -93,7 +94,10 @@ public static class GameHost
         { "as_baseItem.pfb_bound", new[] { typeof(as_bound) } },
         { "SE_StoryEffectEdit.m_proPanels", new[] { typeof(se_baseEffectPanel), typeof(se_moveToEffectPanel), typeof(se_rotateToEffectPanel), typeof(se_scaleToEffectPanel), typeof(se_fadeToEffectPanel), typeof(se_colorToEffectPanel), typeof(se_delayEffectPanel), typeof(se_baseEffectPanel), typeof(se_audioEffectPanel), typeof(se_layerEffectPanel) } },
         { "MessagePanel.pfb_label", new[] { typeof(Com_sysmsg_label), typeof(Image), typeof(UIImage) } },
-        { "as_ddTextItem.pfb_ddtext", new[] { typeof(ddtext), typeof(ContentSizeFitter) } },
+        { "as_ddTextItem.pfb_ddtext", new[] { typeof(ddtext), typeof(Text), typeof(ContentSizeFitter) } },
+        { "as_ddTextItem.m_flashItem", new[] { typeof(Image) } },
+        { "StoryActionShowPanel.m_FadeImage", new[] { typeof(Image) } },
+        { "CamFunc.pfb_item", new[] { typeof(CamFuncItem) } },
         { "StoryExtralPanel.m_altogs", new[] { typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle),
             typeof(Toggle), typeof(Toggle), typeof(Toggle), typeof(Toggle) } },
         { "se_finishTimePanel.m_toggle", new[] { typeof(Toggle), typeof(Toggle), typeof(Toggle) } },
