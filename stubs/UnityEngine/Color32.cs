@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     // RGBA colour with byte components 0..255.
-    public struct Color32 : IEquatable<Color32>
+    public struct Color32
     {
         public byte r;
         public byte g;
@@ -36,15 +36,6 @@ namespace UnityEngine
             if (float.IsNaN(f) || f <= 0f) return 0;
             if (f >= 1f) return 255;
             return (byte)Math.Round(f * 255f, MidpointRounding.AwayFromZero);
-        }
-
-        public bool Equals(Color32 other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
-        public override bool Equals(object other) { return other is Color32 c && Equals(c); }
-        public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
         }
     }
 }

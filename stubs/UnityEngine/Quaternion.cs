@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine: Quaternion value type (plain maths, written from what src/ calls).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     // Rotation quaternion (x, y, z imaginary part, w real part). Euler angles are in degrees and
     // are applied Z first, then X, then Y (q = qY * qX * qZ).
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
@@ -187,23 +186,5 @@ namespace UnityEngine
         }
 
         // Approximate equality: same rotation when the dot product is within 1e-6 of 1.
-        public static bool operator ==(Quaternion a, Quaternion b)
-        {
-            float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-            return dot > 1f - 1e-6f;
-        }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-        public bool Equals(Quaternion other)
-        {
-            return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
-        }
-        public override bool Equals(object other) { return other is Quaternion q && Equals(q); }
-        public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})", x, y, z, w);
-        }
     }
 }

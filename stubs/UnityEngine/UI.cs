@@ -27,12 +27,10 @@ namespace UnityEngine.UI
         {
             StartFade(targetColor, duration, useAlpha);
         }
-        bool m_fadeAlphaOnly;
         void StartFade(Color to, float duration, bool useAlpha)
         {
             m_fadeFrom = new Color(m_color.r, m_color.g, m_color.b, m_alpha);
             m_fadeTo = useAlpha ? to : new Color(to.r, to.g, to.b, m_alpha);
-            m_fadeAlphaOnly = false;
             m_fadeTime = 0;
             m_fadeLength = duration;
             if (duration <= 0) Apply(1);
