@@ -17,7 +17,7 @@ namespace UnityEngine.UI
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         // The alpha that fades set on top of the colour (Unity keeps it on the canvas renderer).
-        public float crossFadeAlpha { get { return m_alpha; } }
+        internal float crossFadeAlpha { get { return m_alpha; } }
 
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
