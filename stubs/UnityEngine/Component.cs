@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour, with coroutines and Invoke.
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -18,7 +17,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
         // Work of the engine's own components that goes on over frames (fades, sound).
         internal virtual void Tick(float dt) { }
     }
@@ -36,7 +34,6 @@ namespace UnityEngine
                 if (m_awake && gameObject.activeInHierarchy) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -50,28 +47,13 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_done = true; }
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (Coroutine co in Engine.s_coroutines) if (co.m_routine == routine) co.m_done = true;
         }
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in Engine.s_coroutines) if (co.m_owner == this) co.m_done = true;
-        }
 
-        public void Invoke(string methodName, float time) { Engine.s_invokes.Add(new Engine.Invocation(this, methodName, Time.time + time, -1)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.s_invokes.Add(new Engine.Invocation(this, methodName, Time.time + time, repeatRate)); }
-        public void CancelInvoke() { Engine.s_invokes.RemoveAll(i => i.owner == this); }
-        public void CancelInvoke(string methodName) { Engine.s_invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.s_invokes.Exists(i => i.owner == this && i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
+        public void Invoke(string methodName, float time) { Engine.s_invokes.Add(new Engine.Invocation(this, methodName, Time.time + time)); }
     }
 
     // A running coroutine; it steps once a frame, or when what it waits on is done.

@@ -75,7 +75,7 @@ namespace UnityEngine
             foreach (Invocation i in s_invokes.ToArray())
             {
                 if (i.at > Time.time || !s_invokes.Contains(i)) continue;
-                if (i.repeat < 0) s_invokes.Remove(i); else i.at += i.repeat;
+                s_invokes.Remove(i);
                 if (Runs(i.owner)) Call(i.owner, i.method);
             }
             StepCoroutines(false);
@@ -212,11 +212,10 @@ namespace UnityEngine
         {
             public readonly MonoBehaviour owner;
             public readonly string method;
-            public float at;
-            public readonly float repeat;
-            public Invocation(MonoBehaviour owner, string method, float at, float repeat)
+            public readonly float at;
+            public Invocation(MonoBehaviour owner, string method, float at)
             {
-                this.owner = owner; this.method = method; this.at = at; this.repeat = repeat;
+                this.owner = owner; this.method = method; this.at = at;
             }
         }
     }

@@ -64,11 +64,6 @@ namespace UnityEngine
             foreach (Component c in m_components) if (!c.m_destroyed && t.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components) if (!c.m_destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -92,15 +87,6 @@ namespace UnityEngine
             list.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform child in t.m_children) Collect(child, includeInactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null && !c.Equals(null)) return c;
-            }
-            return default(T);
-        }
 
         public void SetActive(bool value)
         {
@@ -114,18 +100,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.Trim('/').Split('/');
-                foreach (GameObject go in Engine.s_objects.ToArray())
-                    if (go.activeInHierarchy && go.transform.parent == null && go.name == parts[0])
-                    {
-                        Transform t = go.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
-                        if (parts.Length == 1) return go;
-                        if (t != null) return t.gameObject;
-                    }
-                return null;
-            }
             foreach (GameObject go in Engine.s_objects.ToArray())
                 if (go.activeInHierarchy && go.name == name) return go;
             return null;

@@ -26,7 +26,6 @@ namespace UnityEngine
             get { return m_parent == null ? localRotation : m_parent.rotation * localRotation; }
             set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 position
         {
             get { return m_parent == null ? localPosition : m_parent.TransformPoint(localPosition); }
@@ -95,8 +94,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         internal virtual void CopyFrom(Transform t)
         {
