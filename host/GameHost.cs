@@ -54,6 +54,7 @@ public static class GameHost
         { "UGuiEffectManager.pfb_camera", new[] { typeof(Camera), typeof(UGuiEffectCamera) } },
         { "UGuiEffectManager.pfb_effect", new[] { typeof(UGuiEffect) } },
         { "UGuiEffectManager.pfb_uueffectItem", new[] { typeof(UUEffectShowItem), typeof(RawImage) } },
+        { "PanelManager.m_HttpWaitPanelObj", new[] { typeof(HttpWaitPanel) } },
         { "HttpWaitPanel.m_points", new[] { typeof(RectTransform), typeof(RectTransform), typeof(RectTransform) } },
         { "StartPanel.pfb_session", new[] { typeof(SessionSelectItem), typeof(CxUILang), typeof(Text) } },
         { "GamePanel.pfb_storyShowPanel", new[] { typeof(StoryActionShowPanel) } },
@@ -170,6 +171,12 @@ public static class GameHost
         { "se_ddTextItem.m_parent", null },
     };
 
+    /// <summary>Fields, as Script.field, that hold a script of the object another field of the script holds.</summary>
+    public static readonly Dictionary<string, string> SameObjects = new Dictionary<string, string>
+    {
+        { "PanelManager.m_HttpWaitPanel", "m_HttpWaitPanelObj" },
+    };
+
     /// <summary>Asset fields, as Script.field, and the Resources path of the asset they hold.</summary>
     public static readonly Dictionary<string, string> AssetFields = new Dictionary<string, string>
     {
@@ -253,6 +260,8 @@ public static class GameHost
                         if (list.IsFixedSize) list[i] = e; else list.Add(e);
                     }
                 }
+                else if (SameObjects.TryGetValue(key, out string other))
+                    f.SetValue(c, ((GameObject)t.GetField(other).GetValue(c)).GetComponent(f.FieldType));
                 else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
                     f.SetValue(c, Owner(f.FieldType, chain) ?? Values(key, Child(f.Name, Scripts(key, f.FieldType), go, chain)).GetComponent(f.FieldType));
             }

@@ -270,6 +270,7 @@ public class StoryActionShowPanel : RTBase
                           + 20f + Mathf.Max(m_player.RT.rect.width, m_player.RT.rect.height);
                         if (Vector2.Distance(pos, Vector2.zero) > distance)
                         {
+                            ShowPopItem(false, Vector2.zero);
                             m_titleItem.RecoverTitle();
                             m_prame.m_popItem = null;
                         }
@@ -2591,8 +2592,8 @@ public class StoryActionShowPanel : RTBase
         if (loadPfb == null)
         {
             Debug.LogError("load prefab failed:" + action.m_pfbName);
-            // A prefab that fails to load is skipped, but the finish listener added above stays
-            // registered.
+            // A prefab that fails to load is skipped, and so is its finish listener.
+            EventDispatcher.RemoveListener(EventName.EV_SinglePrefabFinish, EV_SinglePrefabFinish);
             _nextAction();
             return;
         }

@@ -423,6 +423,17 @@ public class PlaybackTests
     }
 
     [Fact]
+    public void AGameAfterAFailedLoadPrefabEndsAloneAndTheNextGameWaitsForItsOwnWin()
+    {
+        var camFunc = new SE_actionLoadPrefab { m_pfbName = "CamFunc.prefab", m_params = "1|150|1|10" };
+        var panel = Play(new SE_actionLoadPrefab { m_pfbName = "none.prefab" }, camFunc, camFunc, Text(1001, "after"), Delay(1));
+        panel.m_backContainer.GetComponentInChildren<CamFunc>().OnWinOk();
+        TestGame.Frames(0.1f);
+        Assert.NotNull(panel.m_backContainer.GetComponentInChildren<CamFunc>());
+        Assert.Null(Item<as_textItem>(panel, "text_1001"));
+    }
+
+    [Fact]
     public void StepsWhoseTargetIsMissingAreSkippedAndTheStoryGoesOn()
     {
         var panel = Play(new SE_actionObjectAni { uuid = 1999, waitEnd = true }, new SE_actionJump { targetUUID = 99 }, Text(1001, ""),

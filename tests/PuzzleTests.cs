@@ -261,6 +261,7 @@ public class PuzzleTests
         Walk(panel, -1, 0, 1);     // more than 60 + 20 + 60 away from it
         TestGame.Frames(1);
         Assert.Equal("Find the words", titleText.text);
+        Assert.False(panel.m_popItem.activeSelf);
 
         Assert.False(Selection(panel, 1005).m_lock.activeSelf);
         Walk(panel, 1, -1, 1);

@@ -73,6 +73,7 @@ public class SharedPanelTests
         Assert.True(pm.m_HttpWaitPanelObj.activeSelf);
         pm.ShowHttpWait(false);
         Assert.False(pm.m_HttpWaitPanelObj.activeSelf);
+        Assert.False(pm.m_HttpWaitPanel.gameObject.activeInHierarchy);
 
         // no prefab, no RectTransform, a panel destroyed behind the manager's back, unknown names
         Assert.Null(pm.ShowPanel_PFBPath("Panels/None", PanelConfig.E_PanelLayer.layer_tip));
@@ -171,6 +172,7 @@ public class SharedPanelTests
     {
         TestGame.Open();
         HttpWaitPanel wait = PanelManager.Instance.m_HttpWaitPanel;
+        PanelManager.Instance.ShowHttpWait(true);
         for (int i = 0; i < 3; i++) wait.m_points[i].anchoredPosition = new Vector2(i + 1, 0);
         var seen = new List<float>();
         for (int i = 0; i < 15; i++)
