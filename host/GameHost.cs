@@ -21,7 +21,7 @@ public static class GameHost
         { "SplashScene", new[] { typeof(SplashScene) } },
         { "StartScene", new[] { typeof(StartScene) } },
         { "GameScene", new[] { typeof(GameScene) } },
-        { "StoryEditor", new[] { typeof(StoryEditor) } },
+        { "StoryEditor", new[] { typeof(StoryEditor), typeof(bar_shoucangList) } },
     };
 
     /// <summary>Each prefab that Resources.Load asks for, and the scripts it carries.</summary>
@@ -37,7 +37,7 @@ public static class GameHost
         { "Panels/GameUI", new[] { typeof(GameUI) } },
         { "Panels/NoticePanel", new[] { typeof(NoticePanel) } },
         { "Effect/glow", new Type[0] },
-        { "Game/prefabs/CamFunc", new[] { typeof(CamFunc) } },
+        { "Game/prefabs/CamFunc", new[] { typeof(CamFunc), typeof(GamePfbDesc) } },
     };
 
     /// <summary>
@@ -111,9 +111,13 @@ public static class GameHost
         { "StoryActionShowPanel.pfb_warning", new[] { typeof(UIBaseItem), typeof(Image) } },
     };
 
+    // The options of the ease dropdowns: one per storyBaseEffect.easeType, in the enum's order.
+    static readonly string[] Eases = Enum.GetNames(typeof(storyBaseEffect.easeType));
+
     /// <summary>
     /// What the inspector sets on the object a field holds, as Script.field (Script.field[i] for element
-    /// i of an array or list) -> member and value pairs; the member "name" names the object.
+    /// i of an array or list) -> member and value pairs; the member "name" names the object, and
+    /// "options" gives its dropdown the options.
     /// </summary>
     public static readonly Dictionary<string, object[]> HeldValues = new Dictionary<string, object[]>
     {
@@ -134,6 +138,11 @@ public static class GameHost
         { "StoryExtralPanel.m_altogs[6]", new object[] { "name", "2_0" } },
         { "StoryExtralPanel.m_altogs[7]", new object[] { "name", "2_1" } },
         { "StoryExtralPanel.m_altogs[8]", new object[] { "name", "2_2" } },
+        { "se_moveToEffectPanel.easeType", new object[] { "options", Eases } },
+        { "se_rotateToEffectPanel.easeType", new object[] { "options", Eases } },
+        { "se_scaleToEffectPanel.easeType", new object[] { "options", Eases } },
+        { "se_fadeToEffectPanel.easeType", new object[] { "options", Eases } },
+        { "se_colorToEffectPanel.easeType", new object[] { "options", Eases } },
         { "ColorSelectPanel.v_r", new object[] { "isInt", true, "max", 255f } },
         { "ColorSelectPanel.v_g", new object[] { "isInt", true, "max", 255f } },
         { "ColorSelectPanel.v_b", new object[] { "isInt", true, "max", 255f } },
@@ -169,6 +178,20 @@ public static class GameHost
         { "as_bound.m_parent", null },          // each set by the script that makes the object
         { "extral_shoucang.m_parent", null },
         { "se_ddTextItem.m_parent", null },
+        { "GamePfbDesc.desc", "count|target time|clock speed, for each clock|tolerance; times in hundredths of a second" },
+    };
+
+    /// <summary>
+    /// Toggles, as Script.field (each toggle of an array or list), and the script's method that their
+    /// onValueChanged calls; the toggles of one script share one toggle group.
+    /// </summary>
+    public static readonly Dictionary<string, string> ToggleHandlers = new Dictionary<string, string>
+    {
+        { "StoryExtralPanel.m_altogs", "OnAlChanged" },
+        { "se_finishTimePanel.m_toggle", "OnToggleChanged" },
+        { "Pro_ObjectDel.m_removeAll", "OnRemoveTypeChanged" },
+        { "Pro_ObjectDel.m_removeSelect", "OnRemoveTypeChanged" },
+        { "Pro_ObjectDel.m_removeOthers", "OnRemoveTypeChanged" },
     };
 
     /// <summary>Fields, as Script.field, that hold a script of the object another field of the script holds.</summary>
@@ -228,7 +251,7 @@ public static class GameHost
         foreach (Type t in scripts) if (go.GetComponent(t) == null) go.AddComponent(t);
         chain.Add(go);
         foreach (Component c in go.GetComponents<Component>())
-            if (!(c is Transform)) Fill(c, go, chain);
+            if (!(c is Transform)) { Fill(c, go, chain); WireToggles(c); }
         chain.RemoveAt(chain.Count - 1);
         return go;
     }
@@ -267,6 +290,17 @@ public static class GameHost
             }
     }
 
+    static void WireToggles(Component c)
+    {
+        ToggleGroup group = null;
+        foreach (var pair in ToggleHandlers.Where(p => p.Key.StartsWith(c.GetType().Name + ".")))
+        {
+            object held = c.GetType().GetField(pair.Key.Substring(pair.Key.IndexOf('.') + 1)).GetValue(c);
+            foreach (Toggle toggle in held as IEnumerable<Toggle> ?? new[] { (Toggle)held })
+                Engine.WireToggle(toggle, group = group ?? c.gameObject.AddComponent<ToggleGroup>(), (MonoBehaviour)c, pair.Value);
+        }
+    }
+
     static GameObject Values(string key, GameObject go)
     {
         if (!HeldValues.TryGetValue(key, out object[] values)) return go;
@@ -274,6 +308,7 @@ public static class GameHost
         {
             string member = (string)values[i];
             if (member == "name") { go.name = (string)values[i + 1]; continue; }
+            if (member == "options") { go.GetComponent<Dropdown>().AddOptions(((string[])values[i + 1]).ToList()); continue; }
             foreach (Component c in go.GetComponents<Component>())
             {
                 FieldInfo f = c.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);

@@ -184,6 +184,7 @@ public class Pro_ShowImage : Pro_BaseAction
 		m_objectTitle.text = "图片对象:" + m_data.uuid;
 		m_text.text = m_data.m_text;
 		m_image.texture = null;
+		m_onebyone.isOn = m_data.m_onebyone;
 		// Per-character timing is kept only when one-by-one is on: 0 becomes 0.1, otherwise the
 		// time is forced to 0.
 		if (m_data.m_onebyone)

@@ -59,8 +59,7 @@ public class EditorPartsTests
         picker.OnOkClicked();
         ext.fontName.value = 1;
         ext.OnFontNameChange();
-        foreach (Toggle t in ext.m_altogs) t.isOn = t.name == "2_1";
-        ext.OnAlChanged();
+        ext.m_altogs.Find(t => t.name == "2_1").isOn = true;
         Assert.Equal(new Vector2(120, -80), item.RT.anchoredPosition);
         Assert.Equal(300, item.RT.sizeDelta.x);
         Assert.Equal(45, item.RT.localEulerAngles.z, 3);
@@ -85,6 +84,21 @@ public class EditorPartsTests
         Assert.Equal(1, image.m_fontColor.r);
         Assert.Equal(1, image.m_font);
         Assert.Equal((int)TextAnchor.MiddleRight, image.m_fontAl);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void AlignmentSavedIsTheSelectedObjectsNotThePreviousOnes()
+    {
+        var editor = Edit(new SE_actionShowText { uuid = 1001, m_text = "a", m_fontAl = (int)TextAnchor.LowerRight },
+            new SE_actionShowText { uuid = 1002, m_text = "b", m_fontAl = (int)TextAnchor.MiddleCenter });
+        editor.m_ActionListPanel.m_list.GetComponentsInChildren<SE_ActionListItem>()[1].OnClicked();
+        TestGame.Frames(0.1f);
+        Type(editor.m_extralPanel.m_posX, "5");
+        editor.m_extralPanel.OnSaveClicked();
+        editor.OnSaveClicked();
+        var saved = (SE_actionShowText)StoryData.loadStory("parts").ActionList[1];
+        Assert.Equal((5f, (int)TextAnchor.MiddleCenter), (saved.m_pos.x, saved.m_fontAl));
         TestGame.AssertNoErrors();
     }
 
@@ -316,6 +330,7 @@ public class EditorPartsTests
 
         var move = AddEffect<se_moveToEffectPanel>(edit, storyBaseEffect.EffectType.moveTo);
         move.timeText.text = "1"; move.xText.text = "100"; move.yText.text = "-50";
+        move.easeType.value = (int)storyBaseEffect.easeType.backOut;
         move.OnOkClicked();
         var rotate = AddEffect<se_rotateToEffectPanel>(edit, storyBaseEffect.EffectType.rotateTo);
         rotate.timeText.text = "2"; rotate.zText.text = "90";
@@ -347,6 +362,7 @@ public class EditorPartsTests
 
         var m = (storyMoveToEffect)effects[0];
         Assert.Equal(new[] { 1.0, 100, -50 }, new[] { m.time, m.x, m.y });
+        Assert.Equal(storyBaseEffect.easeType.backOut, m.m_easeType);
         Assert.Equal(new[] { 2.0, 90 }, new[] { ((storyRotateToEffect)effects[1]).time, ((storyRotateToEffect)effects[1]).z });
         Assert.Equal(new[] { 2.0, 3 }, new[] { ((storyScaleToEffect)effects[2]).x, ((storyScaleToEffect)effects[2]).y });
         Assert.Equal(0.2, ((storyFadeToEffect)effects[3]).a, 3);
@@ -552,8 +568,7 @@ public class EditorPartsTests
         Assert.Equal(-70, action.m_title.m_pos.x);
 
         var finish = pro.GetComponentInChildren<se_finishTimePanel>();
-        for (int i = 0; i < 3; i++) finish.m_toggle[i].isOn = i == (int)SE_Config.FinishType.failed;
-        finish.OnToggleChanged();
+        finish.m_toggle[(int)SE_Config.FinishType.failed].isOn = true;
         finish.input_time.text = "30";
         finish.OnTimeChange();
         Assert.Equal(SE_Config.FinishType.failed, action.m_finishTime.m_type);
@@ -569,7 +584,7 @@ public class EditorPartsTests
     {
         Edit(new SE_actionShowText { uuid = 1001, desc = "greet", m_text = "hello" }, new SE_actionDelay());
         var list = TestGame.Find<SE_ActionListPanel>();
-        var bar = Object.Instantiate(GameHost.BuildPrefab("bar_shoucangList", new[] { typeof(bar_shoucangList) })).GetComponent<bar_shoucangList>();
+        var bar = TestGame.Find<bar_shoucangList>();
         list.OnShouCangClicked();
         Assert.True(File.Exists(Persistent("sc.byte")));
         TestGame.Frames(0.1f);

@@ -299,14 +299,13 @@ public class EditorTests
         group.pActions.Add(new SE_actionVoiceStop());
         Assert.Equal("2个动作", Shown<Pro_CombinAction>(list, group).actionCount.text);
 
-        string prefabs = Path.Combine(TestGame.DataPath, "Resources", "Game", "prefabs");
-        Directory.CreateDirectory(prefabs);
-        File.WriteAllText(Path.Combine(prefabs, "CamFunc.prefab"), "");
         var load = (SE_actionLoadPrefab)Add(list, T.load_prefab, "load");
         load.m_params = "3";
         var pLoad = Shown<Pro_LoadPrefabs>(list, load);
         Assert.Equal((2, 0, "3"), (pLoad.m_target.options.Count, pLoad.m_target.value, pLoad.m_params.text));
         pLoad.m_target.value = 1;
+        pLoad.OnValueChanged();
+        Assert.StartsWith("count|", pLoad.m_note.text);
         pLoad.m_params.text = "4";
         pLoad.OnSave();
         Assert.Equal(("CamFunc.prefab", "4"), (load.m_pfbName, load.m_params));
@@ -346,6 +345,9 @@ public class EditorTests
         pImage.m_perFontTime.text = "0.2";
         pImage.OnSave();
         Assert.Equal(("Picture", true, 0.2f), (image.m_text, image.m_onebyone, image.m_time));
+        var plain = (SE_actionShowImage)Add(list, T.show_image, "plain");
+        Shown<Pro_ShowImage>(list, plain).OnSave();
+        Assert.Equal((false, 0f), (plain.m_onebyone, plain.m_time));
 
         var typed = (SE_actionShowDDText)Add(list, T.show_ddText, "typed");
         typed.m_texts.AddRange(new[] { "one", "two" });
@@ -410,13 +412,14 @@ public class EditorTests
         Assert.True(pDel.m_removeSelect.isOn);
         pDel.m_target.value = 2;
         pDel.OnAddClicked();
-        pDel.m_removeSelect.isOn = false;
         pDel.m_removeOthers.isOn = true;
         pDel.OnSaveClicked();
         Assert.Equal(new[] { text.uuid, image.uuid }, del.m_targets);
         Assert.Equal(SE_Config.RemoveType.remove_others, del.m_removeType);
         pDel.m_list.GetComponentsInChildren<se_removeItem>()[0].OnRemove();
         Assert.Equal(new[] { image.uuid }, del.m_targets);
+        pDel.m_removeAll.isOn = true;
+        Assert.False(pDel.m_targetObj.activeSelf);
 
         var jump = (SE_actionJump)Add(list, T.jump_action, "jump");
         var pJump = Shown<Pro_ActionJump>(list, jump);

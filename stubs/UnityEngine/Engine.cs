@@ -39,6 +39,15 @@ namespace UnityEngine
             finally { s_buildingAsset = was; }
         }
 
+        /// <summary>Wires a toggle as a prefab does: its group, and the method of a script that its changes call.</summary>
+        public static void WireToggle(UI.Toggle toggle, UI.ToggleGroup group, MonoBehaviour handler, string method)
+        {
+            toggle.m_group = group;
+            group.m_toggles.Add(toggle);
+            toggle.m_onValueChanged = handler;
+            toggle.m_onValueChangedMethod = method;
+        }
+
         /// <summary>Ends the current scene with everything in it, kept objects and loaded prefabs too.</summary>
         public static void Reset()
         {

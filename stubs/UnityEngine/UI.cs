@@ -80,7 +80,30 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public bool isOn { get; set; }
+        bool m_isOn;
+        // What the prefab wires, set by the host through Engine.WireToggle: the toggle's group, and
+        // the script method that onValueChanged calls.
+        [SerializeField, HideInInspector] internal ToggleGroup m_group;
+        [SerializeField, HideInInspector] internal MonoBehaviour m_onValueChanged;
+        [SerializeField, HideInInspector] internal string m_onValueChangedMethod;
+
+        // In a group, a toggle turned on turns the others off, and the one that is on stays on.
+        public bool isOn
+        {
+            get { return m_isOn; }
+            set
+            {
+                if (m_isOn == value || (!value && m_group != null && !m_group.m_toggles.Exists(t => t != this && t.m_isOn))) return;
+                m_isOn = value;
+                if (value && m_group != null) foreach (Toggle t in m_group.m_toggles) if (t != this) t.isOn = false;
+                if (m_onValueChanged != null) Engine.Call(m_onValueChanged, m_onValueChangedMethod);
+            }
+        }
+    }
+
+    public class ToggleGroup : Behaviour
+    {
+        [SerializeField] internal List<Toggle> m_toggles = new List<Toggle>();
     }
 
     public class Slider : Selectable
@@ -106,12 +129,13 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
+        [System.Serializable]
         public class OptionData
         {
             public string text;
             public OptionData(string text) { this.text = text; }
         }
-        readonly List<OptionData> m_options = new List<OptionData>();
+        [SerializeField] List<OptionData> m_options = new List<OptionData>();
         int m_value;
         public Text captionText;
         public List<OptionData> options { get { return m_options; } }
