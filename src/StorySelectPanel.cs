@@ -218,13 +218,18 @@ public class StorySelectPanel : MonoBehaviour {
 
 		var path = Path.Combine(Application.dataPath, "Resources/Game/data/" + m_nameInput.text + ".bytes");
 
+        // A rename onto the name of another story is refused, as adding it is.
+        if (m_oldId.Equals(m_nameInput.text) == false && UGFileUtil.exit(path))
+        {
+            StoryEditor.Instance.ShowMessage("剧情：" + m_nameInput.text + "已经存在!");
+            return;
+        }
+
 		// Nothing is written unless the name or the description has changed. On a rename the old
 		// file is deleted first, and then the data is written under the new name.
 		if (m_oldId.Equals(m_nameInput.text) == false || m_oldDesc.Equals(m_descInput.text) == false)
         {
             path = Path.Combine(Application.dataPath, "Resources/Game/data/" + m_oldId + ".bytes");
-            // If the new name matches another existing story, that file is overwritten without any
-            // check.
             if (UGFileUtil.exit(path))
             {
                 UGFileUtil.deleteFile(path);

@@ -112,6 +112,12 @@ public class EditorTests
         Assert.False(File.Exists(DataFile("50001")));
         Assert.Equal("renamed", StoryData.loadStory("50002").m_desc);
         Assert.Equal(new[] { "50002", Sample }, Stories(select));
+        select.m_nameInput.text = Sample;         // renaming onto another story is refused: both kept
+        select.OnSaveClicked();
+        Assert.Contains("已经存在", MessageText);
+        Message.OnSureClicked();
+        Assert.Equal(SampleDesc, StoryData.loadStory(Sample).m_desc);
+        Assert.Equal("renamed", StoryData.loadStory("50002").m_desc);
 
         select.m_nameInput.text = Sample;         // find
         select.OnSelectClicked();
