@@ -69,10 +69,9 @@ public class ColorBar : RTBase, IPointerDownHandler, IDragHandler
         {
             color = c5 + (c6 - c5) * ((p - len * 4) / len);
         }
-        else if (p < len * 6)
+        else
         {
-            // At p = 1 no branch is taken, so the colour stays white rather than going back to
-            // red.
+            // The last part runs up to and including p = 1, which is red again.
             color = c6 + (c7 - c6) * ((p - len * 5) / len);
         }
 

@@ -154,8 +154,8 @@ public class ImageSelectItem : MonoBehaviour
         if(m_func != null)
         {
             // Sends back the name and size of whatever texture is showing now; for an animation
-            // this is the current frame.
-            m_func(m_name, m_image.texture.width, m_image.texture.height);
+            // this is the current frame, and a tile with no image sends 0×0.
+            m_func(m_name, m_image.texture == null ? 0 : m_image.texture.width, m_image.texture == null ? 0 : m_image.texture.height);
         }
         if(m_parent != null)
         {

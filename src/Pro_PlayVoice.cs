@@ -37,8 +37,13 @@ public class Pro_PlayVoice : Pro_BaseAction
         }
         else
         {
-            // Non-numeric or empty text makes int.Parse throw.
-            int loops = int.Parse(m_loops.text);
+            // Text that is no whole number keeps the stored loop count, shown again in the field.
+            int loops;
+            if(!int.TryParse(m_loops.text, out loops))
+            {
+                loops = m_data.loop;
+                m_loops.text = string.Empty + loops;
+            }
             // An endless loop cannot be waited for, so waitEnd is forced off for negative loop
             // counts.
             m_data.waitEnd = (loops<0)? false : m_wait.isOn;

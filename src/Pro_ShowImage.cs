@@ -88,9 +88,8 @@ public class Pro_ShowImage : Pro_BaseAction
 	}
 	private void _OnEffectReview()
 	{
-		// SelectObject is called on m_showPanel before the null check that follows, so m_showPanel
-		// has to be set here.
-		as_imageItem item = m_showPanel.SelectObject<as_imageItem>(m_data.uuid);
+		// Without a show panel there is nothing to preview.
+		as_imageItem item = m_showPanel != null ? m_showPanel.SelectObject<as_imageItem>(m_data.uuid) : null;
 		if (item != null && m_showPanel != null)
 		{
 			// A second review while effects are still running only resets the object, which stops

@@ -42,9 +42,8 @@ public class Pro_ShowText : Pro_BaseAction
 
 	private void _OnEffectReview()
 	{
-		// SelectObject is called on m_showPanel before the null check that follows, so m_showPanel
-		// has to be set here.
-		as_textItem item = m_showPanel.SelectObject<as_textItem>(m_data.uuid);
+		// Without a show panel there is nothing to preview.
+		as_textItem item = m_showPanel != null ? m_showPanel.SelectObject<as_textItem>(m_data.uuid) : null;
 		if(item != null && m_showPanel != null)
 		{
 			// A second review while effects are still running only resets the text, which stops

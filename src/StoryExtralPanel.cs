@@ -442,8 +442,8 @@ public class StoryExtralPanel : MonoBehaviour
     {
         if(m_t!=null)
         {
-            // Scale Z is set to 0 here, while GetScale reports 1.
-            m_t.localScale = new Vector3(m_scaleX.GetFlotData(), m_scaleY.GetFlotData(), 0);
+            // Scale Z stays 1, as GetScale reports it.
+            m_t.localScale = new Vector3(m_scaleX.GetFlotData(), m_scaleY.GetFlotData(), 1);
         }
     }
 

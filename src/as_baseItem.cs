@@ -74,7 +74,8 @@ public class as_baseItem : MonoBehaviour
     public as_bound m_bound;
     /// <summary>
     /// Local rectangle corners centered on the pivot, with the first corner repeated to close the
-    /// outline. It is computed once, so later size changes are not reflected.
+    /// outline. It is computed once and again after a resize by the bound handles; other size
+    /// changes are not reflected.
     /// </summary>
     Vector2[] _polygon = null;
     public Vector2[] BoundPolygon
@@ -144,6 +145,9 @@ public class as_baseItem : MonoBehaviour
         // as_bound.
         Vector2 size = RT.sizeDelta;
         RT.sizeDelta = new Vector2(size.x + dis.x, size.y + dis.y);
+        // The outlines are worked out again for the new size.
+        _polygon = null;
+        _Worldpolygon = null;
     }
 
     /// <summary>

@@ -52,8 +52,8 @@ public class se_playerInfoPanel : RTBase
     }
 
     /// <summary>
-    /// Reverts the fields to the stored corners in review mode or when the player's position falls
-    /// outside the new area.
+    /// Reverts the fields to the stored corners in review mode, when a field is no number or when
+    /// the player's position falls outside the new area.
     /// </summary>
     public void OnAreaChanged()
     {
@@ -68,15 +68,16 @@ public class se_playerInfoPanel : RTBase
         }
 
         var pos = m_data.m_pos.vector();
-        // float.Parse throws on empty or non-numeric input, so a half-typed field raises here.
-        var lt = new Vector2(float.Parse(m_areaL.text), float.Parse(m_areaT.text));
-        var rb = new Vector2(float.Parse(m_areaR.text), float.Parse(m_areaB.text));
+        float l, t, r, b;
+        bool numbers = float.TryParse(m_areaL.text, out l) & float.TryParse(m_areaT.text, out t) & float.TryParse(m_areaR.text, out r) & float.TryParse(m_areaB.text, out b);
+        var lt = new Vector2(l, t);
+        var rb = new Vector2(r, b);
 
         // Only the player's position, its image's top-left corner, must lie inside the area, so
         // the image may overhang the right and bottom edges.
-        if (pos.x < lt.x || pos.x > rb.x || pos.y < rb.y || pos.y > lt.y)
+        if (!numbers || pos.x < lt.x || pos.x > rb.x || pos.y < rb.y || pos.y > lt.y)
         {           // 主角图片左上角在限定区域内即可
-            StoryEditor.Instance.ShowPopMsg("主角初始坐标不在限定的区域内");
+            StoryEditor.Instance.ShowPopMsg(numbers ? "主角初始坐标不在限定的区域内" : "限定区域必须是数字");
             m_areaL.text = ""+m_data.m_areaLT.x;
             m_areaT.text = "" + m_data.m_areaLT.y;
             m_areaR.text = "" + m_data.m_areaRB.x;
@@ -138,14 +139,19 @@ public class se_playerInfoPanel : RTBase
     }
 
     /// <summary>
-    /// Returns an error message, or an empty string on success; nothing is written when the
-    /// position is outside the area.
+    /// Returns an error message, or an empty string on success; nothing is written when an area
+    /// field is no number or the position is outside the area.
     /// </summary>
     public string OnSave()
     {
         Vector2 pos = m_data.m_pos.vector();
-        var lt = new Vector2(float.Parse(m_areaL.text), float.Parse(m_areaT.text));
-        var rb = new Vector2(float.Parse(m_areaR.text), float.Parse(m_areaB.text));
+        float l, t, r, b;
+        if (!(float.TryParse(m_areaL.text, out l) & float.TryParse(m_areaT.text, out t) & float.TryParse(m_areaR.text, out r) & float.TryParse(m_areaB.text, out b)))
+        {
+            return "限定区域必须是数字";
+        }
+        var lt = new Vector2(l, t);
+        var rb = new Vector2(r, b);
         if (pos.x < lt.x || pos.x > rb.x || pos.y < rb.y || pos.y > lt.y)
         {
             return "主角初始坐标不在限定的区域内";

@@ -35,12 +35,12 @@ public class se_relationAlphaItem : se_relationBaseItem
             return;
         }
 
-        // int.Parse throws on non-numeric or fractional text.
-        int maxDis = int.Parse(m_maxDistance.text);
-        int minDis = int.Parse(m_minDistance.text);
+        int maxDis;
+        int minDis;
+        bool numbers = int.TryParse(m_maxDistance.text, out maxDis) & int.TryParse(m_minDistance.text, out minDis);
 
-        // Both distances must be non-negative and max at least min; equal values pass.
-        if(maxDis<minDis || maxDis<0 || minDis<0)
+        // Both distances must be whole non-negative numbers and max at least min; equal values pass.
+        if(!numbers || maxDis<minDis || maxDis<0 || minDis<0)
         {
             m_maxDistance.text = m_data.m_maxDis.ToString();
             m_minDistance.text = m_data.m_minDis.ToString();

@@ -28,9 +28,16 @@ public class se_relationDistanceItem : se_relationBaseItem
             return;
         }
 
+        int minDis;
+        if(!int.TryParse(m_distance.text, out minDis))
+        {
+            m_distance.text = m_data.m_minDis.ToString();
+            StoryEditor.Instance.ShowPopMsg("绑定最小距离必须是整数");
+            return;
+        }
 
         // No range check here, so a negative distance is stored as entered.
-        m_data.m_minDis = int.Parse(m_distance.text);
+        m_data.m_minDis = minDis;
         m_data.m_bObstacle = m_toggle.isOn;
     }
 }

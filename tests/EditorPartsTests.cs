@@ -63,6 +63,7 @@ public class EditorPartsTests
         Assert.Equal(new Vector2(120, -80), item.RT.anchoredPosition);
         Assert.Equal(300, item.RT.sizeDelta.x);
         Assert.Equal(45, item.RT.localEulerAngles.z, 3);
+        Assert.Equal(new Vector3(1.5f, 1, 1), item.RT.localScale);
         Assert.Equal(40, item.m_text.fontSize);
         Assert.Equal(Color.red, item.m_text.color);
         Assert.Equal(TextAnchor.MiddleRight, item.m_text.alignment);
@@ -84,6 +85,10 @@ public class EditorPartsTests
         Assert.Equal(1, image.m_fontColor.r);
         Assert.Equal(1, image.m_font);
         Assert.Equal((int)TextAnchor.MiddleRight, image.m_fontAl);
+
+        Assert.Equal(150, ((Vector2)item.RT.InverseTransformPoint(item.WorldBoundPolygon[2])).x, 1);
+        item.m_bound.OnPointMove(new Vector2(40, 0));    // a bound handle dragged: the outline follows
+        Assert.Equal(170, ((Vector2)item.RT.InverseTransformPoint(item.WorldBoundPolygon[2])).x, 1);
         TestGame.AssertNoErrors();
     }
 
@@ -157,6 +162,11 @@ public class EditorPartsTests
         pro.OnImageClicked();
         picker.None();
         Assert.Equal("", image.m_path);
+
+        Directory.CreateDirectory(Path.Combine(TestGame.DataPath, "Resources/Game/image/ani_new"));    // no frames yet
+        pro.OnImageClicked();
+        System.Array.Find(picker.m_list.GetComponentsInChildren<ImageSelectItem>(), i => i.m_text.text == "ani_new").OnClicked();
+        Assert.Equal("ani_new", image.m_path);
         TestGame.AssertNoErrors();
     }
 
@@ -198,6 +208,8 @@ public class EditorPartsTests
         var text = GameObject.Find("image_1001").GetComponent<as_imageItem>().m_text;
         ColorSelectPanel picker = StoryEditor.Instance._colorSelectPanel;
         ext.OnColorClicked();
+        picker.m_colorBar.OnPointerDown(At(0, 60));     // at and above the top of the hue bar: red
+        Assert.Equal(Color.red.ToString(), text.color.ToString());
         picker.m_colorBar.OnPointerDown(At(0, 25));     // three quarters up the hue bar
         Assert.Equal(new Color(0.5f, 0, 1, 1).ToString(), text.color.ToString());
         picker.m_colorPanel.OnPointerDown(At(0, 0));    // the middle of the square
@@ -516,6 +528,11 @@ public class EditorPartsTests
         Assert.Equal(new[] { 200f, 50, 0.25f }, new[] { a.m_maxDis, a.m_minDis, a.m_minAlpha });
         Assert.Equal(80, d.m_minDis);
         Assert.True(d.m_bObstacle);
+        alpha.m_minDistance.text = "20.5";    // no whole numbers: each row told and kept
+        distance.m_distance.text = "near";
+        pro.OnSave();
+        Assert.Equal(("50", 50, "80", 80), (alpha.m_minDistance.text, a.m_minDis, distance.m_distance.text, d.m_minDis));
+        Assert.Equal("绑定最小距离必须是整数", StoryEditor.Instance.m_popText.text);
 
         alpha.m_maxDistance.text = "10";    // under the minimum
         distance.m_distance.text = "";
@@ -552,6 +569,10 @@ public class EditorPartsTests
         pro.OnSave();
         Assert.Equal(5, action.m_player.m_moveSpeed);
         Assert.True(action.m_player.m_areaMove);
+        player.m_areaR.text = "";    // an empty area field is told, and the area kept
+        pro.OnSave();
+        Assert.Equal("限定区域必须是数字", StoryEditor.Instance.m_popText.text);
+        Assert.Equal(500, action.m_player.m_areaRB.x);
         player.OnClicked();
         Assert.True(GameObject.Find("playerItem").GetComponent<as_playerItem>().m_bound.gameObject.activeSelf);
         Type(ext.m_posY, "-40");

@@ -256,6 +256,10 @@ public class EditorTests
         pVoice.m_wait.isOn = false;
         pVoice.OnSave();
         Assert.Equal((3, false), (voice.loop, voice.waitEnd));
+        pVoice.m_loops.text = "";                 // no number: the stored count is kept, the rest saved
+        pVoice.m_wait.isOn = true;
+        pVoice.OnSave();
+        Assert.Equal((3, true, "3"), (voice.loop, voice.waitEnd, pVoice.m_loops.text));
         pVoice.m_bg.isOn = true;                  // background music: loops for ever, never waited on
         pVoice.OnSave();
         Assert.Equal((true, -1), (voice.m_bg, voice.loop));
@@ -339,6 +343,9 @@ public class EditorTests
         pText.OnSave();
         Assert.Equal(("Bye", false, 0f, false), (text.m_text, text.m_onebyone, text.m_time, text.waitEnd));
         Assert.Equal("Bye", OnStage("text_" + text.uuid).GetComponent<as_textItem>().m_text.text);
+        pText.m_showPanel = null;                 // no show panel: the effect preview does nothing
+        pText.m_effectPanel.OnEffectReview();
+        pText.m_showPanel = Stage;
 
         var image = (SE_actionShowImage)Add(list, T.show_image, "image");
         image.m_text = "Caption";
