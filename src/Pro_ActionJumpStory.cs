@@ -22,8 +22,13 @@ public class Pro_ActionJumpStory : Pro_BaseAction
 
 	public void OnSaveClicked ()
 	{
-		// int.Parse throws on empty or non-numeric input, and then nothing is saved.
-		m_data.targetUUID = int.Parse (m_targetId.text);
+		// Text that is no whole number keeps the stored target, shown again in the field.
+		int targetId;
+		if (!int.TryParse (m_targetId.text, out targetId)) {
+			targetId = m_data.targetUUID;
+			m_targetId.text = "" + targetId;
+		}
+		m_data.targetUUID = targetId;
 		m_data.finishReturn = m_return.isOn;
 		SaveFinished ();
 	}

@@ -65,6 +65,10 @@ public class Pro_CreateTitle : Pro_BaseAction
 		hideLights();
 		m_speeker.text = m_data.m_speeker.m_text;
 		m_title.text = m_data.m_title.m_text;
+		// The frames of the title shown before are dropped, so OnUpdate does not show them here.
+		_bg_imageList.Clear();
+		_inerimageList.Clear();
+		_imageList.Clear();
 		// A path that is empty or lacks the "ani_" prefix is loaded as a single texture.
 		if (!m_data.m_bgImage.path.StartsWith("ani_"))
 		{
@@ -548,7 +552,7 @@ public class Pro_CreateTitle : Pro_BaseAction
 
 	/// <summary>
 	/// Frames advance every third of a second; the while loop catches up after a long frame, e.g.
-	/// 0.7 s steps two frames. The inner image frame list is loaded but not advanced here.
+	/// 0.7 s steps two frames.
 	/// </summary>
 	public override void OnUpdate()
 	{
@@ -575,6 +579,17 @@ public class Pro_CreateTitle : Pro_BaseAction
 			}
 			_bg_imageIndex %= _bg_imageList.Count;
 			m_bg.texture = _bg_imageList[_bg_imageIndex];
+		}
+		if (_inerimageList.Count > 0)
+		{
+			_inerimageDelay += Time.deltaTime;
+			while (_inerimageDelay > 0.33333334f)
+			{
+				_inerimageDelay -= 0.33333334f;
+				_inerimageIndex++;
+			}
+			_inerimageIndex %= _inerimageList.Count;
+			m_inerImage.texture = _inerimageList[_inerimageIndex];
 		}
 	}
 }

@@ -30,6 +30,7 @@ public class Pro_LoadPrefabs : Pro_BaseAction
         // Set before the options are added so the placeholder is selected even when no saved name
         // matches.
         m_target.value = 0;
+        m_note.text = string.Empty;
         m_target.AddOptions(m_pfbs);
         // The search starts at 1 so the placeholder entry can never match a saved name.
         if (m_data.m_pfbName.Length > 0)

@@ -111,6 +111,7 @@ public class SE_ChildObjectPanel : MonoBehaviour {
 		}
 		EventDispatcher.Broadcast(EventName.EV_SEHideBounds);
 		m_currentItem = item;
+		m_currentShowItem = null;
 		if (m_currentItem != null) {
 			m_currentItem.SetLight (true);
 			// The preview object is found by its scene name "child_" plus the uuid, so those names

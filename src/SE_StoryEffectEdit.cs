@@ -230,7 +230,9 @@ public class SE_StoryEffectEdit : MonoBehaviour
 
     public void OnDeleteEffect(se_effectItem item)
     {
-        // Runs without the edit-allowed check that guards move, add and preview.
+        if (!StoryEditor.Instance.checkEditAble)
+            return;
+
         m_data.Remove(item.m_data);
         FreshList();
     }

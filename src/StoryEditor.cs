@@ -422,12 +422,16 @@ public class StoryEditor : MonoBehaviour
             for (int i = 0; i < _cnt; i++)
             {
                 int type = br.getInt();
-                // An unknown type still adds a null entry so the count matches the file. It reads
-                // no bytes, so the records after it will be misaligned.
+                // An unknown type reads no bytes, so it and the records after it cannot be read
+                // and are left out.
                 var t = SE_BaseAction.create((SE_Config.ActionType)type);
                 if(t != null)
                 {
                     t.readBytes(br);
+                }
+                else
+                {
+                    break;
                 }
                 m_ActionShouCang.Add(t);
             }
@@ -502,6 +506,10 @@ public class StoryEditor : MonoBehaviour
                     // The description is set after readBytes, so anything readBytes sets on m_desc
                     // is replaced by the stored value.
                     t.m_desc = _desc;
+                }
+                else
+                {
+                    break;
                 }
                 m_AllEffectShouCang.Add(t);
             }

@@ -352,6 +352,7 @@ public class StoryExtralPanel : MonoBehaviour
     {
         m_t = null;
         m_tx = null;
+        m_rt = null;
     }
     private void Awake()
     {

@@ -174,10 +174,9 @@ public class se_playerInfoPanel : RTBase
             return;
         StoryEditor.Instance.GetImage((str, w, h) => {
             m_data.m_path = str;
-            // Unlike the title panel, the frame list is not cleared on an empty path, so an
-            // earlier animation keeps playing.
             if(string.IsNullOrEmpty(str))
             {
+                _imageList.Clear();
                 InitWithImage();
             }
             else

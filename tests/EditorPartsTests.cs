@@ -201,6 +201,21 @@ public class EditorPartsTests
     }
 
     [Fact]
+    public void TitlePanelShowsTheSelectedTitlesPicturesNotTheFramesOfTheOneBefore()
+    {
+        var moving = new SE_actionTitle();
+        moving.m_headIcon.path = "ani_sample";
+        var still = new SE_actionTitle();
+        still.m_headIcon.path = "sample";
+        var editor = Edit(moving, still);
+        var pro = TestGame.Find<Pro_CreateTitle>();
+        editor.m_ActionListPanel.m_list.GetComponentsInChildren<SE_ActionListItem>()[1].OnClicked();
+        TestGame.Frames(0.4f);
+        Assert.Equal("sample", pro.m_head.texture.name);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
     public void ColorPickerSendsEachChangeCancelSendsTheOldColourAndANewRequesterLeavesTheLastAlone()
     {
         var editor = Edit(new SE_actionShowImage { uuid = 1001 });
