@@ -387,10 +387,9 @@ public class Pro_ShowImage : Pro_BaseAction
 			{
 				m_perFontTime.text = "0.1";
 			}
-			// Same fallback as the typing delay: empty or non-positive becomes 0.1; text
-			// float.Parse cannot read throws.
-			float time = float.Parse(m_perFontTime.text);
-			if (time <= 0)
+			// Same fallback as the typing delay: empty, non-positive or unreadable becomes 0.1.
+			float time;
+			if (!float.TryParse(m_perFontTime.text, out time) || time <= 0)
 			{
 				m_perFontTime.text = "0.1";
 			}

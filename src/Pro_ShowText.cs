@@ -174,9 +174,9 @@ public class Pro_ShowText : Pro_BaseAction
 			{
 				m_perFontTime.text = "0.1";
 			}
-			// Empty or non-positive delay becomes 0.1; text float.Parse cannot read throws.
-			float time = float.Parse(m_perFontTime.text);
-			if (time <= 0)
+			// Empty, non-positive or unreadable delay becomes 0.1.
+			float time;
+			if (!float.TryParse(m_perFontTime.text, out time) || time <= 0)
 			{
 				m_perFontTime.text = "0.1";
 			}

@@ -343,6 +343,10 @@ public class EditorTests
         pText.OnSave();
         Assert.Equal(("Bye", false, 0f, false), (text.m_text, text.m_onebyone, text.m_time, text.waitEnd));
         Assert.Equal("Bye", OnStage("text_" + text.uuid).GetComponent<as_textItem>().m_text.text);
+        pText.m_onebyone.isOn = true;             // a delay that is no number: the default
+        pText.m_perFontTime.text = "slow";
+        pText.OnSave();
+        Assert.Equal(0.1f, text.m_time);
         pText.m_showPanel = null;                 // no show panel: the effect preview does nothing
         pText.m_effectPanel.OnEffectReview();
         pText.m_showPanel = Stage;
@@ -358,6 +362,9 @@ public class EditorTests
         pImage.m_perFontTime.text = "0.2";
         pImage.OnSave();
         Assert.Equal(("Picture", true, 0.2f), (image.m_text, image.m_onebyone, image.m_time));
+        pImage.m_perFontTime.text = "fast";       // no number: the default delay
+        pImage.OnSave();
+        Assert.Equal(0.1f, image.m_time);
         var plain = (SE_actionShowImage)Add(list, T.show_image, "plain");
         Shown<Pro_ShowImage>(list, plain).OnSave();
         Assert.Equal((false, 0f), (plain.m_onebyone, plain.m_time));
