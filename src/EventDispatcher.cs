@@ -180,8 +180,9 @@ internal static class EventDispatcher
                     // none were found, del is null and d is unchanged.
                     d -= del;
                     _eventTable[message] = d;
-                   // If every listener was stale, d is null here and the entry stays null.
-                   if (d != null) { d(); }
+                   // If every listener was stale, d is null here and the entry stays null. A listener
+                   // that throws still frees the flag, so later broadcasts are delivered.
+                   if (d != null) { try { d(); } finally { m_bBusy = false; } }
                 }
             }
         }
@@ -221,7 +222,7 @@ internal static class EventDispatcher
                     }
                     d -= del;
                     _eventTable[message] = d;
-                    if (d != null) { d(arg); }
+                    if (d != null) { try { d(arg); } finally { m_bBusy = false; } }
                 }
             }
         }
@@ -259,7 +260,7 @@ internal static class EventDispatcher
                     }
                     d -= del;
                     _eventTable[message] = d;
-                    if (d != null) { d(arg1, arg2); }
+                    if (d != null) { try { d(arg1, arg2); } finally { m_bBusy = false; } }
                 }
             }
         }
@@ -297,7 +298,7 @@ internal static class EventDispatcher
                     }
                     d -= del;
                     _eventTable[message] = d;
-                    if (d != null) { d( arg1, arg2, arg3); }
+                    if (d != null) { try { d( arg1, arg2, arg3); } finally { m_bBusy = false; } }
                 }
             }
         }
@@ -335,7 +336,7 @@ internal static class EventDispatcher
                     }
                     d -= del;
                     _eventTable[message] = d;
-                    if (d != null) { d( arg1, arg2, arg3, arg4); }
+                    if (d != null) { try { d( arg1, arg2, arg3, arg4); } finally { m_bBusy = false; } }
                 }
             }
         }

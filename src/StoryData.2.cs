@@ -223,12 +223,16 @@ public class StoryData
             CheckDebugFlag(br, "StoryData");
 
             int actionType = br.getInt();
-            // An unknown type gives null, which is still added so the count stays the same; its
-            // bytes are not consumed, so the reads after it go out of step.
+            // An unknown type gives null. Its bytes cannot be read, so the reading stops there and
+            // only the actions before it are kept.
             SE_BaseAction action = SE_BaseAction.create((SE_Config.ActionType)actionType);
             if (action != null)
             {
                 action.readBytes(br);
+            }
+            else
+            {
+                break;
             }
             ActionList.Add(action);
         }

@@ -80,6 +80,12 @@ public class LanguageTests : System.IDisposable
         Assert.Equal(CxConfig.ELangs.zh, ed.LangType);
         Assert.Equal("李四", ed.GetText(name));
         Assert.Equal(name + 1, ed.PublicCheckAdd("再见"));    // the ids go on from the packs' counter
+        ed.PrivateChange(name, "王五");    // an edit not yet saved when the language changes
+        select.OnLangClicked();
+        select.OnLangClicked();
+        select.OnLangClicked();
+        Assert.Equal("王五", ed.GetText(name));
+        Assert.Equal("再见", ed.GetText(name + 1));
         TestGame.AssertNoErrors();
     }
 
@@ -163,6 +169,10 @@ public class LanguageTests : System.IDisposable
         Assert.Equal("Zhang San", Lang.Instance.GetText(name));
         Lang.Instance.LangType = CxConfig.ELangs.zh;
         Assert.Equal("他说\"好\",走", Lang.Instance.GetText(said));
+        var rows = new Export_CSV();
+        rows.StartWrite();
+        rows.AppendLine(new List<string> { "1", "a,b" });
+        Assert.Equal("1,\"a,b\"\n", rows.EndWrite());
         TestGame.AssertNoErrors();
     }
 

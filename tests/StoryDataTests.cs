@@ -194,4 +194,20 @@ public class StoryDataTests
         StoryData.loadStory(new TextAsset(bytes));
         Assert.Contains("Error: CheckDebugFlag error:StoryData", TestGame.Log);
     }
+
+    [Fact]
+    public void AnActionTypeThisBuildDoesNotKnowEndsTheStoryWithTheActionsBeforeIt()
+    {
+        TestGame.Open();
+        var story = new StoryData { m_desc = "" };
+        story.ActionList.Add(new SE_actionShowText { m_text = "before" });
+        story.ActionList.Add(new SE_BaseAction { actionType = SE_Config.ActionType.count });    // from a later build
+        story.ActionList.Add(new SE_actionShowText { m_text = "after" });
+        StoryData back = StoryData.loadStory(new TextAsset(Bytes(story)));
+        var items = new List<SE_BaseAction>();
+        back.GetAllItems(items);
+        Assert.Equal("before", ((SE_actionShowText)Assert.Single(items)).m_text);
+        Assert.Single(StoryData.loadStory(new TextAsset(Bytes(back))).ActionList);
+        TestGame.AssertNoErrors();
+    }
 }

@@ -138,6 +138,15 @@ public class UtilityTests
         EventDispatcher.Broadcast(EventName.EV_LangChanged, "free");
         EventDispatcher.RemoveListener<string>(EventName.EV_LangChanged, h1);
         Assert.Equal("end free", got[got.Count - 1]);
+
+        EventHandler<string> bad = s => throw new InvalidOperationException(s);    // a listener that throws
+        EventDispatcher.AddListener<string>(EventName.EV_LangChanged, bad);
+        Assert.Throws<InvalidOperationException>(() => EventDispatcher.Broadcast(EventName.EV_LangChanged, "thrown"));
+        EventDispatcher.RemoveListener<string>(EventName.EV_LangChanged, bad);
+        EventDispatcher.AddListener<string>(EventName.EV_LangChanged, h1);
+        EventDispatcher.Broadcast(EventName.EV_LangChanged, "after");
+        EventDispatcher.RemoveListener<string>(EventName.EV_LangChanged, h1);
+        Assert.Equal("end after", got[got.Count - 1]);
     }
 
     [Fact]

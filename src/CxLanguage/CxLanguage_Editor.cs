@@ -60,10 +60,12 @@ namespace CxLanguage
             set
             {
                 // All files are reloaded and the event is broadcast only on a real change. Setting
-                // the same language does nothing.
+                // the same language does nothing. Unsaved edits are saved first, so the reload keeps
+                // them.
                 if (value != m_ltype)
                 {
                     m_ltype = value;
+                    CheckSave();
                     LoadLangs();
                     EventDispatcher.Broadcast(EventName.EV_EditorLangChanged);
                 }

@@ -28,7 +28,7 @@ namespace CxLanguage
 
         public string EndWrite()
         {
-            return this.m_separator.ToString();
+            return this.m_builder.ToString();
         }
 
         public void AppendLine(List<string> list)
