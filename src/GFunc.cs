@@ -72,6 +72,10 @@ public class GFunc
                         if (string.IsNullOrEmpty(str))
                         {
                             Debug.Log("获取经纬度失败"+ strBack);
+                            if (obj != null)
+                            {
+                                ac(string.Empty);
+                            }
                             return;
                         }
                         // IndexOf returning -1 plus 6 gives 5, so the iStart > 6 check rejects a
@@ -81,12 +85,16 @@ public class GFunc
                         if (iStart > 6 && iEnd > 0 && iEnd > iStart)
                         {
                             string sAdCode = str.Substring(iStart, iEnd - iStart);
-                            // The callback runs only while obj is non-null, and a response with no
-                            // city never calls back.
+                            // The callback runs only while obj is non-null; a response with no city
+                            // calls back with an empty name, as a failure does.
                             if (obj != null)
                             {
                                 ac(sAdCode);
                             }
+                        }
+                        else if (obj != null)
+                        {
+                            ac(string.Empty);
                         }
                     }
                     else
@@ -100,10 +108,14 @@ public class GFunc
 
 
             }
+            else
+            {
+                ac(string.Empty);
+            }
         }
         else
         {
-            // Only an empty position calls back here, without checking obj.
+            // An empty position calls back here, as a malformed one does, without checking obj.
             ac(string.Empty);
         }
     }

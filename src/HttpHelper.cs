@@ -88,6 +88,7 @@ public class HttpHelper : MonoBehaviour
                 back(true, getData.text, objback);
             } 
         }
+        getData.Dispose();
     }
 
     /// <summary>
@@ -113,5 +114,6 @@ public class HttpHelper : MonoBehaviour
                 back(true, postData.text, objback);
             } 
         }
+        postData.Dispose();
     }
 }

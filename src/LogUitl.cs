@@ -39,8 +39,10 @@ public class LogUitl
         {
             index = 0;
         }
-        // This call skips the switch, so the object is still logged when logging is off.
-        Debug.Log(obj);
+        if (s_logEnable)
+        {
+            Debug.Log(obj);
+        }
     }
 
     public static void Log(bool b)

@@ -85,12 +85,13 @@ public class UGFileUtil
     }
     public string writablePath(string name = "")
     {
+        // Once a user name is set, every path is inside that user's folder.
         if (string.IsNullOrEmpty(name))
         {
-            return m_writablePath;
+            return pathCat(m_writablePath, m_localUserName);
         }
 
-        return pathCat(m_writablePath, name);
+        return pathCat(writablePath(), name);
     }
 
     public static string StreamPath
@@ -249,9 +250,11 @@ public class UGFileUtil
     //MD5E加密分为 ：1、MD5加密32位， 2、 小写时 md5 小写,大写时 md5 大写
     public static string MD5EncryptFile(string fileName, bool upper = true)
     {
-        string md5Text = MD5EncryptString(readData(fileName), upper);
+        // The file's own bytes are hashed, so a binary file gives its real MD5.
+        byte[] data = readBytes(fileName);
+        string md5Text = data == null ? string.Empty : BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(data)).Replace("-", string.Empty);
 
-        return md5Text;
+        return upper ? md5Text : md5Text.ToLower();
     }
 
     public static string MD5EncryptString(string str, bool upper = true)
@@ -341,7 +344,7 @@ public class UGFileUtil
             else
             {
                 string desfile = Path.Combine(desdir, Path.GetFileName(file));
-                File.Copy(file, desfile);
+                File.Copy(file, desfile, true);
             }
         }
 
@@ -408,7 +411,7 @@ public class UGFileUtil
     }
 
     //重命名或移动文件
-    static public void rename(string path, string fromfile, string tofile)
+    static public bool rename(string path, string fromfile, string tofile)
     {
         FileInfo fi = new FileInfo(pathCat(path, fromfile));
         if (fi.Exists)
@@ -420,8 +423,10 @@ public class UGFileUtil
             }
             catch (Exception e)
             {
+                return false;
             }
         }
+        return fi.Exists;
     }
 
     //删除文件

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -191,7 +192,7 @@ public class Util
 
     public static string Vector2ToString(Vector2 v)
     {
-        return v.x + "," + v.y;
+        return string.Format(CultureInfo.InvariantCulture, "{0},{1}", v.x, v.y);
     }
 
     public static Vector2 StringToVector2(string str)
@@ -203,12 +204,12 @@ public class Util
             Debug.LogError("StringToVector2 is error: " + str);
             return Vector2.zero;
         }
-        return new Vector2(float.Parse(result[0]), float.Parse(result[1]));
+        return new Vector2(float.Parse(result[0], CultureInfo.InvariantCulture), float.Parse(result[1], CultureInfo.InvariantCulture));
     }
 
     public static string Vector3ToString(Vector3 v)
     {
-        return v.x + "," + v.y + "," + v.z;
+        return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", v.x, v.y, v.z);
     }
 
     public static Vector3 StringToVector3(string str)
@@ -220,12 +221,12 @@ public class Util
             Debug.LogError("StringToVector3 is error: " + str);
             return Vector3.zero;
         }
-        return new Vector3(float.Parse(result[0]), float.Parse(result[1]), float.Parse(result[2]));
+        return new Vector3(float.Parse(result[0], CultureInfo.InvariantCulture), float.Parse(result[1], CultureInfo.InvariantCulture), float.Parse(result[2], CultureInfo.InvariantCulture));
     }
 
     public static string QuaternionToString(Quaternion q)
     {
-        return q.x + "," + q.y + "," + q.z + "," + q.w;
+        return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", q.x, q.y, q.z, q.w);
     }
 
     public static Quaternion StringToQuaternion(string str)
@@ -237,7 +238,7 @@ public class Util
             Debug.LogError("StringToQuaternion is error: " + str);
             return Quaternion.identity;
         }
-        return new Quaternion(float.Parse(result[0]), float.Parse(result[1]), float.Parse(result[2]), float.Parse(result[3]));
+        return new Quaternion(float.Parse(result[0], CultureInfo.InvariantCulture), float.Parse(result[1], CultureInfo.InvariantCulture), float.Parse(result[2], CultureInfo.InvariantCulture), float.Parse(result[3], CultureInfo.InvariantCulture));
     }
 
     /// <summary>

@@ -173,6 +173,7 @@ public class UtilityTests
         Assert.Equal(1000, UGFileUtil.readBytes(dir + "/sub/b.bytes").Length);
         UGFileUtil.rename(dir, "a.txt", "c.txt");
         UGFileUtil.CopyDirectory(dir, root + "copy");
+        UGFileUtil.CopyDirectory(dir, root + "copy");    // again, over the files copied before
         var files = new List<string>();
         UGFileUtil.getAllFiles(root + "copy", true, "*.txt|*.bytes", files);
         Assert.Equal(new[] { "c.txt", "sub/b.bytes" }, files);
@@ -183,6 +184,9 @@ public class UtilityTests
         Assert.False(UGFileUtil.exit(dir + "/c.txt"));
         Assert.Equal("900150983CD24FB0D6963F7D28E17F72", UGFileUtil.MD5EncryptString("abc"));
         Assert.Equal(UGFileUtil.MD5EncryptString("abc\nmore\n", false), UGFileUtil.MD5EncryptFile(dir + "/d.txt", false));
+        byte[] binary = { 0xFF, 0x00, 0x80 };
+        UGFileUtil.writeBytes(dir + "/sub/b.bytes", binary);
+        Assert.Equal(Convert.ToHexString(System.Security.Cryptography.MD5.HashData(binary)), UGFileUtil.MD5EncryptFile(dir + "/sub/b.bytes"));
         Assert.True(UGFileUtil.deleteFile(dir + "/d.txt") && UGFileUtil.deleteDir(root + "copy"));
         Assert.False(UGFileUtil.exit(dir + "/d.txt") || UGFileUtil.exitDir(root + "copy"));
 
@@ -195,6 +199,12 @@ public class UtilityTests
         UGFileUtil.getAllFiles(root + "none", true, "", files);
         Assert.Empty(files);
         Assert.Equal("ab中", UGFileUtil.GetString("ab中文", 3));
+
+        UGFileUtil.instance.setLocalUserPath("bob");    // a user's own folder
+        Assert.True(UGFileUtil.exitDir(root + "bob"));
+        Assert.Equal(root + "bob/Texture/a.png", UGFileUtil.TexturePath("a.png"));
+        UGFileUtil.instance.setLocalUserPath("");
+        Assert.Equal(root + "Texture/a.png", UGFileUtil.TexturePath("a.png"));
     }
 
     [Fact]
@@ -203,6 +213,15 @@ public class UtilityTests
         TestGame.Open();
         Assert.Equal(new[] { "1", "Chapter 1", "The first chapter" }, Util.SplitCsvLine("1,Chapter 1,The first chapter"));
         Assert.Equal(new[] { "a", "b,c", "", "d\"\"e", "" }, Util.SplitCsvLine("a,\"b,c\",,\"d\"\"e\","));
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");    // a decimal comma
+        Assert.Equal(new Vector3(1.5f, -2.25f, 0), Util.StringToVector3(Util.Vector3ToString(new Vector3(1.5f, -2.25f, 0))));
+        Assert.Equal(new Vector2(0.5f, 3), Util.StringToVector2(Util.Vector2ToString(new Vector2(0.5f, 3))));
+        System.Globalization.CultureInfo.CurrentCulture = culture;
+
+        string city = null;
+        new GFunc().GetCityNameByJWD("116.4", s => city = s, null);    // one part where two are needed
+        Assert.Equal("", city);
 
         Assert.Equal("<color=#FF00007F>hot</color>", GFunc.StringColor("hot", new Color(1, 0, 0, 0.5f)));
         Assert.Equal("<color=#0A141EFF>x</color>", GFunc.StringColor("x", 10, 20, 30, 255));
@@ -220,9 +239,10 @@ public class UtilityTests
         LogUitl.s_logEnable = false;
         LogUitl.Log("quiet");
         LogUitl.LogWarning("quiet warning");
-        LogUitl.Log((object)"object");
+        LogUitl.Log((object)"quiet object");
         LogUitl.s_logEnable = true;
         Assert.DoesNotContain("quiet", TestGame.Log);
+        LogUitl.Log((object)"object");
         Assert.Contains("] object", TestGame.Log);
         LogUitl.LogWarning("loud");
         Assert.Matches(@"Warning: [\d:.]+=>loud", TestGame.Log);
