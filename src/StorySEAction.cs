@@ -803,6 +803,7 @@ public class SE_actionShowImage : SE_BaseAction
             }
         }
 
+        m_effects.Clear();
         len = br.getInt();
         for(var i=0; i<len; ++i)
         {

@@ -161,6 +161,20 @@ public class EditorPartsTests
     }
 
     [Fact]
+    public void PickingAnotherImageObjectTakesItsEffectsInPlaceOfTheActionsOwn()
+    {
+        var own = new SE_actionShowImage { uuid = 1001, m_effects = { new storyFadeToEffect { a = 0.5 } } };
+        Edit(own, new SE_actionShowImage { uuid = 1002, m_effects = { new storyMoveToEffect { x = 10 } } });
+        var pro = TestGame.Find<Pro_ShowImage>();
+        pro.m_imageList.value = 1;    // the object of the second action
+        pro.OnDropChanged();
+        var shown = (SE_actionShowImage)StoryEditor.Instance.EditData.ActionList[0];
+        Assert.Equal(1002, shown.uuid);
+        Assert.Equal(storyBaseEffect.EffectType.moveTo, Assert.Single(shown.m_effects).m_type);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
     public void VoicePickerListsSoundsPlaysOneAndTheActionSavesTheChoice()
     {
         Edit(new SE_actionVoicePlay { loop = 1 });
