@@ -88,7 +88,7 @@ public class UGFileUtil
         // Once a user name is set, every path is inside that user's folder.
         if (string.IsNullOrEmpty(name))
         {
-            return pathCat(m_writablePath, m_localUserName);
+            return m_localUserName.Length > 0 ? pathCat(m_writablePath, m_localUserName) + "/" : m_writablePath;
         }
 
         return pathCat(writablePath(), name);

@@ -202,6 +202,7 @@ public class UtilityTests
 
         UGFileUtil.instance.setLocalUserPath("bob");    // a user's own folder
         Assert.True(UGFileUtil.exitDir(root + "bob"));
+        Assert.Equal(root + "bob/", UGFileUtil.instance.writablePath());
         Assert.Equal(root + "bob/Texture/a.png", UGFileUtil.TexturePath("a.png"));
         UGFileUtil.instance.setLocalUserPath("");
         Assert.Equal(root + "Texture/a.png", UGFileUtil.TexturePath("a.png"));
