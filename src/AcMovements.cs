@@ -283,6 +283,7 @@ public class AcTimeAction : AcAction
                             EasePercent();
                             return;
                         }
+                        onRepeat();
                         m_delta -= m_duration;
                     }
                     m_percent = m_delta / m_duration;

@@ -191,6 +191,12 @@ public class SoundManager : MonoBehaviour
                             }
                         }
                     }
+                    else
+                    {
+                        // A node paused by Pause has no work flag; its clip goes too, so Resume
+                        // does not restart what was stopped.
+                        source.clip = null;
+                    }
                 }
             }
 

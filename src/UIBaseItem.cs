@@ -166,8 +166,7 @@ public class UIBaseItem : MonoBehaviour
 
     protected void updateActions()
     {
-        m_actionsDel.Clear();
-        m_actionsAdd.Clear();
+        // What updateItem queued this frame is applied below with the rest.
         foreach(AcAction action in m_actions)
         {
             // An action already queued for removal is skipped, so one stopped earlier this frame

@@ -198,11 +198,20 @@ public class UUEffect
         if (m_renderTexture != null)
         {
             _stopShow();
+            m_bShow = true;
         }
         if (m_renderTexture == null)
         {
             m_renderTexture = new RenderTexture(m_renderWidth, m_renderHeight, 24);
             m_renderTexture.antiAliasing = 4;
+            // Items already showing draw the new texture.
+            for (int i = 0; i < m_items.Count; ++i)
+            {
+                if (m_items[i] != null && m_items[i].IsShow)
+                {
+                    m_items[i].GetComponent<RawImage>().texture = m_renderTexture;
+                }
+            }
         }        
         // The camera is set up before the slots are shown, because UUEffectData.ShowEffect returns
         // early unless this effect already reports IsShow.

@@ -138,10 +138,15 @@ public class EffectTests
         item.runAction(queue);
         item.runAction(new AcRotateBy(0.5f, 0, 0, 45).setRepeat(2));
         item.runAction(new AcScaleBy(0.5f, 0.5f, 0.25f, 0).setRepeat(2));
+        UIBaseItem quick = Item();    // a frame spans three loops
+        quick.runAction(new AcRotateBy(0.01f, 0, 0, 10).setRepeat(6));
+        quick.runAction(new AcScaleBy(0.01f, 0.5f, 0, 0).setRepeat(4));
 
         TestGame.Frames(0.7f);
         Near(63, item.transform.localEulerAngles.z);
         Near(1.7f, item.transform.localScale.x);
+        Assert.Equal(60, quick.transform.localEulerAngles.z, 2);
+        Assert.Equal(3, quick.transform.localScale.x, 3);
         TestGame.Frames(0.4f);
         Assert.Equal(90, item.transform.localEulerAngles.z, 2);
         Assert.Equal(new Vector3(2, 1.5f, 1), item.transform.localScale);
@@ -157,6 +162,27 @@ public class EffectTests
         TestGame.Frames(0.5f);
         Near(80, item.RT.anchoredPosition.x, 2);
         Assert.False(item.runningAction());
+
+        Driven driven = new GameObject("driven", typeof(RectTransform)).AddComponent<Driven>();
+        var move = new AcMoveBy(1, 100, 0);
+        driven.start = move;    // run from its own update
+        TestGame.Frames(0.1f);
+        Assert.True(driven.runningAction(move));
+        driven.stop = move;
+        TestGame.Frames(0.1f);
+        Assert.False(driven.runningAction(move));
         TestGame.AssertNoErrors();
+    }
+
+    // An item that runs and stops actions in its own update, as a subclass may.
+    class Driven : UIBaseItem
+    {
+        public AcAction start, stop;
+        protected override void updateItem()
+        {
+            if (start != null) runAction(start);
+            if (stop != null) stopAction(stop);
+            start = stop = null;
+        }
     }
 }

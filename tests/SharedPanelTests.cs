@@ -298,6 +298,10 @@ public class SharedPanelTests
         sound.IsCloseAllSound = false;
         Assert.True(sound.IsBgSoundPlaying());
         Assert.Equal("click", Sources()[0].clip.name);
+        sound.IsCloseAllSound = true;
+        sound.StopBgSound();    // stopped while muted: unmuting does not bring it back
+        sound.IsCloseAllSound = false;
+        Assert.False(sound.IsBgSoundPlaying());
 
         sound.LoadAndPlay("click");
         sound.StopAll();
@@ -383,6 +387,11 @@ public class SharedPanelTests
         Assert.Equal(60, effect.RenderTarget.width);
         Assert.Same(effect.RenderTarget, one.GetComponent<RawImage>().texture);
         Assert.Same(effect.EffectCamera.transform, data.EffectObject.transform.parent);
+        UUEffectData more = effect.AddEffectNode("glow");    // added while it shows
+        Assert.True(effect.IsShow);
+        Assert.NotNull(more.EffectObject);
+        Assert.NotNull(data.EffectObject);
+        Assert.Same(effect.RenderTarget, two.GetComponent<RawImage>().texture);
 
         one.gameObject.SetActive(false);
         Assert.True(effect.IsShow);    // the other item still shows it
