@@ -84,6 +84,7 @@ public class BezierMove : TBase
 		m_duration	= duration;
 		m_func		= func;
 		m_direct	= direct;
+		delay		= 0f;
 		if ( m_target != null )
 		{
 			m_target.position = p[0];
@@ -118,7 +119,7 @@ public class BezierMove : TBase
 				float temp = delay + 0.033f;
 				if ( temp >= m_duration )
 				{
-					m_target.forward = p[3];
+					m_target.forward = p[3] - m_target.position;
 				}
 				else 
                 {

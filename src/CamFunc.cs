@@ -29,7 +29,6 @@ public class CamFunc : RTBase {
             var ps = prams.Split('|');
             if (ps.Length > 0) {
                 int i = 0;
-                m_times.Clear();
                 int count = 0;
                 int.TryParse(ps[i++], out count);
                 // The expected format is the count, then a target time and a scale for each item,
@@ -37,12 +36,14 @@ public class CamFunc : RTBase {
                 // mismatch the Inspector values stay.
                 if (ps.Length == count*2+2) {  //检查配置是否有效
                     m_itemCount = count;
+                    m_times.Clear();
+                    m_timeScale.Clear();
                     for (int n = 0; n < m_itemCount; ++n) {
                         int tmp = 0;
                         int.TryParse(ps[i++], out tmp);
                         m_times.Add(tmp);
                         float x = 1.0f;
-                        float.TryParse(ps[i++], out x);
+                        float.TryParse(ps[i++], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x);
                         m_timeScale.Add(x);
                     }
                     int.TryParse(ps[i++], out m_timeDis);

@@ -48,5 +48,6 @@ public class Com_sysmsg_label : MonoBehaviour
         {
             width = 250;
         }
+        rTransfrom.sizeDelta = new Vector2(width, height);
     }
 }

@@ -38,7 +38,7 @@ public class NoticePanel : RTBase {
 
     /// <summary>
     /// The callback runs before Hide, so it can still read this panel. A null callback just closes
-    /// the panel.
+    /// the panel. A notice the callback shows in its place stays.
     /// </summary>
     public void OnOk()
     {
@@ -46,7 +46,8 @@ public class NoticePanel : RTBase {
         {
             m_func(true);
         }
-        Hide();
+        if (PanelManager.Instance.GetPanel(panelName) == transform)
+            Hide();
     }
 
     public void OnCancel()
@@ -55,6 +56,7 @@ public class NoticePanel : RTBase {
         {
             m_func(false);
         }
-        Hide();
+        if (PanelManager.Instance.GetPanel(panelName) == transform)
+            Hide();
     }
 }

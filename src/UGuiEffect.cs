@@ -221,9 +221,8 @@ public class UGuiEffect : MonoBehaviour
     }
     if (m_renderTexture == null)
     {
-      // Texture size comes from sizeDelta, so a zero or negative size here gives an unusable
-      // texture; it is not resized if the rect changes later.
-      m_renderTexture = new RenderTexture((int)(RT.sizeDelta.x), (int)(RT.sizeDelta.y), 24);
+      // Texture size comes from the rect's size; it is not resized if the rect changes later.
+      m_renderTexture = new RenderTexture((int)(RT.rect.width), (int)(RT.rect.height), 24);
       m_renderTexture.antiAliasing = 4;
       m_rawImage.texture = m_renderTexture;
       m_rawImage.color = m_rawImageColor;
@@ -258,10 +257,10 @@ public class UGuiEffect : MonoBehaviour
     _FrameIndex = 0;
     if (m_renderTexture != null)
     {
-      // Alpha goes back to 1 below even though the texture is gone.
+      // Alpha goes back to 0 below, as in Awake, since the texture is gone.
       DestroyObject(m_renderTexture);
       m_renderTexture = null;
-      m_rawImage.color = new Color(m_rawImage.color.r, m_rawImage.color.g, m_rawImage.color.b, 1);
+      m_rawImage.color = new Color(m_rawImage.color.r, m_rawImage.color.g, m_rawImage.color.b, 0);
     }
     // Without a manager there is no camera to release, and touching Instance would create one.
     if (!UGuiEffectManager.isValied())

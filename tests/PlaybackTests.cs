@@ -419,6 +419,19 @@ public class PlaybackTests
         Assert.False(prefab == null);
         TestGame.Frames(0.6f);    // the story's end takes the prefab away
         Assert.True(prefab == null);
+
+        var inspector = GameHost.BuildPrefab("CamFunc", new[] { typeof(CamFunc) }).GetComponent<CamFunc>();
+        inspector.m_times.AddRange(new[] { 100, 100 });    // what an inspector may hold
+        inspector.m_timeScale.AddRange(new[] { 2f, 2f });
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");    // a decimal comma
+        try
+        {
+            Assert.Equal(new[] { 1f, 1.5f }, UnityEngine.Object.Instantiate(inspector).m_timeScale);
+            GameManager.Instance.GamePfbPrames = "2|150|1";    // not the format: the inspector's values stay
+            Assert.Equal(new[] { 100, 100 }, UnityEngine.Object.Instantiate(inspector).m_times);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         TestGame.AssertNoErrors();
     }
 

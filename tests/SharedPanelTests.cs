@@ -103,6 +103,8 @@ public class SharedPanelTests
         Assert.Equal(new[] { true, false }, answers);
         Assert.False(PanelManager.Instance.IsPanelShow(NoticePanel.panelName));
         NoticePanel.Show("No answer wanted", null).OnOk();
+        NoticePanel.Show("Sure?", b => NoticePanel.Show("Really?", answers.Add)).OnCancel();    // a follow-up notice
+        Assert.Equal("Really?", PanelManager.Instance.GetPanel<NoticePanel>(NoticePanel.panelName).m_note.text);
         TestGame.AssertNoErrors();
     }
 
@@ -149,6 +151,7 @@ public class SharedPanelTests
         var labels = panel.GetComponentsInChildren<Com_sysmsg_label>(true);
         Assert.Single(labels);
         Assert.Equal("one", labels[0].m_text.text);
+        Assert.Equal(250, labels[0].rTransfrom.rect.width);    // the least width
         TestGame.Frames(0.3f);
         Assert.Equal(1f, labels[0].GetComponent<Image>().crossFadeAlpha, 2);
         TestGame.Frames(0.3f);
@@ -163,6 +166,10 @@ public class SharedPanelTests
         TestGame.Frames(0.1f);
         Assert.True(labels[0].gameObject.activeSelf);
         Assert.Equal("three", labels[0].m_text.text);
+        MessagePanel.ShowMessage(new string('x', 30));
+        TestGame.Frames(0.6f);
+        var wide = Array.Find(panel.GetComponentsInChildren<Com_sysmsg_label>(), l => l.m_text.text.Length == 30);
+        Assert.Equal(wide.m_text.preferredWidth + 60, wide.rTransfrom.rect.width);    // fits a long text
         Assert.Equal(0, labels[0].rTransfrom.anchoredPosition.y);
         TestGame.AssertNoErrors();
     }
@@ -369,6 +376,13 @@ public class SharedPanelTests
         Assert.Equal(64, made.RenderTarget.width);
         Assert.Equal(32, made.RenderTarget.height);
         Assert.Same(made.EffectCamera.transform, made.GeteffectData(0).EffectObject.transform.parent);
+        made.StopShow();    // stopped while it stays active: no texture, nothing drawn
+        Assert.Equal(0, made.GetComponent<RawImage>().color.a);
+        UGuiEffect stretched = UGuiEffectManager.Instance.Create("glow", parent, Vector2.zero, Vector2.zero);
+        stretched.RT.anchorMin = Vector2.zero;    // fills its 100 by 100 parent
+        stretched.RT.anchorMax = Vector2.one;
+        TestGame.Frames(0.1f);
+        Assert.Equal(100, stretched.RenderTarget.width);
         Assert.Null(UGuiEffectManager.Instance.Create("none"));
         TestGame.AssertNoErrors();
     }

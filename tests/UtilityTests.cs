@@ -238,6 +238,11 @@ public class UtilityTests
         TestGame.Frames(0.6f);
         Assert.Equal(points[3], target.position);
         Assert.NotEqual(0, arrived);
+        curve.StartWithTarget(target, 0.99f, null, true);    // a second run starts over
+        TestGame.Frames(0.5f);
+        Assert.Equal(5, target.position.x, 0);
+        TestGame.Frames(0.47f);    // looking past the end: towards the end point
+        Assert.InRange(target.forward.y, -1f, -0.9f);
         curve.t[1] = null;    // a missing point: no curve
         curve.StartWithTarget(target, 1, null);
         Assert.Equal(Vector3.zero, target.position);
