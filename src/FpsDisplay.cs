@@ -44,8 +44,12 @@ public class FpsDisplay : MonoBehaviour
         timeleft -= Time.deltaTime;
         // Dividing timeScale by deltaTime gives the instantaneous frame rate; summing it and
         // dividing by the frame count averages it over the window.
-        accum += Time.timeScale / Time.deltaTime;
-        ++frames;
+        // A paused frame (time scale 0) has no rate and is not counted.
+        if (Time.deltaTime > 0)
+        {
+            accum += Time.timeScale / Time.deltaTime;
+            ++frames;
+        }
 
         if (timeleft <= 0.0)
         {

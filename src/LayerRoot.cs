@@ -159,7 +159,7 @@ public class LayerRoot : MonoBehaviour
         //设置基本属性
         rootRt.SetParent(RT);
         rootRt.localScale = Vector2.one;
-        rootRt.pivot = Vector2.zero * 0.5f;
+        rootRt.pivot = Vector2.one * 0.5f;
         rootRt.anchoredPosition = Vector2.zero;
         rootRt.anchorMin = Vector2.zero;
         rootRt.anchorMax = Vector2.one;

@@ -39,7 +39,7 @@ public class MessagePanel : MonoBehaviour {
 	}
 	public void AddMessage(string str,bool canRepeat)
 	{
-		if(canRepeat)
+		if(!canRepeat)
 		{
 			if(m_messages.Contains(str))
 			{

@@ -11,6 +11,7 @@ public class StartScene : MonoBehaviour {
         if (SceneManager.s_currentScene == SceneManager.SceneName.none)
         {
             SceneManager.StartScene(SceneManager.SceneName.SplashScene);
+            enabled = false;
             return;
         }
         SceneManager.s_currentScene = SceneManager.SceneName.StartScene;

@@ -210,6 +210,7 @@ public class StoryActionShowPanel : RTBase
     void OnDestroy()
     {
         EventDispatcher.RemoveListener<bool>(EventName.EV_FastDDText, EV_FastDDText);
+        EventDispatcher.RemoveListener(EventName.EV_SinglePrefabFinish, EV_SinglePrefabFinish);
     }
 
     private bool m_fastDDText = false;

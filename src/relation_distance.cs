@@ -70,8 +70,8 @@ public class relation_distance : RTBase
         float distance = CxMath2D.ptopointset(all,
                                               m_showPanel.m_player.RT.anchoredPosition,
                                               out insec);
-        // No push when the player is at or beyond minDis.
-        if (distance < m_data.m_minDis)
+        // No push when the player is at or beyond minDis, or on the outline itself.
+        if (distance < m_data.m_minDis && distance > 0)
         {
             // Scales the vector from player to this element's anchor by minDis over the edge
             // distance. A distance of 5 with minDis 10 doubles it. This is measured to the nearest

@@ -145,7 +145,7 @@ public class SharedPanelTests
         MessagePanel.ShowMessage("lost");    // before its Start: dropped
         TestGame.Frames(0.1f);
         MessagePanel.ShowMessage("one");
-        MessagePanel.ShowMessage("one");
+        MessagePanel.ShowMessage("one", false);    // no repeat wanted
         MessagePanel.ShowMessage("two");
         TestGame.Frames(0.1f);
         var labels = panel.GetComponentsInChildren<Com_sysmsg_label>(true);
