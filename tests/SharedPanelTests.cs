@@ -103,6 +103,8 @@ public class SharedPanelTests
         Assert.Equal(new[] { true, false }, answers);
         Assert.False(PanelManager.Instance.IsPanelShow(NoticePanel.panelName));
         NoticePanel.Show("No answer wanted", null).OnOk();
+        NoticePanel.Show("Sure?", b => NoticePanel.Show("Really?", answers.Add)).OnCancel();    // a follow-up notice
+        Assert.Equal("Really?", PanelManager.Instance.GetPanel<NoticePanel>(NoticePanel.panelName).m_note.text);
         TestGame.AssertNoErrors();
     }
 
@@ -143,12 +145,13 @@ public class SharedPanelTests
         MessagePanel.ShowMessage("lost");    // before its Start: dropped
         TestGame.Frames(0.1f);
         MessagePanel.ShowMessage("one");
-        MessagePanel.ShowMessage("one");
+        MessagePanel.ShowMessage("one", false);    // no repeat wanted
         MessagePanel.ShowMessage("two");
         TestGame.Frames(0.1f);
         var labels = panel.GetComponentsInChildren<Com_sysmsg_label>(true);
         Assert.Single(labels);
         Assert.Equal("one", labels[0].m_text.text);
+        Assert.Equal(250, labels[0].rTransfrom.rect.width);    // the least width
         TestGame.Frames(0.3f);
         Assert.Equal(1f, labels[0].GetComponent<Image>().crossFadeAlpha, 2);
         TestGame.Frames(0.3f);
@@ -163,6 +166,10 @@ public class SharedPanelTests
         TestGame.Frames(0.1f);
         Assert.True(labels[0].gameObject.activeSelf);
         Assert.Equal("three", labels[0].m_text.text);
+        MessagePanel.ShowMessage(new string('x', 30));
+        TestGame.Frames(0.6f);
+        var wide = Array.Find(panel.GetComponentsInChildren<Com_sysmsg_label>(), l => l.m_text.text.Length == 30);
+        Assert.Equal(wide.m_text.preferredWidth + 60, wide.rTransfrom.rect.width);    // fits a long text
         Assert.Equal(0, labels[0].rTransfrom.anchoredPosition.y);
         TestGame.AssertNoErrors();
     }
@@ -298,6 +305,10 @@ public class SharedPanelTests
         sound.IsCloseAllSound = false;
         Assert.True(sound.IsBgSoundPlaying());
         Assert.Equal("click", Sources()[0].clip.name);
+        sound.IsCloseAllSound = true;
+        sound.StopBgSound();    // stopped while muted: unmuting does not bring it back
+        sound.IsCloseAllSound = false;
+        Assert.False(sound.IsBgSoundPlaying());
 
         sound.LoadAndPlay("click");
         sound.StopAll();
@@ -365,6 +376,13 @@ public class SharedPanelTests
         Assert.Equal(64, made.RenderTarget.width);
         Assert.Equal(32, made.RenderTarget.height);
         Assert.Same(made.EffectCamera.transform, made.GeteffectData(0).EffectObject.transform.parent);
+        made.StopShow();    // stopped while it stays active: no texture, nothing drawn
+        Assert.Equal(0, made.GetComponent<RawImage>().color.a);
+        UGuiEffect stretched = UGuiEffectManager.Instance.Create("glow", parent, Vector2.zero, Vector2.zero);
+        stretched.RT.anchorMin = Vector2.zero;    // fills its 100 by 100 parent
+        stretched.RT.anchorMax = Vector2.one;
+        TestGame.Frames(0.1f);
+        Assert.Equal(100, stretched.RenderTarget.width);
         Assert.Null(UGuiEffectManager.Instance.Create("none"));
         TestGame.AssertNoErrors();
     }
@@ -383,6 +401,11 @@ public class SharedPanelTests
         Assert.Equal(60, effect.RenderTarget.width);
         Assert.Same(effect.RenderTarget, one.GetComponent<RawImage>().texture);
         Assert.Same(effect.EffectCamera.transform, data.EffectObject.transform.parent);
+        UUEffectData more = effect.AddEffectNode("glow");    // added while it shows
+        Assert.True(effect.IsShow);
+        Assert.NotNull(more.EffectObject);
+        Assert.NotNull(data.EffectObject);
+        Assert.Same(effect.RenderTarget, two.GetComponent<RawImage>().texture);
 
         one.gameObject.SetActive(false);
         Assert.True(effect.IsShow);    // the other item still shows it
