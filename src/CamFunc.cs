@@ -39,12 +39,12 @@ public class CamFunc : RTBase {
                     m_times.Clear();
                     m_timeScale.Clear();
                     for (int n = 0; n < m_itemCount; ++n) {
-                        int tmp = 0;
-                        int.TryParse(ps[i++], out tmp);
-                        m_times.Add(tmp);
-                        float x = 1.0f;
-                        float.TryParse(ps[i++], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x);
-                        m_timeScale.Add(x);
+                        int time = 0;
+                        int.TryParse(ps[i++], out time);
+                        m_times.Add(time);
+                        float scale = 1.0f;
+                        float.TryParse(ps[i++], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out scale);
+                        m_timeScale.Add(scale);
                     }
                     int.TryParse(ps[i++], out m_timeDis);
                 }
@@ -60,7 +60,7 @@ public class CamFunc : RTBase {
     {
         cleanItems();
         for (int i=0; i<m_itemCount; ++i) {
-            var go = GameObject.Instantiate(pfb_item) as GameObject;
+            var go = GameObject.Instantiate(pfb_item);
             go.SetActive(true);
             var cfi = go.GetComponent<CamFuncItem>();
             cfi.RT.SetParent(m_itemsContainer);
@@ -89,22 +89,22 @@ public class CamFunc : RTBase {
         if (m_posList.Count > m_items.Count) 
             return m_posList[m_items.Count];
         
-        int tmp = minDis-1;
+        int nearest = minDis-1;
         Vector2 ret = Vector2.zero;
         // Retries random points until the nearest existing item is at least minDis away. The
         // min/max box must be able to fit m_itemCount items that far apart, or this loop never
         // ends.
-        while (tmp < minDis) {
+        while (nearest < minDis) {
             // Integer Random.Range excludes its upper bound, so +1 keeps maxx and maxy reachable.
             ret = new Vector2(UnityEngine.Random.Range(minx, maxx + 1), UnityEngine.Random.Range(miny, maxy + 1));
             if (m_items.Count == 0) {
                 break;
             }
-            tmp = (int)Vector2.Distance(ret, m_items[0].RT.anchoredPosition);
+            nearest = (int)Vector2.Distance(ret, m_items[0].RT.anchoredPosition);
             for (int i = 1; i < m_items.Count; ++i) {
-                var xx = (int)Vector2.Distance(ret, m_items[i].RT.anchoredPosition);
-                if (xx < tmp) {
-                    tmp = xx;
+                var distance = (int)Vector2.Distance(ret, m_items[i].RT.anchoredPosition);
+                if (distance < nearest) {
+                    nearest = distance;
                 }
             }
         }
@@ -118,16 +118,16 @@ public class CamFunc : RTBase {
     /// </summary>
     public void ItemStoped(CamFuncItem item) {
         //检查一下其他的item是否已经停止
-        bool b1 = true;
-        bool b2 = true;
+        bool allStopped = true;
+        bool allSucceeded = true;
         for (int i=0; i< m_items.Count; ++i) {
-            b1 = b1 && m_items[i].Stoped();
-            if (!b1) { 
+            allStopped = allStopped && m_items[i].Stoped();
+            if (!allStopped) { 
                 return;
             }
-            b2 = b2 && m_items[i].Success();
+            allSucceeded = allSucceeded && m_items[i].Success();
         }
-        if (b2) {
+        if (allSucceeded) {
             m_winPanel.SetActive(true);
         } else {
             m_reStartPanel.SetActive(true);
