@@ -38,8 +38,8 @@ public class CamFuncItem : RTBase {
             // m_time counts scaled hundredths of a second and shows as seconds:hundredths, e.g.
             // 1234 shows as "12:34".
             m_time += (Time.deltaTime* 100)* m_timeScale;
-            int tmp = (int)m_time;
-            txt_time.text = string.Format("{0:d2}:{1:d2}", tmp/100, tmp%100);
+            int hundredths = (int)m_time;
+            txt_time.text = string.Format("{0:d2}:{1:d2}", hundredths/100, hundredths%100);
             // Stops as failed once past target plus tolerance, so every item always reports to the
             // parent.
             if (m_time > (m_targetTime + disTime)) {
