@@ -116,14 +116,14 @@ public class BezierMove : TBase
 			if ( m_direct ) 
             {
 				// Looks 0.033 seconds ahead to set facing from the path's direction.
-				float temp = delay + 0.033f;
-				if ( temp >= m_duration )
+				float aheadTime = delay + 0.033f;
+				if ( aheadTime >= m_duration )
 				{
 					m_target.forward = p[3] - m_target.position;
 				}
 				else 
                 {
-                    m_target.LookAt(GetPointAtTime(temp / m_duration));
+                    m_target.LookAt(GetPointAtTime(aheadTime / m_duration));
                 }
             }
 		}
