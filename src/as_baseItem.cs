@@ -206,7 +206,7 @@ public class as_baseItem : MonoBehaviour
             m_bound = gameObject.GetComponent<as_bound>();
             if (m_bound == null)
             {
-                GameObject go = (GameObject)GameObject.Instantiate(pfb_bound);
+                GameObject go = GameObject.Instantiate(pfb_bound);
                 m_bound = go.GetComponent<as_bound>();
                 RectTransform rt = go.GetComponent<RectTransform>();
                 rt.SetParent(RT);
