@@ -36,12 +36,12 @@ public class as_comItem : as_baseItem
             {
                 maxY = item.pos.y - item.size.y;
             }
-            var obj = _createByChildType(item.m_type);
-            obj.RT.SetParent(m_content);
-            obj.RT.localScale = Vector2.one;
-            obj.m_ShowPanel = m_ShowPanel;
-            obj.UseAsChildItem(item);
-            m_ChildList.Add(obj.RT);
+            var child = _createByChildType(item.m_type);
+            child.RT.SetParent(m_content);
+            child.RT.localScale = Vector2.one;
+            child.m_ShowPanel = m_ShowPanel;
+            child.UseAsChildItem(item);
+            m_ChildList.Add(child.RT);
         }
         // Content height is the larger of the panel's height and the lowest child's bottom plus a
         // 20 px margin.
