@@ -122,9 +122,9 @@ public class as_ddTextItem : as_baseItem
 
     ddtext createDDtext()
     {
-        GameObject obj = GameObject.Instantiate(pfb_ddtext);
-        obj.SetActive(true);
-        ddtext dd = obj.GetComponent<ddtext>();
+        GameObject go = GameObject.Instantiate(pfb_ddtext);
+        go.SetActive(true);
+        ddtext dd = go.GetComponent<ddtext>();
         dd.GetComponent<ContentSizeFitter>().enabled = true;
         dd.RT.SetParent(RT);
         dd.RT.localScale = Vector2.one;
