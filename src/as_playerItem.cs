@@ -51,15 +51,15 @@ public class as_playerItem : as_baseItem
         int index = 1;
         while (index > 0)
         {
-            Texture2D temp = ResourceManager.Instance.LoadResource<Texture2D>(path + index);
-            if (temp == null)
+            Texture2D frame = ResourceManager.Instance.LoadResource<Texture2D>(path + index);
+            if (frame == null)
             {
                 index = 0;
             }
             else
             {
                 index++;
-                images.Add(temp);
+                images.Add(frame);
             }
         }
         if (images.Count > 0)
