@@ -24,12 +24,12 @@ public class CloudFreshPanel : MonoBehaviour {
         m_left.RT.anchoredPosition = new Vector2(-m_left.RT.rect.width, 0);
         m_right.RT.anchoredPosition = new Vector2(m_right.RT.rect.width, 0);
         m_func = func;
-        AcQueue l = new AcQueue();
+        AcQueue queue = new AcQueue();
         // Only the left sprite's queue holds the callback, so it fires 0.1 s after the 0.3 s
         // slide-in.
-        l.addAction(new AcMoveTo(0.3f,0,0,0));
-        l.addAction(new AcDelayTime(0.1f));
-        l.addAction(new AcCallFuncOAction((GameObject xx) =>
+        queue.addAction(new AcMoveTo(0.3f,0,0,0));
+        queue.addAction(new AcDelayTime(0.1f));
+        queue.addAction(new AcCallFuncOAction((GameObject target) =>
         {
             if (m_func != null)
             {
@@ -38,12 +38,12 @@ public class CloudFreshPanel : MonoBehaviour {
         }));
         // Clearing running actions first keeps an earlier transition from fighting this one.
         m_left.removeAllAction();
-        m_left.runAction(l);
+        m_left.runAction(queue);
 
-        l = new AcQueue();
-        l.addAction(new AcMoveTo(0.3f, 0, 0, 0));
+        queue = new AcQueue();
+        queue.addAction(new AcMoveTo(0.3f, 0, 0, 0));
         m_right.removeAllAction();
-        m_right.runAction(l);
+        m_right.runAction(queue);
         
     }
     /// <summary>
@@ -58,9 +58,9 @@ public class CloudFreshPanel : MonoBehaviour {
         // Each call replaces m_func, so a later transition that starts before the callback fires
         // overrides the earlier callback.
         m_func = func;
-        AcQueue l = new AcQueue();
-        l.addAction(new AcMoveTo(0.3f, new Vector2(-m_left.RT.rect.width, 0)));
-        l.addAction(new AcCallFuncOAction((GameObject xx) =>
+        AcQueue queue = new AcQueue();
+        queue.addAction(new AcMoveTo(0.3f, new Vector2(-m_left.RT.rect.width, 0)));
+        queue.addAction(new AcCallFuncOAction((GameObject target) =>
         {
             if (m_func != null)
             {
@@ -69,12 +69,12 @@ public class CloudFreshPanel : MonoBehaviour {
             gameObject.SetActive(false);
         }));
         m_left.removeAllAction();
-        m_left.runAction(l);
+        m_left.runAction(queue);
 
-        l = new AcQueue();
-        l.addAction(new AcMoveTo(0.3f, new Vector2(m_right.RT.rect.width, 0)));
+        queue = new AcQueue();
+        queue.addAction(new AcMoveTo(0.3f, new Vector2(m_right.RT.rect.width, 0)));
         m_right.removeAllAction();
-        m_right.runAction(l);
+        m_right.runAction(queue);
     }
 
     public void Show(System.Action func)
@@ -82,34 +82,34 @@ public class CloudFreshPanel : MonoBehaviour {
         m_left.RT.anchoredPosition = new Vector2(-m_left.RT.rect.width, 0);
         m_right.RT.anchoredPosition = new Vector2(m_right.RT.rect.width, 0);
         m_func = func;
-        AcQueue l = new AcQueue();
+        AcQueue queue = new AcQueue();
         // Full cycle is slide in for 0.3 s, hold for 0.5 s, then slide out. The callback runs
         // while the screen is covered.
-        l.addAction(new AcMoveTo(0.3f, 0, 0, 0));
-        l.addAction(new AcDelayTime(0.5f));
-        l.addAction(new AcCallFuncOAction((GameObject xx) =>
+        queue.addAction(new AcMoveTo(0.3f, 0, 0, 0));
+        queue.addAction(new AcDelayTime(0.5f));
+        queue.addAction(new AcCallFuncOAction((GameObject target) =>
         {
             if (m_func != null)
             {
                 m_func();
             }
         }));
-        l.addAction(new AcMoveTo(0.3f, new Vector2(-m_left.RT.rect.width, 0)));
-        l.addAction(new AcCallFuncOAction((GameObject xx) =>
+        queue.addAction(new AcMoveTo(0.3f, new Vector2(-m_left.RT.rect.width, 0)));
+        queue.addAction(new AcCallFuncOAction((GameObject target) =>
         {
             gameObject.SetActive(false);
         }));
         m_left.removeAllAction();
-        m_left.runAction(l);
+        m_left.runAction(queue);
 
-        l = new AcQueue();
+        queue = new AcQueue();
         // The right sprite repeats the same timing with no callbacks; the left queue alone drives
         // the callback and the hide.
-        l.addAction(new AcMoveTo(0.3f, 0, 0, 0));
-        l.addAction(new AcDelayTime(0.5f));
-        l.addAction(new AcMoveTo(0.3f,new Vector2(m_right.RT.rect.width, 0)));
+        queue.addAction(new AcMoveTo(0.3f, 0, 0, 0));
+        queue.addAction(new AcDelayTime(0.5f));
+        queue.addAction(new AcMoveTo(0.3f,new Vector2(m_right.RT.rect.width, 0)));
         m_right.removeAllAction();
-        m_right.runAction(l);
+        m_right.runAction(queue);
     }
 
 }
