@@ -34,11 +34,11 @@ public class ComTipPanel : MonoBehaviour
     {
         // The panel is keyed by a fixed name, so only one tip dialog can be addressed at a time
         // and Hide removes it.
-        GameObject lt = PanelManager.Instance.ShowPanel_PFBPath("CoreSource/ComTipPanel", PanelConfig.E_PanelLayer.layer_tip, panelName);
-        ComTipPanel cc = lt.GetComponent<ComTipPanel>();
-        cc.Init(title, note, ac, showCancel, showClose, soundType);
+        GameObject panel = PanelManager.Instance.ShowPanel_PFBPath("CoreSource/ComTipPanel", PanelConfig.E_PanelLayer.layer_tip, panelName);
+        ComTipPanel tip = panel.GetComponent<ComTipPanel>();
+        tip.Init(title, note, ac, showCancel, showClose, soundType);
 
-        return cc;
+        return tip;
 
     }
     public static void Hide()
