@@ -19,8 +19,8 @@ public class FontInstance : MonoBehaviour {
             {
                 // The loaded prefab's Awake sets _instance, so the getter returns it in the same
                 // call.
-                GameObject ix = Instantiate(Resources.Load("CoreSource/FontInstance")) as GameObject;
-                ix.SetActive(true);
+                GameObject go = Instantiate(Resources.Load("CoreSource/FontInstance")) as GameObject;
+                go.SetActive(true);
             }
             return _instance;
         }
