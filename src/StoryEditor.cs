@@ -424,16 +424,16 @@ public class StoryEditor : MonoBehaviour
                 int type = br.getInt();
                 // An unknown type reads no bytes, so it and the records after it cannot be read
                 // and are left out.
-                var t = SE_BaseAction.create((SE_Config.ActionType)type);
-                if(t != null)
+                var action = SE_BaseAction.create((SE_Config.ActionType)type);
+                if(action != null)
                 {
-                    t.readBytes(br);
+                    action.readBytes(br);
                 }
                 else
                 {
                     break;
                 }
-                m_ActionShouCang.Add(t);
+                m_ActionShouCang.Add(action);
             }
 
             br.EndRead();
@@ -467,7 +467,7 @@ public class StoryEditor : MonoBehaviour
         br.StartBytes();
         // The header written here becomes s_currentVersion when the file is loaded. Both favourite
         // files share this value, and the order type, body matches the loader.
-        br.addBytes(1011);
+        br.addBytes(StoryData.VERSION);
         br.addBytes(m_ActionShouCang.Count);
         for (int i = 0; i < m_ActionShouCang.Count; i++)
         {
@@ -499,19 +499,19 @@ public class StoryEditor : MonoBehaviour
             {
                 int type = br.getInt();
                 string _desc = br.getString();
-                var t = storyBaseEffect.create((storyBaseEffect.EffectType)type);
-                if (t != null)
+                var effect = storyBaseEffect.create((storyBaseEffect.EffectType)type);
+                if (effect != null)
                 {
-                    t.readBytes(br);
+                    effect.readBytes(br);
                     // The description is set after readBytes, so anything readBytes sets on m_desc
                     // is replaced by the stored value.
-                    t.m_desc = _desc;
+                    effect.m_desc = _desc;
                 }
                 else
                 {
                     break;
                 }
-                m_AllEffectShouCang.Add(t);
+                m_AllEffectShouCang.Add(effect);
             }
 
             br.EndRead();
@@ -520,10 +520,10 @@ public class StoryEditor : MonoBehaviour
         }
     }
 
-    public void AddEffectShouCang(storyBaseEffect action)
+    public void AddEffectShouCang(storyBaseEffect effect)
     {
         InitEffectShouCang();
-        m_AllEffectShouCang.Add(action);
+        m_AllEffectShouCang.Add(effect);
         SaveEffectShouCang();
     }
     public void DeleteEffectShouCang(storyBaseEffect effect)
@@ -535,7 +535,7 @@ public class StoryEditor : MonoBehaviour
     {
         BitRecover br = new BitRecover();
         br.StartBytes();
-        br.addBytes(1011);
+        br.addBytes(StoryData.VERSION);
         br.addBytes(m_AllEffectShouCang.Count);
         for (int i = 0; i < m_AllEffectShouCang.Count; i++)
         {
@@ -573,16 +573,16 @@ public class StoryEditor : MonoBehaviour
         }
     }
 
-    public void AddExtralShouCang(ExtralData action)
+    public void AddExtralShouCang(ExtralData data)
     {
         InitExtralShouCang();
-        m_ExtralShouCang.Add(action);
+        m_ExtralShouCang.Add(data);
         SaveExtralShouCang();
     }
 
-    public void DeleteExtralShouCang(ExtralData effect)
+    public void DeleteExtralShouCang(ExtralData data)
     {
-        m_ExtralShouCang.Remove(effect);
+        m_ExtralShouCang.Remove(data);
         SaveExtralShouCang();
     }
     public void SaveExtralShouCang()
