@@ -60,7 +60,7 @@ public class se_selectionItem : RTBase
 				_OnEffectReview ();
 			};
 			m_effectPanel.gameObject.SetActive (false);
-			m_effectPanel.EffectCountChanged = delegate(int obj) {
+			m_effectPanel.EffectCountChanged = delegate(int count) {
 				// The int argument is ignored; the count is read from m_data, so m_data must be
 				// set before the effect panel reports a change.
 				m_effectTitle.text = m_data.m_effects.Count > 0 ? ""+m_data.m_effects.Count+"个缓动效果" : "无缓动效果";
@@ -72,7 +72,7 @@ public class se_selectionItem : RTBase
 			m_relationPanel.RT.SetParent (RT);
 			m_relationPanel.RT.localScale = Vector2.one;
 			m_relationPanel.gameObject.SetActive (false);
-			m_relationPanel.RelationCountChanged = delegate(int obj) {
+			m_relationPanel.RelationCountChanged = delegate(int count) {
 				m_relationTitle.text = m_data.m_relations.Count > 0 ? ""+m_data.m_relations.Count+"个关联主角的效果" : "无关联主角的效果";
 			};
 		}
@@ -133,7 +133,7 @@ public class se_selectionItem : RTBase
 		m_data = data;
 		// From data version 1012 on, the texts come from the language table by id, overwriting any
 		// inline text.
-		if (StoryData.s_currentVersion >= 1012) {			
+		if (StoryData.s_currentVersion >= StoryData.V_language) {			
 			m_data.m_text = CxLanguage.CxLanguage_Editor.Instance.GetText (m_data.m_lanID);
 			m_data.m_info = CxLanguage.CxLanguage_Editor.Instance.GetText (m_data.m_infoLangID);
 		}
@@ -256,8 +256,8 @@ public class se_selectionItem : RTBase
 		{
 			return;
 		}
-		StoryEditor.Instance.GetImage (delegate(string arg1, int arg2, int arg3) {
-			m_data.m_path = arg1;
+		StoryEditor.Instance.GetImage (delegate(string path, int w, int h) {
+			m_data.m_path = path;
 			_imageList.Clear ();
 			// An empty path takes the single-image branch, which clears the picture because
 			// nothing loads.
@@ -363,8 +363,8 @@ public class se_selectionItem : RTBase
 			_imageDelay += Time.deltaTime;
 			// Frames advance every third of a second, and the loop catches up over several frames
 			// after a long pause; the modulo wraps the index.
-			while (_imageDelay>0.33333334f) {
-				_imageDelay -= 0.33333334f;
+			while (_imageDelay>1f / 3f) {
+				_imageDelay -= 1f / 3f;
 				_imageIndex++;
 			}
 			_imageIndex = _imageIndex % _imageList.Count;

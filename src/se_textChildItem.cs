@@ -10,7 +10,7 @@ public class se_textChildItem : se_baseChildItem
 	{
 		base.SetData (data);
 		_data = data as text_child_data;
-		if (StoryData.s_currentVersion >= 1012) {			
+		if (StoryData.s_currentVersion >= StoryData.V_language) {			
 			_data.m_text = CxLanguage.CxLanguage_Editor.Instance.GetText (_data.m_lanID);
 		}
 		m_text.text = _data.m_text;
