@@ -52,16 +52,16 @@ public class SE_StoryEffectEdit : MonoBehaviour
         }
 
         m_effectType.ClearOptions();
-        List < string > list = new List<string>();
+        List<string> names = new List<string>();
         // Dropdown index equals the EffectType value for the first ten entries, so index 0 must
         // stay the "no type chosen" entry and index 10 is the favourites entry appended after
         // them.
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < (int)storyBaseEffect.EffectType.count; i++)
         {
-            list.Add(storyBaseEffect.EffectTypeName((storyBaseEffect.EffectType)i));
+            names.Add(storyBaseEffect.EffectTypeName((storyBaseEffect.EffectType)i));
         }
-        list.Add("收藏的特效");
-        m_effectType.AddOptions(list);
+        names.Add("收藏的特效");
+        m_effectType.AddOptions(names);
     }
 
     /// <summary>
@@ -190,7 +190,7 @@ public class SE_StoryEffectEdit : MonoBehaviour
             return;
         }
         int index = m_effectType.value;
-        if (index == 10)
+        if (index == (int)storyBaseEffect.EffectType.count)
         {
             // The favourite effect comes back through a callback, and it is added to whichever
             // list is shown when that callback runs.

@@ -16,7 +16,7 @@ public class se_layerEffectPanel : se_baseEffectPanel
         List<string> datas = new List<string>();
         // Lists the first four EMoveType values in enum order, so the dropdown index equals the
         // enum value.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < (int)AcChangeLayer.EMoveType.Count; i++)
         {
             datas.Add(((AcChangeLayer.EMoveType)i).ToString());
         }
