@@ -56,16 +56,16 @@ public class SE_VoiceSelectPanel : MonoBehaviour
         string p = Path.Combine(Application.dataPath, "Resources/Game/sounds/");
         UGFileUtil.getAllFiles(p, false, "*.ogg", list);
 
-        audio_select_item none = null;
+        audio_select_item selected = null;
         GameObject item = GameObject.Instantiate(pfb_item);
         item.SetActive(true);
         RectTransform rt = item.GetComponent<RectTransform>();
         rt.SetParent(m_list);
         rt.localScale = Vector2.one;
-        audio_select_item item1 = item.GetComponent<audio_select_item>();
-        item1.SetNull(this);
+        audio_select_item noneItem = item.GetComponent<audio_select_item>();
+        noneItem.SetNull(this);
         if (string.IsNullOrEmpty(v))
-            none = item1;
+            selected = noneItem;
 
         count = list.Count;
         for (int i = 0; i < count; i++)
@@ -82,15 +82,15 @@ public class SE_VoiceSelectPanel : MonoBehaviour
             audio_select_item aItem = item.GetComponent<audio_select_item>();
             aItem.SetData(s, this);
             // Keeps the first match only, so duplicate names select the earliest row.
-            if (none == null)
+            if (selected == null)
             {
                 if (!string.IsNullOrEmpty(v) && v.Equals(s))
                 {
-                    none = aItem;
+                    selected = aItem;
                 }
             }
         }
-        OnItemSelected(none);
+        OnItemSelected(selected);
     }
 
     public void play(string voice)
