@@ -73,10 +73,9 @@ public class SE_ImageSelectPanel : MonoBehaviour
         UGFileUtil.getAllDirs(p, list, false);
         for(int i = 0; i < list.Count; i++)
         {
-            string n = (list[i]);
             // Only folders with the "ani_" prefix are treated as animations, which matches the
             // check in ImageSelectItem.SetData.
-            if (n.StartsWith("ani_"))
+            if (list[i].StartsWith("ani_"))
             {
                 GameObject go = GameObject.Instantiate(pfb_imageItem);
                 go.SetActive(true);
