@@ -44,10 +44,10 @@ public class StorySelectPanel : MonoBehaviour {
 	public void Fresh(string t = "") {
 
         m_items.Clear();
-		var num = m_list.childCount;
+		var count = m_list.childCount;
 		// Children are walked from the last index down to the first so that indices stay valid
 		// while each one is destroyed.
-		for (int i = num - 1; i >= 0; i--) {
+		for (int i = count - 1; i >= 0; i--) {
 			Transform child = m_list.GetChild(i);
 			if (child != null) {
 				UnityEngine.Object.DestroyObject(child.gameObject);
@@ -59,7 +59,7 @@ public class StorySelectPanel : MonoBehaviour {
         var datapath = Path.Combine(Application.dataPath, "Resources/Game/data/");
         UGFileUtil.getAllFiles(datapath, false, "*.bytes", filelist);
 
-        StoryItem she = null;
+        StoryItem selected = null;
         for (int i = 0; i < filelist.Count; i++)
 		{
 			GameObject itemobj = (GameObject)UnityEngine.Object.Instantiate(pfb_storyItem);
@@ -74,14 +74,14 @@ public class StorySelectPanel : MonoBehaviour {
             item.m_parent = this;
 
             if (!string.IsNullOrEmpty(t) && _name.Equals(t)) {
-                she = item;
+                selected = item;
             }
             // A later file with the same key overwrites the earlier entry, but both items stay in
             // the list.
             m_items[_name] = item;
         }
 
-        OnItemSelected(she);
+        OnItemSelected(selected);
     }
 
     /// <summary>

@@ -49,8 +49,8 @@ public class StoryShouCangPanel : MonoBehaviour {
 
 	private void FreshEffectList()
 	{
-		var num = m_list.childCount;
-		for (int i = num - 1; i >= 0; i--) {
+		var count = m_list.childCount;
+		for (int i = count - 1; i >= 0; i--) {
 			Transform child = m_list.GetChild(i);
 			if (child != null) {
 				UnityEngine.Object.DestroyObject(child.gameObject);
@@ -75,8 +75,8 @@ public class StoryShouCangPanel : MonoBehaviour {
 	}
 
 	private void FreshActionList() {
-		var num = m_list.childCount;
-		for (int i = num - 1; i >= 0; i--) {
+		var count = m_list.childCount;
+		for (int i = count - 1; i >= 0; i--) {
 			Transform child = m_list.GetChild(i);
 			if (child != null) {
 				UnityEngine.Object.DestroyObject(child.gameObject);
