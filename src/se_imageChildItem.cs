@@ -73,15 +73,15 @@ public class se_imageChildItem : se_baseChildItem {
         // continuous.
         while(index > 0)
         {
-            Texture2D temp = ResourceManager.Instance.LoadResource<Texture2D>(path + index);
-            if(temp == null)
+            Texture2D frame = ResourceManager.Instance.LoadResource<Texture2D>(path + index);
+            if(frame == null)
             {
                 index = 0;
             }
             else
             {
                 ++index;
-                images.Add(temp);
+                images.Add(frame);
             }
         }
         if(images.Count > 0)
