@@ -173,9 +173,9 @@ public class StorySelectPanel : MonoBehaviour {
         // A new story starts as an empty StoryData with only its description set.
         var _story = new StoryData();
         _story.m_desc = m_descInput.text;
-        BitRecover rece = new BitRecover();
-        _story.writeBytes(rece);
-        byte[] b = rece.EndBytes();
+        BitRecover br = new BitRecover();
+        _story.writeBytes(br);
+        byte[] b = br.EndBytes();
         UGFileUtil.writeBytes (path, b);
         Fresh(m_nameInput.text);
     }
@@ -238,9 +238,9 @@ public class StorySelectPanel : MonoBehaviour {
             path = Path.Combine(Application.dataPath, "Resources/Game/data/" + m_nameInput.text + ".bytes");
 
             m_data.m_desc = m_descInput.text;
-            BitRecover rece = new BitRecover();
-            m_data.writeBytes(rece);
-            byte[] b = rece.EndBytes();
+            BitRecover br = new BitRecover();
+            m_data.writeBytes(br);
+            byte[] b = br.EndBytes();
             UGFileUtil.writeBytes (path, b);
 
             Fresh(m_nameInput.text);
