@@ -66,7 +66,7 @@ public class Pro_BaseAction : RTBase
 	/// </summary>
 	public void SaveFinished ()
 	{
-		if (StoryData.s_currentVersion >= 1012) {
+		if (StoryData.s_currentVersion >= StoryData.V_language) {
 			CxLanguage.CxLanguage_Editor.Instance.CheckSave ();
 		}
 	}

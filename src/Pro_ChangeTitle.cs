@@ -10,7 +10,7 @@ public class Pro_ChangeTitle : Pro_BaseAction
 	{
 		base.SetData (actionData);
 		m_data = actionData as SE_actionChangeTitle;
-		if (StoryData.s_currentVersion >= 1012) {			
+		if (StoryData.s_currentVersion >= StoryData.V_language) {			
 			m_data.m_text = CxLanguage.CxLanguage_Editor.Instance.GetText (m_data.m_lanID);
 		}
 		m_title.text = m_data.m_text;

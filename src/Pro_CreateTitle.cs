@@ -55,7 +55,7 @@ public class Pro_CreateTitle : Pro_BaseAction
 		m_data = (actionData as SE_actionTitle);
 		// From data version 1012 on, texts are stored by language id and are reloaded from the
 		// language table, overwriting the saved text.
-		if (StoryData.s_currentVersion >= 1012)
+		if (StoryData.s_currentVersion >= StoryData.V_language)
 		{
 			m_data.m_speeker.m_text = CxLanguage_Editor.Instance.GetText(m_data.m_speeker.m_lanID);
 			m_data.m_title.m_text = CxLanguage_Editor.Instance.GetText(m_data.m_title.m_lanID);

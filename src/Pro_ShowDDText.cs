@@ -111,7 +111,7 @@ public class Pro_ShowDDText : Pro_BaseAction
 		m_data = actionData as SE_actionShowDDText;
 		// From story version 1012 on, the language keys are the source and the texts are rebuilt
 		// from them, replacing any stored text.
-		if (StoryData.s_currentVersion >= 1012)
+		if (StoryData.s_currentVersion >= StoryData.V_language)
 		{
 			m_data.m_texts.Clear();
 			for (int i = 0; i < m_data.m_langIDs.Count; ++i)

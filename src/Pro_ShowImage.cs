@@ -147,7 +147,7 @@ public class Pro_ShowImage : Pro_BaseAction
 		base.SetData(actionData);
 		_initEffectEdit();
 		m_data = actionData as SE_actionShowImage;
-		if (StoryData.s_currentVersion >= 1012)
+		if (StoryData.s_currentVersion >= StoryData.V_language)
 		{
 			m_data.m_text = CxLanguage.CxLanguage_Editor.Instance.GetText(m_data.m_lanID);
 		}

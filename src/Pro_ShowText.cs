@@ -103,7 +103,7 @@ public class Pro_ShowText : Pro_BaseAction
 		m_data = actionData as SE_actionShowText;
 		// From version 1012 on, the stored text is replaced by the one looked up from its language
 		// key.
-		if (StoryData.s_currentVersion >= 1012)
+		if (StoryData.s_currentVersion >= StoryData.V_language)
 		{
 			m_data.m_text = CxLanguage.CxLanguage_Editor.Instance.GetText(m_data.m_lanID);
 		}
