@@ -35,13 +35,13 @@ public class Pro_MutipleAnswer : Pro_BaseAction
         {
             // Sub-panels are parented in creation order, which sets their order in the list from
             // top to bottom.
-            GameObject obj = GameObject.Instantiate(StoryEditor.Instance.pfb_finishTimePanel) as GameObject;
+            GameObject obj = GameObject.Instantiate(StoryEditor.Instance.pfb_finishTimePanel);
             obj.SetActive(true);
             m_finishTimePanel = obj.GetComponent<se_finishTimePanel>();
             m_finishTimePanel.RT.SetParent(m_PanelsList);
             m_finishTimePanel.RT.localScale = Vector2.one;
 
-            obj = GameObject.Instantiate(StoryEditor.Instance.pfb_loopTitlePanel) as GameObject;
+            obj = GameObject.Instantiate(StoryEditor.Instance.pfb_loopTitlePanel);
             obj.SetActive(true);
             m_titlePanel = obj.GetComponent<se_loopTitlePanel>();
             m_titlePanel.RT.SetParent(m_PanelsList);
@@ -53,7 +53,7 @@ public class Pro_MutipleAnswer : Pro_BaseAction
             };
 
 
-            obj = GameObject.Instantiate(StoryEditor.Instance.pfb_playerinfoPanel) as GameObject;
+            obj = GameObject.Instantiate(StoryEditor.Instance.pfb_playerinfoPanel);
             obj.SetActive(true);
             m_playerPanel = obj.GetComponent<se_playerInfoPanel>();
             m_playerPanel.RT.SetParent(m_PanelsList);
@@ -65,7 +65,7 @@ public class Pro_MutipleAnswer : Pro_BaseAction
             };
 
 
-            obj = GameObject.Instantiate(StoryEditor.Instance.pfb_selectionsPanel) as GameObject;
+            obj = GameObject.Instantiate(StoryEditor.Instance.pfb_selectionsPanel);
             obj.SetActive(true);
             m_itemsPanel = obj.GetComponent<se_selectionsPanel>();
             m_itemsPanel.RT.SetParent(m_PanelsList);
@@ -78,7 +78,7 @@ public class Pro_MutipleAnswer : Pro_BaseAction
             };
             m_itemsPanel.m_showPanel = m_showPanel;
 
-            obj = GameObject.Instantiate(StoryEditor.Instance.pfb_selectionsPanel) as GameObject;
+            obj = GameObject.Instantiate(StoryEditor.Instance.pfb_selectionsPanel);
             obj.SetActive(true);
             m_errorItemsPanel = obj.GetComponent<se_selectionsPanel>();
             m_errorItemsPanel.RT.SetParent(m_PanelsList);

@@ -24,7 +24,7 @@ public class Pro_ObjectAni : Pro_BaseAction
     {
         if(null == m_effectPanel)
         {
-            GameObject obj = Instantiate(StoryEditor.Instance.pfb_effectEditor) as GameObject;
+            GameObject obj = Instantiate(StoryEditor.Instance.pfb_effectEditor);
             obj.SetActive(true);
             m_effectPanel = obj.GetComponent<SE_StoryEffectEdit>();
             m_effectPanel.RT.SetParent(gameObject.GetComponent<RectTransform>());

@@ -80,7 +80,7 @@ public class Pro_ObjectDel : Pro_BaseAction
                 // IndexOf returns the first match, so a duplicate uuid always resolves to its
                 // first entry.
                 SE_BaseAction obj = m_allItems[m_uuids.IndexOf(m_data.m_targets[i])];
-                GameObject objx = Instantiate(pfb_item) as GameObject;
+                GameObject objx = Instantiate(pfb_item);
                 objx.SetActive(true);
                 se_removeItem item = objx.GetComponent<se_removeItem>();
                 item.RT.SetParent(m_list);
@@ -145,7 +145,7 @@ public class Pro_ObjectDel : Pro_BaseAction
                     return;
                 }
                 m_data.m_targets.Add(uuid);
-                GameObject objx = Instantiate(pfb_item) as GameObject;
+                GameObject objx = Instantiate(pfb_item);
                 objx.SetActive(true);
                 se_removeItem item = objx.GetComponent<se_removeItem>();
                 item.RT.SetParent(m_list);

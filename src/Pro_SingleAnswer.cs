@@ -35,7 +35,7 @@ public class Pro_SingleAnswer : Pro_BaseAction
 			// When the editor is not valid, nothing is built and every panel field stays null, so
 			// SetData would then fail on m_finishTimePanel.
 			if (StoryEditor.Valied) {
-				GameObject obj = GameObject.Instantiate (StoryEditor.Instance.pfb_finishTimePanel) as GameObject;
+				GameObject obj = GameObject.Instantiate (StoryEditor.Instance.pfb_finishTimePanel);
 				obj.SetActive (true);
 				m_finishTimePanel = obj.GetComponent <se_finishTimePanel> ();
 				// The order of SetParent calls fixes the visual stacking order in the list: finish
@@ -43,7 +43,7 @@ public class Pro_SingleAnswer : Pro_BaseAction
 				m_finishTimePanel.RT.SetParent (m_PanelsList);
 				m_finishTimePanel.RT.localScale = Vector2.one;
 
-				obj = GameObject.Instantiate (StoryEditor.Instance.pfb_playerinfoPanel) as GameObject;
+				obj = GameObject.Instantiate (StoryEditor.Instance.pfb_playerinfoPanel);
 				obj.SetActive (true);
 				m_playerPanel = obj.GetComponent <se_playerInfoPanel> ();
 				m_playerPanel.RT.SetParent (m_PanelsList);
@@ -51,7 +51,7 @@ public class Pro_SingleAnswer : Pro_BaseAction
 				m_playerPanel.m_showPanel = m_showPanel;
 				m_playerPanel.item_selected = (se_playerInfoPanel _item )=>{ OnPlayerInfoClicked (_item); };
 
-				obj = GameObject.Instantiate (StoryEditor.Instance.pfb_selectionsPanel) as GameObject;
+				obj = GameObject.Instantiate (StoryEditor.Instance.pfb_selectionsPanel);
 				obj.SetActive (true);
 				m_itemsPanel = obj.GetComponent <se_selectionsPanel> ();
 				m_itemsPanel.RT.SetParent (m_PanelsList);
@@ -60,7 +60,7 @@ public class Pro_SingleAnswer : Pro_BaseAction
 				m_itemsPanel.item_selected = (se_selectionItem _item) => { OnItemsClicked (_item); };
 				m_itemsPanel.m_showPanel = m_showPanel;
 
-				obj = GameObject.Instantiate (StoryEditor.Instance.pfb_selectionsPanel) as GameObject;
+				obj = GameObject.Instantiate (StoryEditor.Instance.pfb_selectionsPanel);
 				obj.SetActive (true);
 				m_errorItemsPanel = obj.GetComponent<se_selectionsPanel> ();
 				m_errorItemsPanel.RT.SetParent (m_PanelsList);

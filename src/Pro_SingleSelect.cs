@@ -22,7 +22,7 @@ public class Pro_SingleSelect : Pro_BaseAction {
 	void _initPanel () {
 		if (m_itemsPanel == null) {
 			if (StoryEditor.Valied) {
-				GameObject obj = GameObject.Instantiate (StoryEditor.Instance.pfb_selectionsPanel) as GameObject;
+				GameObject obj = GameObject.Instantiate (StoryEditor.Instance.pfb_selectionsPanel);
 				obj.SetActive (true);
 				m_itemsPanel = obj.GetComponent <se_selectionsPanel> ();
 				m_itemsPanel.RT.SetParent (m_PanelsList);

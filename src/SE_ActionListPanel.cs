@@ -108,7 +108,7 @@ public class SE_ActionListPanel : MonoBehaviour {
 		{
 			var datas = m_datas [m_datas.Count - 1];
 			for (int i = 0; i < datas.Count; i++) {
-				var obj = GameObject.Instantiate (pfb_item) as GameObject;
+				var obj = GameObject.Instantiate (pfb_item);
 				obj.SetActive (true);
 				var ai = obj.GetComponent<SE_ActionListItem> ();
 				ai.RT.SetParent (m_list);
