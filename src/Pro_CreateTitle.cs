@@ -339,28 +339,28 @@ public class Pro_CreateTitle : Pro_BaseAction
 		if (m_ltBG.activeSelf)
 		{
 			m_data.m_bgImage.pos = panel.GetPos();
-			m_data.m_bgImage.scale = (FVector2)panel.GetScale();
+			m_data.m_bgImage.scale = panel.GetScale();
 			m_data.m_bgImage.rotate = panel.GetRotate();
 			m_data.m_bgImage.size = panel.GetSize();
 		}
 		else if (m_ltInerImage.activeSelf)
 		{
 			m_data.m_inerImage.pos = panel.GetPos();
-			m_data.m_inerImage.scale = (FVector2)panel.GetScale();
+			m_data.m_inerImage.scale = panel.GetScale();
 			m_data.m_inerImage.rotate = panel.GetRotate();
 			m_data.m_inerImage.size = panel.GetSize();
 		}
 		else if (m_ltHead.activeSelf)
 		{
 			m_data.m_headIcon.pos = panel.GetPos();
-			m_data.m_headIcon.scale = (FVector2)panel.GetScale();
+			m_data.m_headIcon.scale = panel.GetScale();
 			m_data.m_headIcon.rotate = panel.GetRotate();
 			m_data.m_headIcon.size = panel.GetSize();
 		}
 		else if (m_ltSpeeker.activeSelf)
 		{
 			m_data.m_speeker.pos = panel.GetPos();
-			m_data.m_speeker.scale = (FVector2)panel.GetScale();
+			m_data.m_speeker.scale = panel.GetScale();
 			m_data.m_speeker.rotate = panel.GetRotate();
 			m_data.m_speeker.size = panel.GetSize();
 			// Text elements also take font size, colour, font name and alignment.
@@ -372,7 +372,7 @@ public class Pro_CreateTitle : Pro_BaseAction
 		else if (m_ltTitle.activeSelf)
 		{
 			m_data.m_title.pos = panel.GetPos();
-			m_data.m_title.scale = (FVector2)panel.GetScale();
+			m_data.m_title.scale = panel.GetScale();
 			m_data.m_title.rotate = panel.GetRotate();
 			m_data.m_title.size = panel.GetSize();
 			m_data.m_title.fontSize = panel.GetFontSize();
@@ -388,18 +388,18 @@ public class Pro_CreateTitle : Pro_BaseAction
 	/// </summary>
 	private void InitWithBGImages()
 	{
-		string text = "Game/image/" + m_data.m_bgImage.path + "/";
-		int num = 1;
-		while (num > 0)
+		string baseName = "Game/image/" + m_data.m_bgImage.path + "/";
+		int index = 1;
+		while (index > 0)
 		{
-			Texture2D texture2D = ResourceManager.Instance.LoadResource<Texture2D>(text + num);
-			if (texture2D == null)
+			Texture2D frame = ResourceManager.Instance.LoadResource<Texture2D>(baseName + index);
+			if (frame == null)
 			{
-				num = 0;
+				index = 0;
 				continue;
 			}
-			num++;
-			_bg_imageList.Add(texture2D);
+			index++;
+			_bg_imageList.Add(frame);
 		}
 		if (_bg_imageList.Count > 0)
 		{
@@ -409,11 +409,11 @@ public class Pro_CreateTitle : Pro_BaseAction
 				// Scales so the longer side is 1; a 200×100 texture gets scale (1, 0.5).
 				if (m_bg.texture.width > m_bg.texture.height)
 				{
-					m_bg.rectTransform.localScale = new Vector2(1f, (float)m_bg.texture.height / (float)m_bg.texture.width);
+					m_bg.rectTransform.localScale = new Vector2(1f, (float)m_bg.texture.height / m_bg.texture.width);
 				}
 				else
 				{
-					m_bg.rectTransform.localScale = new Vector2((float)m_bg.texture.width / (float)m_bg.texture.height, 1f);
+					m_bg.rectTransform.localScale = new Vector2((float)m_bg.texture.width / m_bg.texture.height, 1f);
 				}
 			}
 			// Animation restarts from frame 0.
@@ -433,29 +433,29 @@ public class Pro_CreateTitle : Pro_BaseAction
 		{
 			if (m_bg.texture.width > m_bg.texture.height)
 			{
-				m_bg.rectTransform.localScale = new Vector2(1f, (float)m_bg.texture.height / (float)m_bg.texture.width);
+				m_bg.rectTransform.localScale = new Vector2(1f, (float)m_bg.texture.height / m_bg.texture.width);
 			}
 			else
 			{
-				m_bg.rectTransform.localScale = new Vector2((float)m_bg.texture.width / (float)m_bg.texture.height, 1f);
+				m_bg.rectTransform.localScale = new Vector2((float)m_bg.texture.width / m_bg.texture.height, 1f);
 			}
 		}
 	}
 
 	private void InitWithImages()
 	{
-		string text = "Game/image/" + m_data.m_headIcon.path + "/";
-		int num = 1;
-		while (num > 0)
+		string baseName = "Game/image/" + m_data.m_headIcon.path + "/";
+		int index = 1;
+		while (index > 0)
 		{
-			Texture2D texture2D = ResourceManager.Instance.LoadResource<Texture2D>(text + num);
-			if (texture2D == null)
+			Texture2D frame = ResourceManager.Instance.LoadResource<Texture2D>(baseName + index);
+			if (frame == null)
 			{
-				num = 0;
+				index = 0;
 				continue;
 			}
-			num++;
-			_imageList.Add(texture2D);
+			index++;
+			_imageList.Add(frame);
 		}
 		if (_imageList.Count > 0)
 		{
@@ -464,11 +464,11 @@ public class Pro_CreateTitle : Pro_BaseAction
 			{
 				if (m_head.texture.width > m_head.texture.height)
 				{
-					m_head.rectTransform.localScale = new Vector2(1f, (float)m_head.texture.height / (float)m_head.texture.width);
+					m_head.rectTransform.localScale = new Vector2(1f, (float)m_head.texture.height / m_head.texture.width);
 				}
 				else
 				{
-					m_head.rectTransform.localScale = new Vector2((float)m_head.texture.width / (float)m_head.texture.height, 1f);
+					m_head.rectTransform.localScale = new Vector2((float)m_head.texture.width / m_head.texture.height, 1f);
 				}
 			}
 			_imageDelay = 0f;
@@ -487,29 +487,29 @@ public class Pro_CreateTitle : Pro_BaseAction
 		{
 			if (m_head.texture.width > m_head.texture.height)
 			{
-				m_head.rectTransform.localScale = new Vector2(1f, (float)m_head.texture.height / (float)m_head.texture.width);
+				m_head.rectTransform.localScale = new Vector2(1f, (float)m_head.texture.height / m_head.texture.width);
 			}
 			else
 			{
-				m_head.rectTransform.localScale = new Vector2((float)m_head.texture.width / (float)m_head.texture.height, 1f);
+				m_head.rectTransform.localScale = new Vector2((float)m_head.texture.width / m_head.texture.height, 1f);
 			}
 		}
 	}
 
 	private void InitInerWithImages()
 	{
-		string text = "Game/image/" + m_data.m_inerImage.path + "/";
-		int num = 1;
-		while (num > 0)
+		string baseName = "Game/image/" + m_data.m_inerImage.path + "/";
+		int index = 1;
+		while (index > 0)
 		{
-			Texture2D texture2D = ResourceManager.Instance.LoadResource<Texture2D>(text + num);
-			if (texture2D == null)
+			Texture2D frame = ResourceManager.Instance.LoadResource<Texture2D>(baseName + index);
+			if (frame == null)
 			{
-				num = 0;
+				index = 0;
 				continue;
 			}
-			num++;
-			_inerimageList.Add(texture2D);
+			index++;
+			_inerimageList.Add(frame);
 		}
 		if (_inerimageList.Count > 0)
 		{
@@ -518,11 +518,11 @@ public class Pro_CreateTitle : Pro_BaseAction
 			{
 				if (m_inerImage.texture.width > m_inerImage.texture.height)
 				{
-					m_inerImage.rectTransform.localScale = new Vector2(1f, (float)m_inerImage.texture.height / (float)m_inerImage.texture.width);
+					m_inerImage.rectTransform.localScale = new Vector2(1f, (float)m_inerImage.texture.height / m_inerImage.texture.width);
 				}
 				else
 				{
-					m_inerImage.rectTransform.localScale = new Vector2((float)m_inerImage.texture.width / (float)m_inerImage.texture.height, 1f);
+					m_inerImage.rectTransform.localScale = new Vector2((float)m_inerImage.texture.width / m_inerImage.texture.height, 1f);
 				}
 			}
 			_inerimageDelay = 0f;
@@ -541,11 +541,11 @@ public class Pro_CreateTitle : Pro_BaseAction
 		{
 			if (m_inerImage.texture.width > m_inerImage.texture.height)
 			{
-				m_inerImage.rectTransform.localScale = new Vector2(1f, (float)m_inerImage.texture.height / (float)m_inerImage.texture.width);
+				m_inerImage.rectTransform.localScale = new Vector2(1f, (float)m_inerImage.texture.height / m_inerImage.texture.width);
 			}
 			else
 			{
-				m_inerImage.rectTransform.localScale = new Vector2((float)m_inerImage.texture.width / (float)m_inerImage.texture.height, 1f);
+				m_inerImage.rectTransform.localScale = new Vector2((float)m_inerImage.texture.width / m_inerImage.texture.height, 1f);
 			}
 		}
 	}
