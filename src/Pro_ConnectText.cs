@@ -43,14 +43,14 @@ public class Pro_ConnectText : Pro_BaseAction
 		{
 			// Panels are parented in creation order, which sets their vertical order in the list:
 			// finish time, title, player, correct items, distractors.
-			GameObject gameObject = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_finishTimePanel);
-			gameObject.SetActive(true);
-			m_finishTimePanel = gameObject.GetComponent<se_finishTimePanel>();
+			GameObject obj = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_finishTimePanel);
+			obj.SetActive(true);
+			m_finishTimePanel = obj.GetComponent<se_finishTimePanel>();
 			m_finishTimePanel.RT.SetParent(m_PanelsList);
 			m_finishTimePanel.RT.localScale = Vector2.one;
-			gameObject = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_loopTitlePanel);
-			gameObject.SetActive(true);
-			m_titlePanel = gameObject.GetComponent<se_loopTitlePanel>();
+			obj = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_loopTitlePanel);
+			obj.SetActive(true);
+			m_titlePanel = obj.GetComponent<se_loopTitlePanel>();
 			m_titlePanel.RT.SetParent(m_PanelsList);
 			m_titlePanel.RT.localScale = Vector2.one;
 			m_titlePanel.m_showPanel = m_showPanel;
@@ -58,9 +58,9 @@ public class Pro_ConnectText : Pro_BaseAction
 			{
 				OnLoopTitleClicked(_item);
 			};
-			gameObject = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_playerinfoPanel);
-			gameObject.SetActive(true);
-			m_playerPanel = gameObject.GetComponent<se_playerInfoPanel>();
+			obj = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_playerinfoPanel);
+			obj.SetActive(true);
+			m_playerPanel = obj.GetComponent<se_playerInfoPanel>();
 			m_playerPanel.RT.SetParent(m_PanelsList);
 			m_playerPanel.RT.localScale = Vector2.one;
 			m_playerPanel.m_showPanel = m_showPanel;
@@ -68,9 +68,9 @@ public class Pro_ConnectText : Pro_BaseAction
 			{
 				OnPlayerInfoClicked(_item);
 			};
-			gameObject = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_selectionsPanel);
-			gameObject.SetActive(true);
-			m_itemsPanel = gameObject.GetComponent<se_selectionsPanel>();
+			obj = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_selectionsPanel);
+			obj.SetActive(true);
+			m_itemsPanel = obj.GetComponent<se_selectionsPanel>();
 			m_itemsPanel.RT.SetParent(m_PanelsList);
 			m_itemsPanel.RT.localScale = Vector2.one;
 			m_itemsPanel.m_title.text = "链接对象，按正确顺序排列";
@@ -80,9 +80,9 @@ public class Pro_ConnectText : Pro_BaseAction
 				OnItemsClicked(_item);
 			};
 			m_itemsPanel.m_showPanel = m_showPanel;
-			gameObject = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_selectionsPanel);
-			gameObject.SetActive(true);
-			m_errorItemsPanel = gameObject.GetComponent<se_selectionsPanel>();
+			obj = UnityEngine.Object.Instantiate(StoryEditor.Instance.pfb_selectionsPanel);
+			obj.SetActive(true);
+			m_errorItemsPanel = obj.GetComponent<se_selectionsPanel>();
 			m_errorItemsPanel.RT.SetParent(m_PanelsList);
 			m_errorItemsPanel.RT.localScale = Vector2.one;
 			m_errorItemsPanel.m_title.text = "其他干扰选项";
@@ -114,11 +114,11 @@ public class Pro_ConnectText : Pro_BaseAction
 		}
 		// The item is added to the preview before selection so SelectObject can find it by uuid.
 		m_showPanel.AddSelection(item.m_data);
-		as_selectionItem x = m_showPanel.SelectObject<as_selectionItem>(item.m_data.uuid);
-		if (x != null)
+		as_selectionItem showItem = m_showPanel.SelectObject<as_selectionItem>(item.m_data.uuid);
+		if (showItem != null)
 		{
 			m_currentEditUUID = item.m_data.uuid;
-			EventDispatcher.Broadcast(EventName.EV_SEShowExtPro, x.RT, (int)item.m_data.m_rotate.z, x.m_text);
+			EventDispatcher.Broadcast(EventName.EV_SEShowExtPro, showItem.RT, (int)item.m_data.m_rotate.z, showItem.m_text);
 		}
 	}
 
@@ -134,11 +134,11 @@ public class Pro_ConnectText : Pro_BaseAction
 			return;
 		}
 		m_showPanel.AddSelection(item.m_data);
-		as_selectionItem x = m_showPanel.SelectObject<as_selectionItem>(item.m_data.uuid);
-		if (x != null)
+		as_selectionItem showItem = m_showPanel.SelectObject<as_selectionItem>(item.m_data.uuid);
+		if (showItem != null)
 		{
 			m_currentEditUUID = item.m_data.uuid;
-			EventDispatcher.Broadcast(EventName.EV_SEShowExtPro, x.RT, (int)item.m_data.m_rotate.z, x.m_text);
+			EventDispatcher.Broadcast(EventName.EV_SEShowExtPro, showItem.RT, (int)item.m_data.m_rotate.z, showItem.m_text);
 		}
 	}
 
@@ -163,11 +163,11 @@ public class Pro_ConnectText : Pro_BaseAction
 		m_errorItemsPanel.OnItemSelected(null);
 		m_showPanel.AddLoopTitle(panel.m_data);
 		m_currentEditUUID = 0;
-		as_loopTitleItem x = m_showPanel.SelectObject<as_loopTitleItem>(panel.m_data.uuid);
-		if (x != null)
+		as_loopTitleItem showItem = m_showPanel.SelectObject<as_loopTitleItem>(panel.m_data.uuid);
+		if (showItem != null)
 		{
 			m_currentEditUUID = panel.m_data.uuid;
-			EventDispatcher.Broadcast(EventName.EV_SEShowExtPro, x.RT, (int)x.m_Data.m_rotate.z, panel.m_text);
+			EventDispatcher.Broadcast(EventName.EV_SEShowExtPro, showItem.RT, (int)showItem.m_Data.m_rotate.z, panel.m_text);
 		}
 	}
 
@@ -195,13 +195,13 @@ public class Pro_ConnectText : Pro_BaseAction
 	{
 		// Only the title and player panels return messages; they are joined into one popup, shown
 		// only if non-empty.
-		string text = m_titlePanel.OnSave();
-		text += m_playerPanel.OnSave();
+		string errStr = m_titlePanel.OnSave();
+		errStr += m_playerPanel.OnSave();
 		m_itemsPanel.OnSave();
 		m_errorItemsPanel.OnSave();
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(errStr))
 		{
-			StoryEditor.Instance.ShowPopMsg(text);
+			StoryEditor.Instance.ShowPopMsg(errStr);
 		}
 		SaveFinished();
 	}
