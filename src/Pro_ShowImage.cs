@@ -102,7 +102,7 @@ public class Pro_ShowImage : Pro_BaseAction
 			{
 				m_showPanel.ResetImage(m_data);
 				float maxTime = 0;
-				bool cantEffect = true;
+				bool haveWaitEnd = true;
 				for (int i = 0; i < m_data.m_effects.Count; ++i)
 				{
 					AcAction act = m_data.m_effects[i].createUIEffect();
@@ -110,10 +110,10 @@ public class Pro_ShowImage : Pro_BaseAction
 					{
 						item.UB.runAction(act);
 						float time = 0;
-						// Once any effect cannot report its duration, cantEffect stays false and
+						// Once any effect cannot report its duration, haveWaitEnd stays false and
 						// no automatic reset is queued.
-						cantEffect = cantEffect && m_data.m_effects[i].actionTime(out time);
-						if(cantEffect)
+						haveWaitEnd = haveWaitEnd && m_data.m_effects[i].actionTime(out time);
+						if(haveWaitEnd)
 						{
 							if(time > maxTime)
 							{
@@ -122,7 +122,7 @@ public class Pro_ShowImage : Pro_BaseAction
 						}
 					}
 				}
-				if (cantEffect)
+				if (haveWaitEnd)
 				{
 					// The object is reset half a second after the longest effect ends; with max
 					// 2.0 s the reset runs at 2.5 s.
@@ -235,11 +235,11 @@ public class Pro_ShowImage : Pro_BaseAction
 	{
 		// Frames load as 1, 2, 3 … and the first missing index ends the loop, so a gap cuts the
 		// animation short there.
-		string p = "Game/image/" + m_data.m_path + "/";
+		string baseName = "Game/image/" + m_data.m_path + "/";
 		int index = 1;
 		while (index > 0)
 		{
-			Texture2D t = ResourceManager.Instance.LoadResource<Texture2D>(p + index);
+			Texture2D t = ResourceManager.Instance.LoadResource<Texture2D>(baseName + index);
 			if (t == null)
 			{
 				index = 0;
@@ -259,11 +259,11 @@ public class Pro_ShowImage : Pro_BaseAction
 				// scale (1, 0.5).
 				if (m_image.texture.width > m_image.texture.height)
 				{
-					m_image.rectTransform.localScale = new Vector2(1, (float)m_image.texture.height / (float)m_image.texture.width);
+					m_image.rectTransform.localScale = new Vector2(1, (float)m_image.texture.height / m_image.texture.width);
 				}
 				else
 				{
-					m_image.rectTransform.localScale = new Vector2((float)m_image.texture.width / (float)m_image.texture.height, 1);
+					m_image.rectTransform.localScale = new Vector2((float)m_image.texture.width / m_image.texture.height, 1);
 				}
 			}
 			// The animation restarts from the first frame.
@@ -282,11 +282,11 @@ public class Pro_ShowImage : Pro_BaseAction
 		{
 			if (m_image.texture.width > m_image.texture.height)
 			{
-				m_image.rectTransform.localScale = new Vector2(1, (float)m_image.texture.height / (float)m_image.texture.width);
+				m_image.rectTransform.localScale = new Vector2(1, (float)m_image.texture.height / m_image.texture.width);
 			}
 			else
 			{
-				m_image.rectTransform.localScale = new Vector2((float)m_image.texture.width / (float)m_image.texture.height, 1);
+				m_image.rectTransform.localScale = new Vector2((float)m_image.texture.width / m_image.texture.height, 1);
 			}
 		}
 	}
@@ -314,11 +314,11 @@ public class Pro_ShowImage : Pro_BaseAction
 			{
 				// These action fields are saved so that copying another image's data replaces only
 				// the object content, not this action's identity or settings.
-				int t = m_data.actionUUID;
-				bool b = m_data.ispAction;
-				string d = m_data.desc;
-				string o = m_data.otherInfo;
-				bool w = m_data.waitEnd;
+				int actionUUID = m_data.actionUUID;
+				bool ispAction = m_data.ispAction;
+				string desc = m_data.desc;
+				string otherInfo = m_data.otherInfo;
+				bool waitEnd = m_data.waitEnd;
 				// The chosen image is copied by writing it to bytes and reading them into m_data,
 				// so the two never share references.
 				BitRecover bits = new BitRecover();
@@ -328,11 +328,11 @@ public class Pro_ShowImage : Pro_BaseAction
 				bits = new BitRecover();
 				bits.StartRead(bs);
 				m_data.readBytes(bits);
-				m_data.actionUUID = t;
-				m_data.ispAction = b;
-				m_data.desc = d;
-				m_data.otherInfo = o;
-				m_data.waitEnd = w;
+				m_data.actionUUID = actionUUID;
+				m_data.ispAction = ispAction;
+				m_data.desc = desc;
+				m_data.otherInfo = otherInfo;
+				m_data.waitEnd = waitEnd;
 				SetData(m_data);
 			}
 		}

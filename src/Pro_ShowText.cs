@@ -56,7 +56,7 @@ public class Pro_ShowText : Pro_BaseAction
 			{
 				m_showPanel.ResetText(m_data);
 				float maxTime = 0;
-				bool cantEffect = true;
+				bool haveWaitEnd = true;
 				for (int i = 0; i < m_data.m_effects.Count; ++i)
 				{
 					AcAction act = m_data.m_effects[i].createUIEffect();
@@ -66,8 +66,8 @@ public class Pro_ShowText : Pro_BaseAction
 						float time = 0;
 						// Once any effect cannot report its duration, no automatic reset is
 						// queued.
-						cantEffect = cantEffect && m_data.m_effects[i].actionTime(out time);
-						if(cantEffect)
+						haveWaitEnd = haveWaitEnd && m_data.m_effects[i].actionTime(out time);
+						if(haveWaitEnd)
 						{
 							if (time > maxTime)
 							{
@@ -76,7 +76,7 @@ public class Pro_ShowText : Pro_BaseAction
 						}
 					}
 				}
-				if (cantEffect)
+				if (haveWaitEnd)
 				{
 					AcQueue acs = new AcQueue(); 
 					// The text is reset half a second after the longest effect ends; with max 1.5
