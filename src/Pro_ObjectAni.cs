@@ -60,32 +60,32 @@ public class Pro_ObjectAni : Pro_BaseAction
         // shifts later dropdown indices away from m_allItems indices.
         for(int i =1;i<m_allItems.Count;i++)
         {
-            SE_BaseAction iii = m_allItems[i];
+            SE_BaseAction action = m_allItems[i];
             switch(m_allItems[i].actionType)
             {
                 case SE_Config.ActionType.show_text:
-                    SE_actionShowText item = iii as SE_actionShowText;
+                    SE_actionShowText item = action as SE_actionShowText;
                     if(m_data.uuid >0 && item.uuid == m_data.uuid)
                     {
                         m_lastIndex = i;
                     }
-                    options.Add("对象id:"+item.uuid+" "+iii.ActionTypeName);
+                    options.Add("对象id:"+item.uuid+" "+action.ActionTypeName);
                     break;
                 case SE_Config.ActionType.show_image:
-                    SE_actionShowImage itemImage = iii as SE_actionShowImage;
+                    SE_actionShowImage itemImage = action as SE_actionShowImage;
                     if(m_data.uuid >0 && itemImage.uuid == m_data.uuid)
                     {
                         m_lastIndex = i;
                     }
-                    options.Add("对象id:" + itemImage.uuid + " " + iii.ActionTypeName);
+                    options.Add("对象id:" + itemImage.uuid + " " + action.ActionTypeName);
                     break;
                 case SE_Config.ActionType.show_ddText:
-                    SE_actionShowDDText itemddText = iii as SE_actionShowDDText;
+                    SE_actionShowDDText itemddText = action as SE_actionShowDDText;
                     if(m_data.uuid >0 && itemddText.uuid == m_data.uuid)
                     {
                         m_lastIndex = i;
                     }
-                    options.Add("对象id:" + itemddText.uuid + " " + iii.ActionTypeName);
+                    options.Add("对象id:" + itemddText.uuid + " " + action.ActionTypeName);
                     break;
             }
         }
@@ -221,20 +221,20 @@ public class Pro_ObjectAni : Pro_BaseAction
         m_data.uuid = 0;
         if (m_target.value !=0 )
         {
-            SE_BaseAction iii = m_allItems[m_target.value];
-            switch (iii.actionType)
+            SE_BaseAction action = m_allItems[m_target.value];
+            switch (action.actionType)
             {
                 case SE_Config.ActionType.show_text:
-                    SE_actionShowText item = iii as SE_actionShowText;
+                    SE_actionShowText item = action as SE_actionShowText;
                     m_data.uuid = item.uuid;
                     break;
                 case SE_Config.ActionType.show_image:
-                    SE_actionShowImage item2 = iii as SE_actionShowImage;
-                    m_data.uuid = item2.uuid;
+                    SE_actionShowImage itemImage = action as SE_actionShowImage;
+                    m_data.uuid = itemImage.uuid;
                     break;
                 case SE_Config.ActionType.show_ddText:
-                    SE_actionShowDDText item3 = iii as SE_actionShowDDText;
-                    m_data.uuid = item3.uuid ;
+                    SE_actionShowDDText itemddText = action as SE_actionShowDDText;
+                    m_data.uuid = itemddText.uuid ;
                     break;
             }
         }

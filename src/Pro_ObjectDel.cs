@@ -38,22 +38,22 @@ public class Pro_ObjectDel : Pro_BaseAction
         m_uuids.Add(-1);//dummy item
         for (int i = 1; i < m_allItems.Count; i++)
         {
-            SE_BaseAction iii = m_allItems[i];
+            SE_BaseAction action = m_allItems[i];
             switch (m_allItems[i].actionType)
             {
                 case SE_Config.ActionType.show_text:
-                    SE_actionShowText item = iii as SE_actionShowText;
-                    options.Add("对象id:" + item.uuid + " " + iii.ActionTypeName);
+                    SE_actionShowText item = action as SE_actionShowText;
+                    options.Add("对象id:" + item.uuid + " " + action.ActionTypeName);
                     m_uuids.Add(item.uuid);
                     break;
                 case SE_Config.ActionType.show_image:
-                    SE_actionShowImage itemImage = iii as SE_actionShowImage;
-                    options.Add("对象id:" + itemImage.uuid + " " + iii.ActionTypeName);
+                    SE_actionShowImage itemImage = action as SE_actionShowImage;
+                    options.Add("对象id:" + itemImage.uuid + " " + action.ActionTypeName);
                     m_uuids.Add(itemImage.uuid);
                     break;
                 case SE_Config.ActionType.show_ddText:
-                    SE_actionShowDDText itemddText = iii as SE_actionShowDDText;
-                    options.Add("对象id:" + itemddText.uuid + " " + iii.ActionTypeName);
+                    SE_actionShowDDText itemddText = action as SE_actionShowDDText;
+                    options.Add("对象id:" + itemddText.uuid + " " + action.ActionTypeName);
                     m_uuids.Add(itemddText.uuid);
                     break;
                 // Unknown types still get an entry so that option indices stay aligned with
@@ -79,10 +79,9 @@ public class Pro_ObjectDel : Pro_BaseAction
                 itemNow.Add(m_data.m_targets[i]);
                 // IndexOf returns the first match, so a duplicate uuid always resolves to its
                 // first entry.
-                SE_BaseAction obj = m_allItems[m_uuids.IndexOf(m_data.m_targets[i])];
-                GameObject objx = Instantiate(pfb_item);
-                objx.SetActive(true);
-                se_removeItem item = objx.GetComponent<se_removeItem>();
+                GameObject itemObj = Instantiate(pfb_item);
+                itemObj.SetActive(true);
+                se_removeItem item = itemObj.GetComponent<se_removeItem>();
                 item.RT.SetParent(m_list);
                 item.RT.localScale = Vector2.one;
                 item.m_uuid = m_data.m_targets[i];
@@ -121,18 +120,18 @@ public class Pro_ObjectDel : Pro_BaseAction
         m_lastIndex = m_target.value;
         if (m_target.value != 0)
         {
-            SE_BaseAction iii = m_allItems[m_lastIndex];
+            SE_BaseAction action = m_allItems[m_lastIndex];
             int uuid = 0;
-            switch(iii.actionType)
+            switch(action.actionType)
             {
                 case SE_Config.ActionType.show_text:
-                    uuid = (iii as SE_actionShowText).uuid ;
+                    uuid = (action as SE_actionShowText).uuid ;
                 break;
                 case SE_Config.ActionType.show_image:
-                     uuid = (iii as SE_actionShowImage).uuid;
+                     uuid = (action as SE_actionShowImage).uuid;
                 break;
                 case SE_Config.ActionType.show_ddText:
-                    uuid = (iii as SE_actionShowDDText).uuid ;
+                    uuid = (action as SE_actionShowDDText).uuid ;
                     break;
             }
             // A uuid of 0 means the type was not text, image or drag text, so nothing is added.
@@ -145,9 +144,9 @@ public class Pro_ObjectDel : Pro_BaseAction
                     return;
                 }
                 m_data.m_targets.Add(uuid);
-                GameObject objx = Instantiate(pfb_item);
-                objx.SetActive(true);
-                se_removeItem item = objx.GetComponent<se_removeItem>();
+                GameObject itemObj = Instantiate(pfb_item);
+                itemObj.SetActive(true);
+                se_removeItem item = itemObj.GetComponent<se_removeItem>();
                 item.RT.SetParent(m_list);
                 item.RT.localScale = Vector2.one;
                 item.m_uuid = uuid;
@@ -215,10 +214,10 @@ public class Pro_ObjectDel : Pro_BaseAction
             m_showPanel.RemoveAllItems();
         }
         // Looks up the row's uuid in m_uuids to find the matching action in m_allItems.
-        SE_BaseAction ff = m_allItems[m_uuids.IndexOf(item.m_uuid)];
-        if(null!=m_showPanel && null!=ff)
+        SE_BaseAction action = m_allItems[m_uuids.IndexOf(item.m_uuid)];
+        if(null!=m_showPanel && null!=action)
         {
-            m_showPanel.AddItem(ff);
+            m_showPanel.AddItem(action);
         }
     }
 
