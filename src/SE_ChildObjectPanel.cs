@@ -24,7 +24,7 @@ public class SE_ChildObjectPanel : MonoBehaviour {
 		List<string> _names = new List<string> ();
 		// The first three E_Type values fill the dropdown, so a dropdown index casts directly to
 		// E_Type in OnAddClicked.
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < (int)base_child_data.E_Type.count; i++) {
 			_names.Add (base_child_data.GetName((base_child_data.E_Type)i));
 		}
 		m_drop.AddOptions (_names);
