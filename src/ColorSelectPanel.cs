@@ -14,7 +14,7 @@ public class ColorBar : RTBase, IPointerDownHandler, IDragHandler
     {
         // The local point is measured from the centre, so adding half the height and dividing by
         // the height maps bottom to 0 and top to 1.
-        Vector2 local = (Vector2)RT.InverseTransformPoint(eventData.position);
+        Vector2 local = RT.InverseTransformPoint(eventData.position);
         local += new Vector2(0, RT.rect.height / 2);
         local /= RT.rect.height;
         UsePoint(local.y);
@@ -22,7 +22,7 @@ public class ColorBar : RTBase, IPointerDownHandler, IDragHandler
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        Vector2 local = (Vector2)RT.InverseTransformPoint(eventData.position);
+        Vector2 local = RT.InverseTransformPoint(eventData.position);
         local += new Vector2(0, RT.rect.height / 2);
         local /= RT.rect.height;
         UsePoint(local.y);
@@ -130,7 +130,7 @@ public class ColorPanel : RTBase, IPointerDownHandler, IDragHandler, IPointerUpH
 
     public void OnDrag(PointerEventData eventData)
     {
-        Vector2 local = (Vector2)RT.InverseTransformPoint(eventData.position);
+        Vector2 local = RT.InverseTransformPoint(eventData.position);
         local += new Vector2(RT.rect.width / 2, RT.rect.height / 2);
 
         local.x /= RT.rect.width;
@@ -144,7 +144,7 @@ public class ColorPanel : RTBase, IPointerDownHandler, IDragHandler, IPointerUpH
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        Vector2 local = (Vector2)RT.InverseTransformPoint(eventData.position);
+        Vector2 local = RT.InverseTransformPoint(eventData.position);
         local += new Vector2(RT.rect.width / 2, RT.rect.height / 2);
 
         local.x /= RT.rect.width;
@@ -158,7 +158,7 @@ public class ColorPanel : RTBase, IPointerDownHandler, IDragHandler, IPointerUpH
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        Vector2 local = (Vector2)RT.InverseTransformPoint(eventData.position);
+        Vector2 local = RT.InverseTransformPoint(eventData.position);
         local += new Vector2(RT.rect.width / 2, RT.rect.height / 2);
 
         local.x /= RT.rect.width;
