@@ -69,8 +69,7 @@ public class Pro_ActionJump : Pro_BaseAction
 		}
 		m_data.targetUUID = 0;
 		if (m_target.value != 0) {
-			var  v = m_allItems [m_target.value];
-				m_data.targetUUID = v.actionUUID;
+			m_data.targetUUID = m_allItems [m_target.value].actionUUID;
 		}
 		SaveFinished ();
 	}
