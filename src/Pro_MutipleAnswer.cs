@@ -109,11 +109,11 @@ public class Pro_MutipleAnswer : Pro_BaseAction
             return;
         }
         m_showPanel.AddSelection(item.m_data);
-        as_selectionItem my = m_showPanel.SelectObject<as_selectionItem>(item.m_data.uuid);
-        if (null != my)
+        as_selectionItem showItem = m_showPanel.SelectObject<as_selectionItem>(item.m_data.uuid);
+        if (null != showItem)
         {
             m_currentEditUUID = item.m_data.uuid;
-            EventDispatcher.Broadcast<RectTransform,int,Text>(EventName.EV_SEShowExtPro, my.RT,(int)item.m_data.m_rotate.z,my.m_text);
+            EventDispatcher.Broadcast<RectTransform,int,Text>(EventName.EV_SEShowExtPro, showItem.RT,(int)item.m_data.m_rotate.z,showItem.m_text);
         }
     }
 
@@ -129,11 +129,11 @@ public class Pro_MutipleAnswer : Pro_BaseAction
             return;
         }
         m_showPanel.AddSelection(item.m_data);
-        as_selectionItem my = m_showPanel.SelectObject<as_selectionItem>(item.m_data.uuid);
-        if (null != my)
+        as_selectionItem showItem = m_showPanel.SelectObject<as_selectionItem>(item.m_data.uuid);
+        if (null != showItem)
         {
             m_currentEditUUID = item.m_data.uuid;
-            EventDispatcher.Broadcast<RectTransform, int, Text>(EventName.EV_SEShowExtPro, my.RT, (int)item.m_data.m_rotate.z, my.m_text);
+            EventDispatcher.Broadcast<RectTransform, int, Text>(EventName.EV_SEShowExtPro, showItem.RT, (int)item.m_data.m_rotate.z, showItem.m_text);
         }
     }
 
