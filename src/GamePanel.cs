@@ -21,8 +21,7 @@ public class GamePanel : RTBase
     void Awake()
     {
         EventDispatcher.AddListener(EventName.EV_SEStopReview, EV_SEStopReview);
-        GameObject
-            go = (GameObject)GameObject.Instantiate(pfb_storyShowPanel);
+        GameObject go = GameObject.Instantiate(pfb_storyShowPanel);
         go.SetActive(true);
         m_showPanel = go.GetComponent<StoryActionShowPanel>();
         m_showPanel.RT.SetParent(this.RT);
