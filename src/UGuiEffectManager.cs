@@ -35,7 +35,7 @@ public class UGuiEffectManager : MonoBehaviour
         // Instantiating the prefab runs Awake, which sets _instance; it stays null if the resource
         // has no manager on it.
         GameObject pfb = Resources.Load(str_pfb_path) as GameObject;
-        GameObject obj = (GameObject)Instantiate(pfb);
+        Instantiate(pfb);
       }
       return _instance;
     }
@@ -77,7 +77,7 @@ public class UGuiEffectManager : MonoBehaviour
 
   public UGuiEffect Create()
   {
-    GameObject obj = (GameObject)Instantiate(pfb_effect);
+    GameObject obj = Instantiate(pfb_effect);
     UGuiEffect effect = obj.GetComponent<UGuiEffect>();
     return effect;
   }
@@ -142,7 +142,7 @@ public class UGuiEffectManager : MonoBehaviour
     {
       DestroyObject(m_cameras[effect.CameraId].m_camera.gameObject);
     }
-    GameObject obj = (GameObject)Instantiate(pfb_camera);
+    GameObject obj = Instantiate(pfb_camera);
     Camera cam = obj.GetComponent<Camera>();
     Transform t = obj.transform;
     t.SetParent(transform);
@@ -187,11 +187,11 @@ public class UGuiEffectManager : MonoBehaviour
     Transform t = null;
     if (data.EffectPfb != null)
     {
-      GameObject pfb = (GameObject)Instantiate(data.EffectPfb);
-      t = pfb.transform;
+      GameObject effectObj = Instantiate(data.EffectPfb);
+      t = effectObj.transform;
       // Children of the camera, so localPosition is relative to that camera.
       t.SetParent(eParent.EffectCamera.transform);
-      data.EffectObject = pfb;
+      data.EffectObject = effectObj;
     }
     if (t != null)
     {
@@ -272,10 +272,10 @@ public class UGuiEffectManager : MonoBehaviour
     {
       if (data.EffectPfb != null)
       {
-        GameObject pfb = (GameObject)Instantiate(data.EffectPfb);
-        t = pfb.transform;
+        GameObject effectObj = Instantiate(data.EffectPfb);
+        t = effectObj.transform;
         t.SetParent(eParent.EffectCamera.transform);
-        data.EffectObject = pfb;
+        data.EffectObject = effectObj;
       }
     }
     if (t != null)
@@ -327,7 +327,7 @@ public class UGuiEffectManager : MonoBehaviour
     {
       DestroyObject(m_cameras[effect.CameraId].m_camera.gameObject);
     }
-    GameObject obj = (GameObject)Instantiate(pfb_camera);
+    GameObject obj = Instantiate(pfb_camera);
     Camera cam = obj.GetComponent<Camera>();
     Transform t = obj.transform;
     t.SetParent(transform);
