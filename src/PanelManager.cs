@@ -96,7 +96,7 @@ public class PanelManager : MonoBehaviour {
 		int count = (int) PanelConfig.E_PanelLayer.layer_count;
 		for(int i = 0 ; i < count;i++)
 		{
-			GameObject go = GameObject.Instantiate(pfb_layerRoot) as GameObject;
+			GameObject go = GameObject.Instantiate(pfb_layerRoot);
 			go.SetActive(true);
 			LayerRoot lr = go.GetComponent<LayerRoot>();
 			lr.m_layerName = (PanelConfig.E_PanelLayer)i;
@@ -165,7 +165,7 @@ public class PanelManager : MonoBehaviour {
 		{
 			return null;
 		}
-		GameObject obj = Instantiate(pfb) as GameObject;
+		GameObject obj = Instantiate(pfb);
 		if(!string.IsNullOrEmpty(name))
 		{
 			// The name is only logged, not rejected. ShowPanel then strips the clone suffix from
@@ -243,19 +243,19 @@ public class PanelManager : MonoBehaviour {
 	
 	public void RemoveAllPanel(PanelConfig.E_PanelLayer layer)
 	{
-		List<string> arr;
+		List<string> names;
 		if(layer ==  PanelConfig.E_PanelLayer.layer_count)
 		{
 			// The loop stops at count-1, so the last layer (layer_topmsg) is left untouched.
 			// Panels removed here are not counted toward the GC trigger.
 			for(int i = 0 ; i < (int) PanelConfig.E_PanelLayer.layer_count - 1;i++)
 			{
-				arr = m_Layers[i].RemoveAllPanels();
+				names = m_Layers[i].RemoveAllPanels();
 				m_Layers[i].gameObject.SetActive(true);//避免再次添加顺序错乱
-				int num = arr.Count;
-				for(int j = 0 ; j < num;j++)
+				int count = names.Count;
+				for(int j = 0 ; j < count;j++)
 				{
-					m_panelsIndex.Remove(arr[j]);
+					m_panelsIndex.Remove(names[j]);
 				}
 			}
 			LogUitl.Log("RemoveAllPanel,check left:"+m_panelsIndex.Count);
@@ -264,11 +264,11 @@ public class PanelManager : MonoBehaviour {
 		{
 			// Removes index entries without running RemovePanel, so the GC counter is not
 			// decremented.
-			arr = m_Layers[(int)layer].RemoveAllPanels();
-			int num = arr.Count;
-			for(int j = 0 ; j < num;j++)
+			names = m_Layers[(int)layer].RemoveAllPanels();
+			int count = names.Count;
+			for(int j = 0 ; j < count;j++)
 			{
-				m_panelsIndex.Remove(arr[j]);
+				m_panelsIndex.Remove(names[j]);
 			}
 		}
 	}
