@@ -85,7 +85,7 @@ public class MessagePanel : MonoBehaviour {
 		}
 		else
 		{
-			GameObject obj = GameObject.Instantiate(pfb_label) as GameObject;
+			GameObject obj = GameObject.Instantiate(pfb_label);
 			obj.SetActive(true);
 			obj.transform.SetParent(this.transform);
 			obj.transform.localPosition = Vector3.zero;
