@@ -93,16 +93,16 @@ public class LayerRoot : MonoBehaviour
     /// </summary>
     public List<string> RemoveAllPanels()
     {
-        List<string> listStr = new List<string>();
+        List<string> names = new List<string>();
         int n = m_rootList.Count;
         for(int i=0;i<n;i++)
         {
-            Canvas nItm = m_rootList[i];
-            if(nItm != null)
+            Canvas panelRoot = m_rootList[i];
+            if(panelRoot != null)
             {
                 // Names are returned without the root suffix, matching the panel names used when
                 // adding.
-                listStr.Add(nItm.name.Replace(ROOT_NAME, string.Empty));
+                names.Add(panelRoot.name.Replace(ROOT_NAME, string.Empty));
                 PanelManager.Instance.AddToCash(m_rootList[i].GetComponent<RectTransform>());
                 // The panel is handed to PanelManager.AddToCash before its root is destroyed.
                 GameObject.DestroyImmediate(m_rootList[i].gameObject);
@@ -110,7 +110,7 @@ public class LayerRoot : MonoBehaviour
         }
         m_rootList.Clear();
         CheckSpecial();
-        return listStr;
+        return names;
 
     }
 
@@ -128,14 +128,14 @@ public class LayerRoot : MonoBehaviour
     public string RemovePanel(Canvas panelRoot)
     {
         // The name is read before the destroy, since the object is gone afterwards.
-        string sx = panelRoot.name.Replace(ROOT_NAME, string.Empty);
+        string panelName = panelRoot.name.Replace(ROOT_NAME, string.Empty);
         if (m_rootList.Contains(panelRoot))
         {
             m_rootList.Remove(panelRoot);
             PanelManager.Instance.AddToCash(panelRoot.GetComponent<RectTransform>());
             GameObject.DestroyImmediate(panelRoot.gameObject);
             CheckSpecial();
-            return sx;
+            return panelName;
         }
         else
         {
