@@ -515,7 +515,7 @@ public class SoundManager : MonoBehaviour
             node.source.clip = clip;
             // A negative loop uses native looping, so the clip never stops and no finish event
             // fires until it is stopped.
-            node.source.loop = loop < 0 ? true : false;
+            node.source.loop = loop < 0;
             node.source.volume = m_voiceVolume;
             node.source.Play();
             node.work = true;
