@@ -356,8 +356,8 @@ public class UUEffect
     /// </summary>
     public UUEffectShowItem CreateShowItem()
     {
-        GameObject pfb = UnityEngine.Object.Instantiate(UGuiEffectManager.Instance.pfb_uueffectItem);
-        UUEffectShowItem item = pfb.GetComponent<UUEffectShowItem>();
+        GameObject itemObj = UnityEngine.Object.Instantiate(UGuiEffectManager.Instance.pfb_uueffectItem);
+        UUEffectShowItem item = itemObj.GetComponent<UUEffectShowItem>();
         item.m_uueffect = this;
         m_items.Add(item);
         return item;
@@ -391,15 +391,15 @@ public class UUEffect
     /// </summary>
     public void ShowItemStop(UUEffectShowItem item)
     {
-        int stopCount = 0;
+        int showCount = 0;
         for (int i = 0; i < m_items.Count; ++i)
         {
             if (m_items[i] != null && m_items[i].IsShow)
             {
-                stopCount++;
+                showCount++;
             }
         }
-        if (stopCount == 0)
+        if (showCount == 0)
         {            
             _stopShow();
         }
