@@ -77,7 +77,7 @@ public class relation_distance : RTBase
             // distance. A distance of 5 with minDis 10 doubles it. This is measured to the nearest
             // edge, not the anchor.
             Vector2 newPos = m_showPanel.m_player.RT.anchoredPosition +
-                             (RT.anchoredPosition - m_showPanel.m_player.RT.anchoredPosition) * (float)m_data.m_minDis / distance;
+                             (RT.anchoredPosition - m_showPanel.m_player.RT.anchoredPosition) * m_data.m_minDis / distance;
             RT.anchoredPosition = newPos;
         }
     }
