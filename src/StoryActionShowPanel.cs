@@ -1476,10 +1476,10 @@ public class StoryActionShowPanel : RTBase
                 m_player.RT.anchoredPosition = newPos;
             }
 
-            // `m_bFixedPlayer` is set on every real move and is not cleared by `reset()`.
-            m_prame.m_playerMoved = true;
             // `m_playerMoved` is set only when the position actually changed, and `LateUpdate`
             // clears it, so `PlayerMoved` is true only during the frame of a move.
+            m_prame.m_playerMoved = true;
+            // `m_bFixedPlayer` is set on every real move and is not cleared by `reset()`.
             m_prame.m_bFixedPlayer = true;
         }
     }
@@ -2599,17 +2599,17 @@ public class StoryActionShowPanel : RTBase
             return;
         }
         GameManager.Instance.GamePfbPrames = action.m_params;
-        GameObject obj = GameObject.Instantiate(loadPfb) as GameObject;
+        GameObject obj = GameObject.Instantiate(loadPfb);
         obj.SetActive(true);
         obj.AddComponent<BasePrefab>();
-        RectTransform Item = obj.GetComponent<RectTransform>();
-        Item.SetParent(m_backContainer);
-        Item.localScale = Vector2.one;
-        Item.anchoredPosition = Vector2.zero;
+        RectTransform rt = obj.GetComponent<RectTransform>();
+        rt.SetParent(m_backContainer);
+        rt.localScale = Vector2.one;
+        rt.anchoredPosition = Vector2.zero;
         // Stretches the prefab to fill the back container.
-        Item.anchorMax = Vector2.one;
-        Item.anchorMin = Vector2.zero;
-        Item.sizeDelta = Vector2.zero;
+        rt.anchorMax = Vector2.one;
+        rt.anchorMin = Vector2.zero;
+        rt.sizeDelta = Vector2.zero;
         m_touchPanel.gameObject.SetActive(false);
     }
 
