@@ -77,10 +77,10 @@ public class relation_alpha : RTBase
         Vector2[] all = new Vector2[5];
         for (int i = 0; i < 5; i++)
         {
-            Vector2 parent = RT.TransformPoint(m_points[i]);
+            Vector2 worldPoint = RT.TransformPoint(m_points[i]);
             // Corners are moved into the player's parent space so they compare with the player's
             // anchoredPosition.
-            all[i] = m_showPanel.m_player.ParentRT.InverseTransformPoint(parent);
+            all[i] = m_showPanel.m_player.ParentRT.InverseTransformPoint(worldPoint);
         }
 
         //是否在区域内

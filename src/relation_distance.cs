@@ -62,8 +62,8 @@ public class relation_distance : RTBase
         Vector2[] all = new Vector2[5];
         for (int i = 0; i < 5; i++)
         {
-            Vector2 parent = RT.TransformPoint(m_points[i]);
-            all[i] = m_showPanel.m_player.ParentRT.InverseTransformPoint(parent);
+            Vector2 worldPoint = RT.TransformPoint(m_points[i]);
+            all[i] = m_showPanel.m_player.ParentRT.InverseTransformPoint(worldPoint);
         }
 
         Vector2 insec;
