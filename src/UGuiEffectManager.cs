@@ -78,8 +78,7 @@ public class UGuiEffectManager : MonoBehaviour
   public UGuiEffect Create()
   {
     GameObject obj = Instantiate(pfb_effect);
-    UGuiEffect effect = obj.GetComponent<UGuiEffect>();
-    return effect;
+    return obj.GetComponent<UGuiEffect>();
   }
   public UGuiEffect Create(string effectName)
   {
