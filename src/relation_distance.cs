@@ -62,8 +62,8 @@ public class relation_distance : RTBase
         Vector2[] all = new Vector2[5];
         for (int i = 0; i < 5; i++)
         {
-            Vector2 parent = RT.TransformPoint(m_points[i]);
-            all[i] = m_showPanel.m_player.ParentRT.InverseTransformPoint(parent);
+            Vector2 worldPoint = RT.TransformPoint(m_points[i]);
+            all[i] = m_showPanel.m_player.ParentRT.InverseTransformPoint(worldPoint);
         }
 
         Vector2 insec;
@@ -77,7 +77,7 @@ public class relation_distance : RTBase
             // distance. A distance of 5 with minDis 10 doubles it. This is measured to the nearest
             // edge, not the anchor.
             Vector2 newPos = m_showPanel.m_player.RT.anchoredPosition +
-                             (RT.anchoredPosition - m_showPanel.m_player.RT.anchoredPosition) * (float)m_data.m_minDis / distance;
+                             (RT.anchoredPosition - m_showPanel.m_player.RT.anchoredPosition) * m_data.m_minDis / distance;
             RT.anchoredPosition = newPos;
         }
     }
