@@ -77,8 +77,6 @@ public class Pro_ObjectDel : Pro_BaseAction
             if( m_uuids.Contains(m_data.m_targets[i]))
             {
                 itemNow.Add(m_data.m_targets[i]);
-                // IndexOf returns the first match, so a duplicate uuid always resolves to its
-                // first entry.
                 GameObject itemObj = Instantiate(pfb_item);
                 itemObj.SetActive(true);
                 se_removeItem item = itemObj.GetComponent<se_removeItem>();
