@@ -349,29 +349,29 @@ namespace CxLanguage
             {
                 // The first line is the header and is skipped. Rows whose id cell contains '#' are
                 // ignored.
-                string text = reader.ReadLine();
-                while ((text = reader.ReadLine()) != null)
+                string line = reader.ReadLine();
+                while ((line = reader.ReadLine()) != null)
                 {
-                    string[] array = Util.SplitCsvLine(text);
-                    if (!array[0].Contains("#"))
+                    string[] fields = Util.SplitCsvLine(line);
+                    if (!fields[0].Contains("#"))
                     {
                         int startIndex = 0;
-                        int key = int.Parse(array[startIndex++]);
+                        int key = int.Parse(fields[startIndex++]);
                         // Column 2 is 0 for public and any other number for private. It is
                         // followed by one column per language in enum order. int.Parse throws on a
                         // non-numeric cell.
-                        int isPrivate = int.Parse(array[startIndex++]);
+                        int isPrivate = int.Parse(fields[startIndex++]);
                         // Keeps the counter at or above the largest imported id, so new ids do not
                         // collide.
                         if (key > m_index)
                             m_index = key;
-                        string text2 = "导入语言:" + key;
+                        string log = "导入语言:" + key;
                         if (isPrivate == 0)
                         {
                             for (int i = 0; i < CxConfig.LangCount; i++)
                             {
-                                string value = array[startIndex++].Replace("\"\"", "\"");
-                                text2 += ";" + (CxConfig.ELangs)i + "=" + value;
+                                string value = fields[startIndex++].Replace("\"\"", "\"");
+                                log += ";" + (CxConfig.ELangs)i + "=" + value;
                                 m_pubDates[i].Add(key, value);
                             }
                         }
@@ -379,12 +379,12 @@ namespace CxLanguage
                         {
                             for (int i = 0; i < CxConfig.LangCount; i++)
                             {
-                                string value2 = array[startIndex++].Replace("\"\"", "\"");
-                                text2 += ";" + (CxConfig.ELangs)i + "=" + value2;
-                                m_priDates[i].Add(key, value2);
+                                string value = fields[startIndex++].Replace("\"\"", "\"");
+                                log += ";" + (CxConfig.ELangs)i + "=" + value;
+                                m_priDates[i].Add(key, value);
                             }
                         }
-                        Debug.Log(text2);
+                        Debug.Log(log);
                     }
                 }
             }
