@@ -161,7 +161,7 @@ public class text_child_data : base_child_data
         {
             // On version 1012 and later the text slot holds an int language ID, and on older files
             // it holds a string. The order of the fields that follow matches writeBytes.
-            if (StoryData.s_currentVersion >= 1012)
+            if (StoryData.s_currentVersion >= StoryData.V_language)
                 m_lanID = br.getInt();
             else
                 m_text = br.getString();
@@ -743,7 +743,7 @@ public class SE_ImageInfo
         // of a string, and older files keep the defaults.
         if (StoryData.s_currentVersion >= 1007)
         {
-            if (StoryData.s_currentVersion >= 1012)
+            if (StoryData.s_currentVersion >= StoryData.V_language)
                 m_infoLangID = br.getInt();
             else
                 m_info = br.getString();
@@ -825,7 +825,7 @@ public class SE_ImageTextInfo : SE_ImageInfo
         {
             // Same version switch as the base info: from 1012 on a language ID is read, and older
             // files carry the text itself.
-            if (StoryData.s_currentVersion >= 1012)
+            if (StoryData.s_currentVersion >= StoryData.V_language)
                 m_lanID = br.getInt();
             else
                 m_text = br.getString();
