@@ -647,7 +647,7 @@ public class SE_actionShowText : SE_BaseAction
 
         // Before version 1012 the text is stored inline. From 1012 a language ID is stored
         // instead.
-        if(StoryData.s_currentVersion < 1012)
+        if(StoryData.s_currentVersion < StoryData.V_language)
         {
             m_text = br.getString();
         }
@@ -774,7 +774,7 @@ public class SE_actionShowImage : SE_BaseAction
             m_time = tmp / 1000.0f;
         }
 
-        if(StoryData.s_currentVersion < 1012)
+        if(StoryData.s_currentVersion < StoryData.V_language)
         {
             m_text = br.getString();
         }
@@ -889,7 +889,7 @@ public class SE_actionChangeTitle : SE_BaseAction
     public override void readBytes(BitRecover br)
     {
         base.readBytes(br);
-        if(StoryData.s_currentVersion < 1012)
+        if(StoryData.s_currentVersion < StoryData.V_language)
         {
             m_text = br.getString();
         }
@@ -947,7 +947,7 @@ public class SE_actionShowDDText : SE_actionShowText
         m_langIDs.Clear();
         // Before version 1012 each entry is a string. From 1012 each entry is a language ID, and
         // only one of the two lists is filled.
-        if(StoryData.s_currentVersion < 1012)
+        if(StoryData.s_currentVersion < StoryData.V_language)
         {
             for(var i=0; i<len; ++i)
             {
