@@ -191,12 +191,12 @@ public class SE_actionConnectText : SE_BaseAction
     public SE_actionCombin m_rightAction = new SE_actionCombin();
 
     /// <summary>
-    /// The title starts with alignment 5 by default.
+    /// The title starts aligned middle right by default.
     /// </summary>
     public SE_actionConnectText()
     {
         actionType = SE_Config.ActionType.connect_text;
-        m_title.m_fontAl = 5;
+        m_title.m_fontAl = (int)TextAnchor.MiddleRight;
     }
     
     /// <summary>
@@ -292,12 +292,12 @@ public class SE_actionMutipleAnswer : SE_BaseAction
     public SE_actionCombin m_rightAction= new SE_actionCombin();
 
     /// <summary>
-    /// The title starts with alignment 5 by default.
+    /// The title starts aligned middle right by default.
     /// </summary>
     public SE_actionMutipleAnswer()
     {
         actionType = SE_Config.ActionType.mutiple_answer;
-        m_title.m_fontAl = 5;
+        m_title.m_fontAl = (int)TextAnchor.MiddleRight;
     }
 
     public override void writeBytes(BitRecover br)
@@ -770,8 +770,7 @@ public class SE_actionShowImage : SE_BaseAction
         }
         else
         {
-            var tmp = br.getInt();
-            m_time = tmp / 1000.0f;
+            m_time = br.getInt() / 1000.0f;
         }
 
         if(StoryData.s_currentVersion < StoryData.V_language)
