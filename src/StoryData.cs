@@ -66,7 +66,7 @@ public class StoryData
     /// Marker written before each action; on read it must come back unchanged, or CheckDebugFlag
     /// reports the stream as misaligned.
     /// </summary>
-    public const int DEBUG_DATA = 2147483647;
+    public const int DEBUG_DATA = int.MaxValue;
     public const int VERSION = 1011;    //!!!!!!!!!!!!!数据版本
     public const int V_language = 1012;    //!!!!!!!!!!!!数据版本
 
