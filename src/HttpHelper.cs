@@ -50,8 +50,7 @@ public class HttpHelper : MonoBehaviour
     {
         // The returned coroutine can be passed to StopHttpRespone to cancel the request; its
         // callback then never runs.
-        Coroutine p = StartCoroutine(this.POST(url, data, back, objback));
-        return p;
+        return StartCoroutine(this.POST(url, data, back, objback));
     }
     /// <summary>
     /// 中断http请求
