@@ -176,8 +176,7 @@ public class Util
 
     public static int Ftoi(float val)
     {
-        double temp = (double)val;
-        return (int)temp;
+        return (int)val;
     }
 
     public static string FloatToString(float f)
