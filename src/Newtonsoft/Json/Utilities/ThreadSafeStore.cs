@@ -20,36 +20,36 @@ namespace Newtonsoft.Json.Utilities
     {
       if (this._store == null)
         return this.AddValue(key);
-      TValue obj;
-      if (!this._store.TryGetValue(key, out obj))
+      TValue value;
+      if (!this._store.TryGetValue(key, out value))
         return this.AddValue(key);
-      return obj;
+      return value;
     }
 
     private TValue AddValue(TKey key)
     {
       // The creator runs outside the lock, so it can run more than once for the same key. The
       // first value stored wins and later results are dropped.
-      TValue obj1 = this._creator.Invoke(key);
+      TValue value = this._creator.Invoke(key);
       lock (this._lock)
       {
         if (this._store == null)
         {
           this._store = new Dictionary<TKey, TValue>();
-          this._store[key] = obj1;
+          this._store[key] = value;
         }
         else
         {
-          TValue obj2;
-          if (this._store.TryGetValue(key, out obj2))
-            return obj2;
+          TValue storedValue;
+          if (this._store.TryGetValue(key, out storedValue))
+            return storedValue;
           // Writers copy the dictionary and swap the reference, so Get can read without the lock
           // and never sees a dictionary being changed.
-          Dictionary<TKey, TValue> dictionary = new Dictionary<TKey, TValue>((IDictionary<TKey, TValue>) this._store);
-          dictionary[key] = obj1;
+          Dictionary<TKey, TValue> dictionary = new Dictionary<TKey, TValue>(this._store);
+          dictionary[key] = value;
           this._store = dictionary;
         }
-        return obj1;
+        return value;
       }
     }
   }
