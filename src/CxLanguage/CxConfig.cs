@@ -144,37 +144,37 @@ namespace CxLanguage
 
         public void addBytes(short v)
         {
-            byte[] rr = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(v));
-            _addBytes(rr);
+            byte[] bytes = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(v));
+            _addBytes(bytes);
         }
         public void addBytes(int v)
         {
-            byte[] rr = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(v));
-            _addBytes(rr);
+            byte[] bytes = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(v));
+            _addBytes(bytes);
         }
         public void addBytes(long v)
         {
-            byte[] rr = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(v));
-            _addBytes(rr);
+            byte[] bytes = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(v));
+            _addBytes(bytes);
         }
 
         public void addBytes(double v)
         {
-            byte[] rr = BitConverter.GetBytes(v);
-            _addBytes(rr);
+            byte[] bytes = BitConverter.GetBytes(v);
+            _addBytes(bytes);
         }
 
         public void addBytes(bool v)
         {
-            byte[] rr = BitConverter.GetBytes(v);
-            _addBytes(rr);
+            byte[] bytes = BitConverter.GetBytes(v);
+            _addBytes(bytes);
         }
 
         public void addBytes(byte v)
         {
-            byte[] rr = new byte[1];
-            rr[0] = v;
-            _addBytes(rr);
+            byte[] bytes = new byte[1];
+            bytes[0] = v;
+            _addBytes(bytes);
         }
 
         public void addBytes(Vector2 v)
@@ -287,9 +287,9 @@ namespace CxLanguage
         //加载指定文本
         public string GetUIText(string key)
         {
-            string oo = string.Empty;
-            m_uiLangs.TryGetValue(key, out oo);
-            return oo;
+            string text = string.Empty;
+            m_uiLangs.TryGetValue(key, out text);
+            return text;
         }
 
         // session文本
@@ -433,9 +433,9 @@ namespace CxLanguage
 
         public string GetText(int k)
         {
-            string rr;
-            bool b = m_dates.TryGetValue(k, out rr);
-            return b ? rr : string.Empty;
+            string text;
+            bool found = m_dates.TryGetValue(k, out text);
+            return found ? text : string.Empty;
         }
     }
 }
