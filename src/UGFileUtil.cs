@@ -527,26 +527,26 @@ public class UGFileUtil
             {
                 long leng = reader.Length;
 
-                byte[] ss = new byte[leng];
-                int i = 0;
-                int pos = (int)leng;
+                byte[] data = new byte[leng];
+                int offset = 0;
+                int remaining = (int)leng;
 
                 // InputStream中有数据可读 
                 while (true)
                 {
-                    int length = reader.Read(ss, i, pos > 512 ? 512 : pos);
+                    int length = reader.Read(data, offset, remaining > 512 ? 512 : remaining);
 
                     if (length == 0)
                     {
                         break;
                     }
 
-                    i += length;
-                    pos -= length;
+                    offset += length;
+                    remaining -= length;
                 }
                 reader.Close();
                 reader.Dispose();
-                return ss;
+                return data;
             }
         }
         return null;
