@@ -191,12 +191,12 @@ public class SE_actionConnectText : SE_BaseAction
     public SE_actionCombin m_rightAction = new SE_actionCombin();
 
     /// <summary>
-    /// The title starts with alignment 5 by default.
+    /// The title starts aligned middle right by default.
     /// </summary>
     public SE_actionConnectText()
     {
         actionType = SE_Config.ActionType.connect_text;
-        m_title.m_fontAl = 5;
+        m_title.m_fontAl = (int)TextAnchor.MiddleRight;
     }
     
     /// <summary>
@@ -292,12 +292,12 @@ public class SE_actionMutipleAnswer : SE_BaseAction
     public SE_actionCombin m_rightAction= new SE_actionCombin();
 
     /// <summary>
-    /// The title starts with alignment 5 by default.
+    /// The title starts aligned middle right by default.
     /// </summary>
     public SE_actionMutipleAnswer()
     {
         actionType = SE_Config.ActionType.mutiple_answer;
-        m_title.m_fontAl = 5;
+        m_title.m_fontAl = (int)TextAnchor.MiddleRight;
     }
 
     public override void writeBytes(BitRecover br)
@@ -647,7 +647,7 @@ public class SE_actionShowText : SE_BaseAction
 
         // Before version 1012 the text is stored inline. From 1012 a language ID is stored
         // instead.
-        if(StoryData.s_currentVersion < 1012)
+        if(StoryData.s_currentVersion < StoryData.V_language)
         {
             m_text = br.getString();
         }
@@ -770,11 +770,10 @@ public class SE_actionShowImage : SE_BaseAction
         }
         else
         {
-            var tmp = br.getInt();
-            m_time = tmp / 1000.0f;
+            m_time = br.getInt() / 1000.0f;
         }
 
-        if(StoryData.s_currentVersion < 1012)
+        if(StoryData.s_currentVersion < StoryData.V_language)
         {
             m_text = br.getString();
         }
@@ -889,7 +888,7 @@ public class SE_actionChangeTitle : SE_BaseAction
     public override void readBytes(BitRecover br)
     {
         base.readBytes(br);
-        if(StoryData.s_currentVersion < 1012)
+        if(StoryData.s_currentVersion < StoryData.V_language)
         {
             m_text = br.getString();
         }
@@ -947,7 +946,7 @@ public class SE_actionShowDDText : SE_actionShowText
         m_langIDs.Clear();
         // Before version 1012 each entry is a string. From 1012 each entry is a language ID, and
         // only one of the two lists is filled.
-        if(StoryData.s_currentVersion < 1012)
+        if(StoryData.s_currentVersion < StoryData.V_language)
         {
             for(var i=0; i<len; ++i)
             {
