@@ -1965,7 +1965,7 @@ public class StoryActionShowPanel : RTBase
     public void StartReview(StoryData data, int startIndex)
     {
         // Only stories of version 1012 or later refresh their texts to the current language.
-        if (StoryData.s_currentVersion >= 1012)
+        if (StoryData.s_currentVersion >= StoryData.V_language)
         {
             if (StoryEditor.Valied)
             {
