@@ -121,7 +121,7 @@ public class Util
         return null;
     }
 
-    public static Transform SearchTransform1(Transform tr, string indexName)
+    public static Transform SearchTransformByPartialName(Transform tr, string indexName)
     {
 
         if (tr.name.IndexOf(indexName) != -1)
@@ -134,7 +134,7 @@ public class Util
         {
             if (c != tr)
             {
-                Transform f = SearchTransform1(c, indexName);
+                Transform f = SearchTransformByPartialName(c, indexName);
                 if (f != null)
                 {
                     return f;
